@@ -1,0 +1,132 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// Sound player reached through static methods. One-shots and the siren use the main AudioSource,
+/// and alarm bells loop on a second source.
+/// </summary>
+public class BSAudio : MonoBehaviour
+{
+
+	public static BSAudio Manager;
+
+	AudioSource source;
+
+	AudioSource source2;
+
+	[SerializeField]
+	private AudioClip smallExplosion = default;
+	[SerializeField]
+	private AudioClip bigExplosion = default;
+	[SerializeField]
+	private AudioClip coin = default;
+
+	[SerializeField]
+	private AudioClip cow = default;
+
+	[SerializeField]
+	private AudioClip siren = default;
+
+	[SerializeField]
+	private AudioClip hit = default;
+
+	[SerializeField]
+	private AudioClip alarmBells = default;
+
+	[SerializeField]
+	private AudioClip scream = default;
+
+	private int screams = 0;
+
+	// Use this for initialization
+	void Awake()
+	{
+		// The static methods dereference Manager, so calling them before this Awake throws.
+		Manager = this;
+
+		source = GetComponent<AudioSource>();
+		// A separate looping source keeps the alarm bells from replacing the siren clip on the
+		// main source.
+		source2 = gameObject.AddComponent<AudioSource>();
+		source2.loop = true;
+	}
+
+	void Start()
+	{
+
+	}
+
+	public static void PlaySmallExplosion()
+	{
+		Manager.source.PlayOneShot(Manager.smallExplosion);
+	}
+
+	public static void PlayBigExplosion()
+	{
+		Manager.source.PlayOneShot(Manager.bigExplosion);
+	}
+
+	public static void PlayCoin()
+	{
+		Manager.source.PlayOneShot(Manager.coin);
+	}
+
+	public static void PlayCow()
+	{
+		Manager.source.PlayOneShot(Manager.cow);
+	}
+
+	public static void PlaySirens(float gameLength)
+	{
+		Manager.source.clip = Manager.siren;
+		// The siren starts silent and ramps linearly to full volume over gameLength seconds. With
+		// 60 s, volume is 0.5 at 30 s.
+		Manager.source.volume = 0f;
+		Manager.StartSirens(gameLength);
+	}
+
+	void StartSirens(float gameLength)
+	{
+		source.Play();
+		StartCoroutine(PlaySirensInceasing(gameLength));
+	}
+
+	IEnumerator PlaySirensInceasing(float gamelength)
+	{
+		float t = 0;
+		float sirenLength = Manager.siren.length;
+		float volume = 0;
+
+		// When gamelength is 0 or less the loop never runs and the volume stays 0.
+		while (t < gamelength)
+		{
+			t += Time.deltaTime;
+			volume = t / gamelength;
+			Manager.source.volume = volume;
+			yield return null;
+		}
+	}
+
+	public static void PlayHit()
+	{
+		Manager.source.PlayOneShot(Manager.hit);
+	}
+
+	public static void PlayAlarmBells()
+	{
+		Manager.source2.clip = Manager.alarmBells;
+		Manager.source2.Play();
+	}
+
+	public static void PlayScream()
+	{
+		// screams is never reset, so the scream plays at most once per component lifetime.
+		if (Manager.screams <= 0)
+		{
+			Manager.screams++;
+			Manager.source.PlayOneShot(Manager.scream);
+		}
+
+	}
+}
