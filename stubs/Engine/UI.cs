@@ -1,0 +1,176 @@
+// Stand-in for the Unity engine: UnityEvent, the UI text and image holders, TextMeshPro text, the
+// Unity Ads namespace, the event system namespace and WWW (a real HTTP GET).
+using System;
+using System.Collections.Generic;
+using System.Net.Http;
+using System.Threading.Tasks;
+
+namespace UnityEngine.Events
+{
+    public delegate void UnityAction();
+    public delegate void UnityAction<T0>(T0 arg0);
+
+    public abstract class UnityEventBase { }
+
+    public class UnityEvent : UnityEventBase
+    {
+        readonly List<UnityAction> listeners = new List<UnityAction>();
+        public void AddListener(UnityAction a) => listeners.Add(a);
+        public void RemoveListener(UnityAction a) => listeners.Remove(a);
+        public void RemoveAllListeners() => listeners.Clear();
+        public int ListenerCount => listeners.Count;
+        public void Invoke() { foreach (UnityAction a in listeners.ToArray()) a(); }
+    }
+
+    public class UnityEvent<T0> : UnityEventBase
+    {
+        readonly List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
+        public void AddListener(UnityAction<T0> a) => listeners.Add(a);
+        public void RemoveListener(UnityAction<T0> a) => listeners.Remove(a);
+        public void Invoke(T0 v) { foreach (var a in listeners.ToArray()) a(v); }
+    }
+}
+
+namespace UnityEngine.EventSystems
+{
+    public class UIBehaviour : MonoBehaviour { }
+    public class EventSystem : UIBehaviour
+    {
+        public static EventSystem current;
+        public bool IsPointerOverGameObject() => false;
+        public bool IsPointerOverGameObject(int id) => false;
+    }
+    public class BaseEventData { }
+    public class PointerEventData : BaseEventData { public Vector2 position; }
+    public interface IEventSystemHandler { }
+    public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData e); }
+    public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData e); }
+    public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData e); }
+}
+
+namespace UnityEngine.UI
+{
+    using UnityEngine.Events;
+    using UnityEngine.EventSystems;
+
+    public class Graphic : UIBehaviour
+    {
+        public Color color = Color.white;
+        public Material material;
+        public bool raycastTarget = true;
+        public RectTransform rectTransform => transform as RectTransform ?? gameObject.AddComponent<RectTransform>();
+    }
+    public class MaskableGraphic : Graphic { }
+
+    public enum FillMethod { Horizontal, Vertical, Radial90, Radial180, Radial360 }
+    public class Image : MaskableGraphic
+    {
+        public Sprite sprite;
+        public float fillAmount = 1f;
+        public FillMethod fillMethod;
+        public bool preserveAspect;
+    }
+    public class RawImage : MaskableGraphic { public Texture texture; }
+    public class Text : MaskableGraphic
+    {
+        public string text = "";
+        public int fontSize = 14;
+    }
+
+    public class Selectable : UIBehaviour { public bool interactable = true; }
+    public class Button : Selectable
+    {
+        public class ButtonClickedEvent : UnityEvent { }
+        public ButtonClickedEvent onClick = new ButtonClickedEvent();
+    }
+    public class Toggle : Selectable
+    {
+        public bool isOn;
+        public class ToggleEvent : UnityEvent<bool> { }
+        public ToggleEvent onValueChanged = new ToggleEvent();
+    }
+    public class InputField : Selectable
+    {
+        public string text = "";
+        public int characterLimit;
+        public class OnChangeEvent : UnityEvent<string> { }
+        public OnChangeEvent onValueChanged = new OnChangeEvent();
+        public void ActivateInputField() { }
+    }
+    public class Slider : Selectable { public float value, minValue, maxValue = 1; }
+    public class Canvas : Behaviour { public int sortingOrder; }
+    public class CanvasGroup : Behaviour { public float alpha = 1; public bool interactable = true, blocksRaycasts = true; }
+    public class ScrollRect : UIBehaviour { public RectTransform content; public Vector2 normalizedPosition; }
+    public class LayoutElement : UIBehaviour { }
+}
+
+namespace TMPro
+{
+    using UnityEngine.UI;
+    public class TMP_Text : MaskableGraphic
+    {
+        public string text = "";
+        public float fontSize = 36;
+    }
+    public class TextMeshProUGUI : TMP_Text { }
+    public class TextMeshPro : TMP_Text { }
+}
+
+namespace UnityEngine.Advertisements
+{
+    public enum ShowResult { Failed, Skipped, Finished }
+    public class ShowOptions { public Action<ShowResult> resultCallback; }
+    /// The ad network is the plugin layer's (PluginInterface.UnityAdsInstance); this holds its names.
+    public static class Advertisement
+    {
+        public static bool isInitialized => true;
+        public static bool isSupported => true;
+        public static void Initialize(string gameId) { }
+        public static void Initialize(string gameId, bool testMode) { }
+        public static bool IsReady() => true;
+        public static bool IsReady(string placement) => true;
+        public static void Show() { }
+        public static void Show(string placement) { }
+        public static void Show(string placement, ShowOptions options) => options?.resultCallback?.Invoke(ShowResult.Finished);
+    }
+}
+
+namespace UnityEngine
+{
+    /// A real HTTP GET; with no network it reports its error, as a phone offline does.
+    public class WWW : IDisposable
+    {
+        static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
+        readonly Task task;
+        public string url { get; }
+        public string text { get; private set; } = "";
+        public string error { get; private set; }
+        public bool isDone => task.IsCompleted;
+        public byte[] bytes => System.Text.Encoding.UTF8.GetBytes(text);
+
+        public WWW(string url)
+        {
+            this.url = url;
+            task = Fetch();
+        }
+
+        async Task Fetch()
+        {
+            try
+            {
+                if (Application.internetReachability == NetworkReachability.NotReachable) throw new HttpRequestException("Cannot resolve destination host");
+                HttpResponseMessage r = await client.GetAsync(url).ConfigureAwait(false);
+                text = await r.Content.ReadAsStringAsync().ConfigureAwait(false);
+                if (!r.IsSuccessStatusCode) error = ((int)r.StatusCode) + " " + r.ReasonPhrase;
+            }
+            catch (Exception e)
+            {
+                error = e.Message;
+            }
+        }
+
+        /// Waits for the answer (a frame loop that never waits on the wall clock calls this).
+        public void Wait() { try { task.Wait(); } catch (AggregateException) { } }
+        public void Dispose() { }
+    }
+}

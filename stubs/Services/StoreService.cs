@@ -1,0 +1,28 @@
+// Stand-in for the app store's billing behind PluginInterface.BillingInstance. Every purchase
+// answers unpaid; only a test's own call to SetPaid marks a product as paid, and only then does a
+// purchase run its onPurchase. Restoring finds nothing.
+using System;
+using System.Collections.Generic;
+
+public class StoreService : PluginInterface.AVBillingInterface
+{
+    private readonly HashSet<string> paid = new HashSet<string>();
+
+    public void Create() => Console.WriteLine("[billing] store connected");
+
+    public void RequestPurchase(PluginInterface.AVIAP iap)
+    {
+        if (iap == null || !paid.Contains(iap.androidSKU))
+        {
+            Console.WriteLine("[billing] purchase of " + iap?.displayName + ": not paid");
+            return;
+        }
+        Console.WriteLine("[billing] purchase of " + iap.displayName + ": paid");
+        iap.onPurchase?.Invoke();
+    }
+
+    public void RestorePurchases() => Console.WriteLine("[billing] restore purchases: nothing to restore");
+
+    /// For tests only: the store will answer paid for this product.
+    public void SetPaid(PluginInterface.AVIAP iap) => paid.Add(iap.androidSKU);
+}
