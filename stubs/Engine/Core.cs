@@ -279,6 +279,7 @@ namespace UnityEngine
         {
             if (t == typeof(RectTransform))
             {
+                if (tr is RectTransform existing) return existing;
                 var rt = new RectTransform();
                 rt.CopyLocal(tr);
                 Transform p = tr.parent;

@@ -1,0 +1,106 @@
+// The character prefabs the scene's GameController lists: placeholder bodies with the values and
+// store entries (IAPs.InAppPurchases) of each character.
+using System.Linq;
+using UnityEngine;
+using static Host.SceneKit;
+
+namespace Host
+{
+    public static class Characters
+    {
+        public static readonly string[] Dragons = { "smashycitygriffin", "smashycitypolarbear", "smashycityshrimp", "smashycityaligatorgreen" };
+
+        public static PlayerController[] Build() => new[]
+        {
+            Character("unlockeddefault", "Rex", PlayerController.Environment.CITY, PlayerController.Rarity.COMMON),
+            Character("smashycitylizardgreen", "Claire", PlayerController.Environment.CITY, PlayerController.Rarity.COMMON),
+            Character("smashycitywolfblue", "Harry", PlayerController.Environment.CITY, PlayerController.Rarity.RARE),
+            Character("smashycityblob", "Bob", PlayerController.Environment.CITY, PlayerController.Rarity.RARE),
+            Character("smashycitymedievilmode", "Sir Smash", PlayerController.Environment.FANTASY, PlayerController.Rarity.EPIC),
+            Character("smashycityeyeball", "Eyeball", PlayerController.Environment.CITY, PlayerController.Rarity.EXOTIC, cows: true),
+            Character("smashycitymudman", "MudMan", PlayerController.Environment.CITY, PlayerController.Rarity.EXOTIC, pumpkins: true),
+            Character("smashycityplant", "Amy", PlayerController.Environment.CITY, PlayerController.Rarity.RARE),
+            Character("smashycitygolem", "Sylvester", PlayerController.Environment.CITY, PlayerController.Rarity.RARE),
+            Character(Dragons[0], "Griffin", PlayerController.Environment.FANTASY, PlayerController.Rarity.LEGENDARY),
+            Character(Dragons[1], "Polar Bear", PlayerController.Environment.CITY, PlayerController.Rarity.LEGENDARY),
+            Character(Dragons[2], "Gary", PlayerController.Environment.CITY, PlayerController.Rarity.LEGENDARY),
+            Character(Dragons[3], "Alison", PlayerController.Environment.CITY, PlayerController.Rarity.LEGENDARY),
+        };
+
+        static PlayerController Character(string id, string name, PlayerController.Environment env, PlayerController.Rarity rarity, bool cows = false, bool pumpkins = false)
+        {
+            PlayerController pc = Prefab<PlayerController>(name);
+            GameObject go = pc.gameObject;
+            go.layer = 14;
+            pc.unlockReferenceName = id;
+            pc.purchaseReferenceName = id;
+            pc.characterName = name;
+            pc.environment = env;
+            pc.rarity = rarity;
+            pc.CanSpawnCows = cows;
+            pc.CanSpawnPumpkins = pumpkins;
+            pc.health = 10f;
+            pc.rampageLimit = 2000;
+            pc.rampageDuration = 5f;
+            pc.IAPDetails = IAPs.InAppPurchases.FirstOrDefault(p => p.name == id);
+            pc.headlines = new[] { name + " smashes the town", "Monster on the loose" };
+            pc.taglines = new[] { "Damage estimated at ${0}", "Insurers count {0} in losses" };
+            pc.characterSelectLines = new[] { name, rarity.ToString().ToLower() + " monster" };
+            pc.material = new Material(Shader.Find(pc.shaderName)) { name = name };
+            pc.spriteicon = new Sprite { name = name };
+
+            CharacterController cc = go.AddComponent<CharacterController>();
+            cc.center = new Vector3(0, 5, 0);
+            cc.radius = 3f;
+            cc.height = 10f;
+            pc.characterController = cc;
+            go.AddComponent<AudioSource>();
+
+            GameObject holder = Make("AnimationHolder", go.transform);
+            pc.animationHolder = holder;
+            pc.playerAnimator = Animator(holder,
+                Clip("Walking", 1f, true), Clip("Rampage", 1f, true), Clip("Leave Rampage", 0.5f), Clip("Shop", 1f, true),
+                Clip("Attack1", 0.8f).Event(0.4f, "PlayLeftAttack"), Clip("Attack2", 0.8f).Event(0.4f, "PlayRightAttack"),
+                Clip("Attack3", 0.8f).Event(0.4f, "PlayBothAttack"));
+            CharacterAttackParitcleManager attacks = holder.AddComponent<CharacterAttackParitcleManager>();
+            attacks.leftEmmiter = Make("LeftHand", holder.transform);
+            attacks.rightEmmiter = Make("RightHand", holder.transform);
+
+            GameObject body = Make("Body", holder.transform);
+            body.transform.localPosition = new Vector3(0, 5, 0);
+            Rigidbody rb = body.AddComponent<Rigidbody>();
+            rb.isKinematic = true;
+            Box(body, new Vector3(4, 8, 4));
+            pc.body = body;
+            pc.forceBody = rb;
+            pc.trailEmmiter = Make("TrailEmitter", go.transform);
+            if (cows)
+                pc.abductionObject = Make("AbductionBeam", holder.transform);
+
+            FillBlanks(go, new GameObject[0]);
+            return pc;
+        }
+    }
+
+    public static class Vehicles
+    {
+        public static T Make<T>(string name, int layer, float speed, float minThreat = 0, float maxThreat = 100,
+            AVAchievementID.AchievementType achievement = AVAchievementID.AchievementType.DestroyCars) where T : Vehicle
+        {
+            T v = Prefab<T>(name);
+            v.gameObject.layer = layer;
+            v.speed = speed;
+            v.minThreatValue = minThreat;
+            v.maxThreatValue = maxThreat;
+            v.achievementType = achievement;
+            v.boxCollider = Box(v.gameObject, new Vector3(4, 3, 8), new Vector3(0, 1.5f, 0));
+            Rigidbody rb = v.gameObject.AddComponent<Rigidbody>();
+            rb.isKinematic = true;
+            v.gameObject.AddComponent<AudioSource>();
+            v.darkMaterial = new Material(Shader.Find("Standard")) { name = "Burnt" };
+            v.startMaterial = new Material(Shader.Find("Standard")) { name = name };
+            SceneKit.Make<MeshRenderer>("Model", v.transform).sharedMaterial = v.startMaterial;
+            return v;
+        }
+    }
+}

@@ -1,0 +1,113 @@
+// The start's engine side: a fresh game session (as launching the app), the frame loop and the
+// typed commands a player gives.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using TMPro;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+namespace Host
+{
+    public class GameHost
+    {
+        static Dictionary<FieldInfo, object> initialStatics;
+
+        public MenuManager Menu => MenuManager.Instance;
+
+        /// Launches the game: a fresh engine, the game's static state as at launch, GameScene
+        /// loaded and its first frame run. dataPath is where PlayerPrefs are kept.
+        public static GameHost Launch(string dataPath = null)
+        {
+            if (dataPath != null) Environment.SetEnvironmentVariable("GAME_DATA_PATH", dataPath);
+            EngineRuntime.ResetAll();
+            ResetGameStatics();
+            SceneManager.RegisterBuilder(GameScene.Name, GameScene.Build);
+            MiniGames.Register();
+            SceneManager.LoadNow(GameScene.Name);
+            var host = new GameHost();
+            host.Frames(1);
+            return host;
+        }
+
+        /// Static fields start each session as they were at launch (the app's process is new).
+        static void ResetGameStatics()
+        {
+            var statics = typeof(GameData).Assembly.GetTypes()
+                .Where(t => !t.ContainsGenericParameters)
+                .SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+                .Where(f => !f.IsLiteral && !f.IsInitOnly);
+            if (initialStatics == null)
+                initialStatics = statics.ToDictionary(f => f, f => f.GetValue(null));
+            foreach (var pair in initialStatics) pair.Key.SetValue(null, pair.Value);
+            foreach (PluginInterface.AVIAP iap in IAPs.InAppPurchases) iap.onPurchase = null;
+            PluginInterface.products = new List<PluginInterface.AVIAP>();
+        }
+
+        public void Frames(int count)
+        {
+            for (int i = 0; i < count && !Application.QuitRequested; i++) EngineRuntime.Frame();
+        }
+
+        public void Wait(float seconds) => Frames(Mathf.Max(1, Mathf.RoundToInt(seconds / Time.FrameStep)));
+
+        /// Runs one typed command; returns what it prints.
+        public string Run(string line)
+        {
+            string[] parts = line.Trim().Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
+            if (parts.Length == 0 || parts[0].StartsWith("#")) return "";
+            switch (parts[0])
+            {
+                case "press": Input.Press(Key(parts[1])); Frames(1); return "";
+                case "release": Input.Release(Key(parts[1])); Frames(1); return "";
+                case "tap": Input.Tap(new Vector2(Screen.width / 2f, Screen.height / 2f)); Frames(1); return "";
+                case "wait": Wait(float.Parse(parts[1], CultureInfo.InvariantCulture)); return "";
+                case "show": return Show();
+                case "click": return Click(parts[1], parts.Length > 2 ? parts[2] : null);
+                case "pause-app": EngineRuntime.SendToAll("OnApplicationPause", true); Frames(1); return "";
+                case "resume-app": EngineRuntime.SendToAll("OnApplicationPause", false); Frames(1); return "";
+                case "quit": Application.Quit(); return "";
+                default: return "unknown command: " + parts[0] + "\n";
+            }
+        }
+
+        static KeyCode Key(string name) => (KeyCode)Enum.Parse(typeof(KeyCode), name, true);
+
+        /// What a Button's onClick does: calls the public method on the active component of that type.
+        public string Click(string target, string arg)
+        {
+            int dot = target.LastIndexOf('.');
+            string typeName = target.Substring(0, dot), method = target.Substring(dot + 1);
+            Component comp = EngineRuntime.AllObjects.Where(g => g.activeInHierarchy)
+                .SelectMany(g => g.GetComponents<Component>())
+                .FirstOrDefault(c => c.GetType().Name == typeName && (!(c is Behaviour b) || b.enabled));
+            if (comp == null) return "nothing active of type " + typeName + "\n";
+            MethodInfo m = comp.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public)
+                .FirstOrDefault(x => x.Name == method && x.GetParameters().Length == (arg == null ? 0 : 1));
+            if (m == null) return typeName + " has no public " + method + "\n";
+            object[] args = arg == null ? null : new[] { Convert.ChangeType(arg, m.GetParameters()[0].ParameterType, CultureInfo.InvariantCulture) };
+            m.Invoke(comp, args);
+            Frames(1);
+            return "";
+        }
+
+        /// The screen: the active menu, then every active text with its object's name.
+        public string Show()
+        {
+            var sb = new StringBuilder();
+            object current = Menu == null ? null : typeof(MenuManager).GetField("m_CurrentMenu", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Menu);
+            sb.Append("== menu: ").Append(current == null ? "none" : current.GetType().Name).Append(" ==\n");
+            foreach (GameObject g in EngineRuntime.AllObjects)
+            {
+                if (!g.activeInHierarchy) continue;
+                string text = g.GetComponent<Text>()?.text ?? g.GetComponent<TMP_Text>()?.text;
+                if (!string.IsNullOrEmpty(text)) sb.Append(g.name).Append(": ").Append(text.Replace("\n", " / ")).Append('\n');
+            }
+            return sb.ToString();
+        }
+    }
+}

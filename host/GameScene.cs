@@ -1,0 +1,342 @@
+// Builds GameScene as its scene file would: the game's real classes on placeholder objects, wired
+// as the inspector would wire them. Art is blank: GameObjects with the colliders the code needs.
+using System.Collections.Generic;
+using System.Linq;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+using static Host.SceneKit;
+
+namespace Host
+{
+    public static class GameScene
+    {
+        public const string Name = "GameScene";
+
+        // Layers the game's code tests.
+        const int BuildingLayer = 8, CarLayer = 12, HostileLayer = 13, PlayerLayer = 14, PropLayer = 15, PortalLayer = 25;
+
+        public static void Build()
+        {
+            var scene = new List<GameObject>();
+            GameObject managers = Make("Managers");
+            GameObject gameRoot = Make("GameRoot");
+            GameObject ui = Make("UI");
+
+            // Cameras and light.
+            GameObject cameraHolder = Make("CameraHolder", gameRoot.transform);
+            Camera gameCamera = Make<Camera>("GameCamera", cameraHolder.transform);
+            gameCamera.gameObject.tag = "MainCamera";
+            gameCamera.transform.localPosition = new Vector3(-60, 80, -60);
+            gameCamera.transform.LookAt(cameraHolder.transform.position);
+            Light gameLight = Make<Light>("GameLight", gameRoot.transform);
+
+            // Managers.
+            AudioManager audio = Make<AudioManager>("AudioManager", managers.transform);
+            audio.source = audio.gameObject.AddComponent<AudioSource>();
+            audio.overrideSource = Make<AudioSource>("OverrideSource", audio.transform);
+            audio.overrideSource.gameObject.AddComponent<DontMute>();
+            foreach (var f in typeof(AudioManager).GetFields().Where(f => f.FieldType == typeof(AudioClip)))
+                f.SetValue(audio, new AudioClip { name = f.Name, length = 0.5f });
+
+            FXManager fx = BuildFX(managers, gameCamera);
+            MaterialManager materials = Make<MaterialManager>("MaterialManager", managers.transform);
+            var worldMaterial = new Material(Shader.Find("Standard")) { name = "World" };
+            materials.materials = new[] { new MaterialManager.SnowMaterial { material = worldMaterial, normal = new Texture2D(1, 1) { name = "Grass" }, snow = new Texture2D(1, 1) { name = "Snow" } } };
+
+            // The world.
+            GameController gc = Make<GameController>("GameController", gameRoot.transform);
+            WorldManager city = BuildWorld<CityWorldManager, CityTileLoader>("CityWorld", gameRoot.transform, false);
+            WorldManager fantasy = BuildWorld<FantasyWorldManager, FantasyTileLoader>("FantasyWorld", gameRoot.transform, true);
+            PlayerController[] characters = Characters.Build();
+            Set(gc, "characterPrefabs", characters);
+            gc.gameRoot = gameRoot;
+            gc.cameraHolder = cameraHolder;
+            gc.gameCamera = gameCamera;
+            gc.gameLight = gameLight;
+            gc.cityManager = city;
+            gc.fantasyManager = fantasy;
+            gc.coinMaterial = new Material(Shader.Find("Standard")) { name = "Coin" };
+            gc.screenShotCamera = Make("ScreenShotCamera", gameRoot.transform, false);
+            gc.NewspaperCamera = Make("NewspaperCamera", gameRoot.transform, false);
+
+            // Portals.
+            PortalManager portalManager = Make<PortalManager>("PortalManager", managers.transform);
+            PortalTransition transition = BuildPortalTransition(ui.transform);
+            var portals = new List<GameObject>
+            {
+                BuildPortal<PortalBankSmash>("BankSmashPortal", gameRoot.transform, Color.red),
+                BuildPortal<PortalWhackAWorm>("WhackAWormPortal", gameRoot.transform, Color.green),
+                BuildPortal<PortalFlappyDemon>("FlappyDemonPortal", gameRoot.transform, Color.blue),
+                BuildPortal<PortalEyeverwing>("EyeverwingPortal", gameRoot.transform, Color.white),
+            };
+            Set(portalManager, "portalTransition", transition);
+            Set(portalManager, "portalsToSpawn", portals.ToArray());
+            Set(portalManager, "objectsToHideOnPortal", new[] { gameRoot });
+            Set(portalManager, "gc", gc);
+            transition.PortalShown.AddListener(portalManager.PortalEntryComplete);
+            transition.PortalHidden.AddListener(portalManager.PortalExitComplete);
+
+            // Menus.
+            MenuManager menu = Make<MenuManager>("MenuManager", managers.transform);
+            menu.gameController = gc;
+            menu.gameRoot = gameRoot;
+            menu.portalManager = portalManager;
+            menu.moneyTxt = Make<TextMeshProUGUI>("moneyTxt", ui.transform);
+            menu.GameStart = new UnityEngine.Events.UnityEvent();
+            menu.GameStart.AddListener(portalManager.SpawnPortals);
+
+            HUD hud = Make<HUD>("HUD", ui.transform);
+            hud.gameController = gc;
+            hud.gameRoot = gameRoot;
+            hud.threatStars = Many("threatStar", 5, hud.transform);
+            hud.portalIcons = Many("portalIcon", 4, hud.transform);
+            hud.heartHolder = Make<HeartHolder>("heartHolder", hud.transform);
+            hud.heartHolder.hearts = Enumerable.Range(0, 20).Select(i => Make<Image>("heart" + i, hud.heartHolder.transform)).ToArray();
+            hud.rageBar = Make<Image>("rageBar", hud.transform);
+            hud.rageBar.sprite = new Sprite { name = "rage" };
+            hud.rageBarLeft = Make<Image>("rageBarLeft", hud.transform);
+            hud.rageBarLeft.sprite = new Sprite { name = "rageLeft" };
+            menu.hud = hud;
+            gc.hud = hud;
+
+            StartScreen start = Make<StartScreen>("StartScreen", ui.transform);
+            start.gameController = gc;
+            start.hud = hud;
+            start.knight = Find(characters, "smashycitymedievilmode");
+            start.mimic = Find(characters, "smashycitymedievilmode");
+            start.death = Find(characters, "smashycitymudman");
+            start.skelaton = Find(characters, "smashycitymudman");
+            start.jawz = Find(characters, "smashycityplant");
+            start.gran = Find(characters, "smashycitygolem");
+            start.promo = Make("promo", start.transform, false);
+            Set(start, "WhatsNewPopup", Make("WhatsNewPopup", start.transform, false));
+            menu.startScreen = start;
+
+            KensCharacterSelectScreen select = Make<KensCharacterSelectScreen>("CharacterSelect", ui.transform);
+            select.gameController = gc;
+            select.characterHolder = Make("CharacterHolder", gameRoot.transform).transform;
+            select.menuCamera = gameCamera.gameObject;
+            menu.characterSelect = select;
+
+            GameOver gameOver = BuildGameOver(ui.transform, gc);
+            menu.gameOver = gameOver;
+
+            StarterPackScreen sps = Make<StarterPackScreen>("StarterPackScreen", ui.transform, false);
+            Set(sps, "charSelect", select);
+            Set(sps, "monsters", characters.Skip(1).Take(3).Select(c => c.gameObject).ToArray());
+            sps.char1UnlockReferenceName = characters[1].unlockReferenceName;
+            sps.char2UnlockReferenceName = characters[2].unlockReferenceName;
+            sps.char3UnlockReferenceName = characters[3].unlockReferenceName;
+            sps.unlockReferenceName = "Starter Pack";
+            sps.IAPDetails = IAPs.InAppPurchases.First(p => p.name == "Starter Pack");
+            Set(gc, "sps", sps);
+            Set(gameOver, "sps", sps);
+            menu.sps = sps;
+
+            MonthlyEvent events = BuildMonthlyEvent(ui.transform, characters);
+            Set(gameOver, "events", events);
+            menu.monthlyEvent = events;
+
+            HatchCharacterPanel hatch = Make<HatchCharacterPanel>("HatchCharacterPanel", ui.transform, false);
+            hatch.gameController = gc;
+            menu.hatchCharPanel = hatch;
+            gameOver.characterPanel = hatch;
+            TryCharacterPanel tryPanel = Make<TryCharacterPanel>("TryCharacterPanel", ui.transform, false);
+            tryPanel.gameController = gc;
+            tryPanel.startScreen = start;
+            start.tryPanel = tryPanel;
+            gameOver.tryCharacterPanel = tryPanel;
+
+            SettingsScreen settings = Make<SettingsScreen>("SettingsScreen", ui.transform);
+            menu.settingsScreen = settings;
+            PauseScreen pause = Make<PauseScreen>("PauseScreen", ui.transform);
+            menu.pauseScreen = pause;
+
+            BoughtCharacterUnlockScreen bought = Make<BoughtCharacterUnlockScreen>("BoughtCharacterScreen", ui.transform);
+            bought.gameRoot = gc;
+            bought.eggAnimator = Animator(Make("Egg", bought.transform), Clip("Idle", 1, true), Clip("Open", 1));
+            bought.dragonEggAnimator = Animator(Make("DragonEgg", bought.transform), Clip("Idle", 1, true), Clip("Open", 1));
+            bought.eggHolder = Animator(Make("EggHolder", bought.transform), Clip("Wobble", 1, true));
+            menu.boughtCharacterScreen = bought;
+
+            LoadingScreen loading = Make<LoadingScreen>("LoadingScreen", ui.transform);
+            loading.text = Text("loadingText", loading.transform, "Hold left or right to start").gameObject;
+            menu.loadingScreen = loading;
+
+            AVConsentForm consent = Make<AVConsentForm>("ConsentForm", ui.transform);
+            consent.Popup = Make("ConsentPopup", consent.transform, false);
+            AVMsgBox msgBox = Make<AVMsgBox>("MsgBox", ui.transform);
+            msgBox.PanelParent = Make("MsgBoxPanel", msgBox.transform, false);
+            msgBox.titleText = Text("msgTitle", msgBox.PanelParent.transform);
+            msgBox.messageText = Text("msgMessage", msgBox.PanelParent.transform);
+            AVTextInputBox input = Make<AVTextInputBox>("TextInputBox", ui.transform);
+            input.PanelParent = Make("TextInputPanel", input.transform, false);
+
+            scene.AddRange(EngineRuntime.AllObjects);
+            FillBlanks(managers, scene);
+            FillBlanks(gameRoot, scene);
+            FillBlanks(ui, scene);
+        }
+
+        static PlayerController Find(PlayerController[] characters, string id) => characters.First(c => c.unlockReferenceName == id);
+
+        static GameObject[] Many(string name, int count, Transform parent) =>
+            Enumerable.Range(0, count).Select(i => Make(name + i, parent)).ToArray();
+
+        static FXManager BuildFX(GameObject managers, Camera camera)
+        {
+            FXManager fx = Make<FXManager>("FXManager", managers.transform);
+            fx.shakeTarget = camera.transform;
+            GameObject coin = Prefab("Coin");
+            fx.coinPrefab = coin.AddComponent<Coin>();
+            fx.juicePrefab = Prefab<RampageJuice>("RampageJuice");
+            FallingBuildingParticle falling = Prefab<FallingBuildingParticle>("FallingBuildingParticle");
+            falling.particle1 = Make<ParticleSystem>("dust1", falling.transform);
+            falling.particle2 = Make<ParticleSystem>("dust2", falling.transform);
+            fx.fallingBuildingPrefab = falling;
+            fx.rubblePrefab = Prefab("Rubble");
+            fx.attackParticlePrefab = Effect("AttackParticle");
+            fx.attackParticleAltPrefab = Effect("AttackParticleAlt");
+            fx.fountainPrefab = Effect("Fountain");
+            fx.bigExplosionPrefab = Effect("BigExplosion");
+            fx.carExplosionPrefab = Effect("CarExplosion");
+            fx.carExplosionSmallPrefab = Effect("CarExplosionSmall");
+            return fx;
+        }
+
+        static GameObject Effect(string name)
+        {
+            GameObject go = Prefab(name);
+            go.AddComponent<ParticleSystem>().mainSettings.duration = 1f;
+            return go;
+        }
+
+        static WorldManager BuildWorld<TWorld, TLoader>(string name, Transform parent, bool fantasy) where TWorld : WorldManager where TLoader : TileLoader
+        {
+            TWorld world = Make<TWorld>(name, parent);
+            TLoader loader = world.gameObject.AddComponent<TLoader>();
+            world.tileLoader = loader;
+            loader.buildingPrefabs = new[] { Building("house", 20, 30, 20), Building("tower", 30, 80, 30), Building("shop", 40, 20, 30) };
+            loader.propPrefabs = new[] { Prop("tree", PropPiece.DestroyType.FLATTEN, false), Prop("fountain", PropPiece.DestroyType.FOUNTAIN, false),
+                Prop("gastank", PropPiece.DestroyType.EXPLODES, false), Prop("cow", PropPiece.DestroyType.ABDUCT, true) };
+            loader.pumpkinPrefab = Prefab<Pumpkin>("Pumpkin");
+            VehicleManager vehicles = Make<VehicleManager>("VehicleManager", world.transform);
+            world.vehicleManager = vehicles;
+            vehicles.nonHostilePrefabs = new[] { Vehicles.Make<Car>(fantasy ? "Cart" : "Car", CarLayer, 10f).gameObject, Vehicles.Make<Car>(fantasy ? "Wagon" : "Taxi", CarLayer, 12f).gameObject };
+            vehicles.hostilePrefabs = new[] { Vehicles.Make<MilitaryVehicle>(fantasy ? "Knight" : "PoliceCar", HostileLayer, 14f, 1, 100, AVAchievementID.AchievementType.DestroyPoliceCars),
+                Vehicles.Make<MilitaryVehicle>(fantasy ? "Catapult" : "Tank", HostileLayer, 8f, 4, 100, AVAchievementID.AchievementType.DestroyTanks) };
+            vehicles.ghostPrefabs = new[] { Vehicles.Make<MilitaryVehicle>("Ghost", HostileLayer, 12f, 0, 100, AVAchievementID.AchievementType.DestroyCars) };
+            vehicles.helicopterPrefabs = new[] { Vehicles.Make<Helicopter>(fantasy ? "Dragon" : "Helicopter", HostileLayer, 20f, 5, 100, AVAchievementID.AchievementType.DestroyHelicopters) };
+            if (fantasy)
+            {
+                ((FantasyWorldManager)(WorldManager)world).red = new Material(Shader.Find("Standard")) { name = "Red" };
+                ((FantasyWorldManager)(WorldManager)world).blue = new Material(Shader.Find("Standard")) { name = "Blue" };
+            }
+            return world;
+        }
+
+        static BuildingPiece Building(string name, float w, float h, float d)
+        {
+            BuildingPiece b = Prefab<BuildingPiece>(name);
+            b.name = name;
+            b.gameObject.layer = BuildingLayer;
+            b.boxColliderHolder = Make("Collider", b.transform);
+            b.boxColliderHolder.layer = BuildingLayer;
+            b.boxCollider = Box(b.boxColliderHolder, new Vector3(w, h, d), new Vector3(0, h / 2, 0));
+            b.fallDuration = 2f;
+            b.health = 20f;
+            b.gameObject.AddComponent<MeshRenderer>();
+            return b;
+        }
+
+        static PropPiece Prop(string name, PropPiece.DestroyType type, bool cow)
+        {
+            PropPiece p = Prefab<PropPiece>(name);
+            p.name = name;
+            p.destroyType = type;
+            p.IsCow = cow;
+            p.score = cow ? 0 : 50;
+            p.gameObject.layer = PropLayer;
+            p.boxCollider = Box(p.gameObject, new Vector3(3, 4, 3), new Vector3(0, 2, 0));
+            p.destroySound = new AudioClip { name = name + "Destroyed" };
+            return p;
+        }
+
+        static GameObject BuildPortal<T>(string name, Transform parent, Color color) where T : Portal
+        {
+            GameObject root = Make(name, parent);
+            T portal = Make<T>("Portal", root.transform);
+            portal.gameObject.layer = PortalLayer;
+            portal.PortalColor = color;
+            Set(portal, "portalCollider", Box(portal.gameObject, new Vector3(20, 20, 4), new Vector3(0, 10, 0)));
+            Animator plane = Animator(Make("PortalPlane", portal.transform), Clip("Closed", 1, true), Clip("Open", 1, true));
+            plane.AddTrigger("OpenPortal", "Open");
+            plane.AddTrigger("ClosePortal", "Closed");
+            Set(portal, "portalPlaneAnim", plane);
+            Set(portal, "portalRenderTexture", Make<MeshRenderer>("PortalRenderTexture", portal.transform));
+            Set(portal, "portalPointer", Make("PortalPointer", portal.transform));
+            return root;
+        }
+
+        /// The transition's clips end in the events the scene's animations send.
+        public static PortalTransition BuildPortalTransition(Transform parent)
+        {
+            PortalTransition t = Make<PortalTransition>("PortalTransition", parent);
+            Animator a = Animator(t.gameObject, Clip("Idle", 1, true), Clip("PortalShow", 1f).Event(1f, "OnPortalShown"), Clip("PortalHide", 1f).Event(1f, "OnPortalHidden"));
+            a.AddTrigger("PortalShow", "PortalShow");
+            a.AddTrigger("PortalHide", "PortalHide");
+            a.keepStateOnDisable = true;
+            Set(t, "portalAnimator", a);
+            t.PortalShown = new UnityEngine.Events.UnityEvent();
+            t.PortalHidden = new UnityEngine.Events.UnityEvent();
+            return t;
+        }
+
+        static GameOver BuildGameOver(Transform parent, GameController gc)
+        {
+            GameOver g = Make<GameOver>("GameOver", parent);
+            g.gameController = gc;
+            g.slideInBars = Enumerable.Range(0, 4).Select(i => Make<RectTransform>("slideInBar" + i, g.transform)).ToArray();
+            g.baseButtonHolder = Make<RectTransform>("baseButtonHolder", g.transform);
+            g.facebookBtn = Make<RectTransform>("facebookBtn", g.transform);
+            g.twitterBtn = Make<RectTransform>("twitterBtn", g.transform);
+            g.promoAd = Make<AVPromoAdRenderer>("PromoAd", g.transform, false);
+            g.promoAd.slotName = "gameover";
+            GiftPanel gift = Make<GiftPanel>("GiftPanel", g.transform, false);
+            gift.giftBox = Make<GiftBox>("GiftBox", gift.transform);
+            gift.giftBox.boxAnimator = Animator(Make("Box", gift.giftBox.transform), Clip("Idle", 1, true), Clip("Open", 1));
+            GameObject giftCoin = Prefab("GiftCoin");
+            giftCoin.AddComponent<Rigidbody>();
+            gift.giftBox.coinPrefab = giftCoin;
+            g.giftPanel = gift;
+            g.buyCharacterPanel = Make<BuyCharacterPanel>("BuyCharacterPanel", g.transform, false);
+            g.buyCharacterPanel.gameRoot = gc;
+            return g;
+        }
+
+        static MonthlyEvent BuildMonthlyEvent(Transform parent, PlayerController[] characters)
+        {
+            MonthlyEvent e = Make<MonthlyEvent>("MonthlyEvent", parent);
+            e.Panel = Make("EventPanel", e.transform, false);
+            e.dragonUnlockRefNames = Characters.Dragons;
+            Set(e, "dragonControllers", characters.Where(c => Characters.Dragons.Contains(c.unlockReferenceName)).ToArray());
+            e.rewardSprites = Enumerable.Range(0, 4).Select(i => new Sprite { name = ((MonthlyEvent.RewardTypes)i).ToString() }).ToArray();
+            var rewards = new[]
+            {
+                (MonthlyEvent.RewardTypes.Coins, 100), (MonthlyEvent.RewardTypes.RampageJuice, 3),
+                (MonthlyEvent.RewardTypes.MonsterEgg, 1), (MonthlyEvent.RewardTypes.DragonEgg, 1),
+            };
+            for (int i = 0; i < 4; i++)
+            {
+                var m = new MonthlyEvent.MilestoneRewards
+                {
+                    rewards = new[] { new MonthlyEvent.MilestoneRewards.Rewards { rewardType = rewards[i].Item1, rewardAmounts = rewards[i].Item2 } },
+                    alternateRewards = new[] { new MonthlyEvent.MilestoneRewards.Rewards { rewardType = MonthlyEvent.RewardTypes.Coins, rewardAmounts = 500 } },
+                };
+                Set(e, "milestone" + i, m);
+            }
+            return e;
+        }
+    }
+}
