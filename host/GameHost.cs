@@ -64,7 +64,7 @@ namespace Host
             {
                 case "press": Input.Press(Key(parts[1])); Frames(1); return "";
                 case "release": Input.Release(Key(parts[1])); Frames(1); return "";
-                case "tap": Input.Tap(new Vector2(Screen.width / 2f, Screen.height / 2f)); Frames(1); return "";
+                case "tap": Tap(); return "";
                 case "wait": Wait(float.Parse(parts[1], CultureInfo.InvariantCulture)); return "";
                 case "show": return Show();
                 case "click": return Click(parts[1], parts.Length > 2 ? parts[2] : null);
@@ -73,6 +73,15 @@ namespace Host
                 case "quit": Application.Quit(); return "";
                 default: return "unknown command: " + parts[0] + "\n";
             }
+        }
+
+        /// One touch began in the middle of the screen; it lands on any full-screen tap area.
+        public void Tap()
+        {
+            Input.Tap(new Vector2(Screen.width / 2f, Screen.height / 2f));
+            foreach (GameObject g in EngineRuntime.AllObjects)
+                if (g.activeInHierarchy && g.name == "TapArea") g.GetComponent<Button>()?.onClick.Invoke();
+            Frames(1);
         }
 
         static KeyCode Key(string name) => (KeyCode)Enum.Parse(typeof(KeyCode), name, true);

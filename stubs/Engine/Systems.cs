@@ -68,7 +68,7 @@ namespace UnityEngine
             mousePosition = position;
         }
         public static void SetMouse(bool pressed, Vector3 position) { mouseHeld = pressed; mousePosition = position; }
-        internal static void Reset() { held.Clear(); down.Clear(); touches.Clear(); mouseHeld = mouseDown = false; stampFrame = -1; }
+        internal static void Reset() { held.Clear(); down.Clear(); touches.Clear(); mouseHeld = mouseDown = false; stampFrame = -1; mousePosition = new Vector3(Screen.width / 2f, Screen.height / 2f, 0); }
 
         public static bool GetKey(KeyCode k) => held.Contains(k);
         public static bool GetKeyDown(KeyCode k) { Expire(); return down.Contains(k) && stampFrame <= Time.frameCount; }
