@@ -153,7 +153,7 @@ namespace Host
             PauseScreen pause = Make<PauseScreen>("PauseScreen", ui.transform);
             menu.pauseScreen = pause;
 
-            BoughtCharacterUnlockScreen bought = Make<BoughtCharacterUnlockScreen>("BoughtCharacterScreen", ui.transform);
+            BoughtCharacterUnlockScreen bought = Make<BoughtCharacterUnlockScreen>("BoughtCharacterScreen", ui.transform, false);
             bought.gameRoot = gc;
             bought.eggAnimator = Animator(Make("Egg", bought.transform), Clip("Idle", 1, true), Clip("Open", 1));
             bought.dragonEggAnimator = Animator(Make("DragonEgg", bought.transform), Clip("Idle", 1, true), Clip("Open", 1));

@@ -1,0 +1,55 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using Host;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Tests
+{
+    /// Each test launches the game afresh, with its PlayerPrefs in a new temporary folder, and
+    /// plays it through the host's own scene code and commands.
+    public abstract class GameTest : IDisposable
+    {
+        protected readonly GameHost game;
+        readonly string dataPath;
+
+        protected GameTest()
+        {
+            Environment.SetEnvironmentVariable("GAME_OFFLINE", "1");
+            Environment.SetEnvironmentVariable("GAME_RANDOM_SEED", "7");
+            UnityEngine.Random.InitState(7);
+            Debug.Quiet = true;
+            EngineRuntime.RethrowExceptions = true;
+            dataPath = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+            game = GameHost.Launch(dataPath);
+        }
+
+        public void Dispose()
+        {
+            EngineRuntime.ResetAll();
+            if (Directory.Exists(dataPath)) Directory.Delete(dataPath, true);
+        }
+
+        protected void Run(params string[] commands)
+        {
+            foreach (string c in commands) game.Run(c);
+        }
+
+        protected string Show() => game.Run("show");
+
+        protected Menu CurrentMenu => (Menu)typeof(MenuManager).GetField("m_CurrentMenu", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(MenuManager.Instance);
+
+        protected static T Find<T>() where T : UnityEngine.Object => UnityEngine.Object.FindObjectOfType<T>();
+
+        protected static PlayerController Player => Find<PlayerController>();
+
+        /// Holding a steering key on the title screen starts a run.
+        protected void StartRun() => Run("press LeftArrow", "wait 0.1", "release LeftArrow");
+
+        protected static T Field<T>(object target, string name) => SceneKit.Get<T>(target, name);
+    }
+}
