@@ -97,6 +97,11 @@ namespace Host
             hud.rageBar.sprite = new Sprite { name = "rage" };
             hud.rageBarLeft = Make<Image>("rageBarLeft", hud.transform);
             hud.rageBarLeft.sprite = new Sprite { name = "rageLeft" };
+            hud.damageBuildingsTutorial = Make("damageBuildingsTutorial", hud.transform, false);
+            hud.rampageTutorial = Make("rampageTutorial", hud.transform, false);
+            hud.rearDamageTutorial = Make("rearDamageTutorial", hud.transform, false);
+            hud.rampageJuiceTutorial = Make("rampageJuiceTutorial", hud.transform, false);
+            hud.tapText = Make("tapText", hud.transform, false);
             menu.hud = hud;
             gc.hud = hud;
 

@@ -48,7 +48,7 @@ namespace Tests
         protected static PlayerController Player => Find<PlayerController>();
 
         /// Holding a steering key on the title screen starts a run.
-        protected void StartRun() => Run("press LeftArrow", "wait 0.1", "release LeftArrow");
+        protected void StartRun() => Run("press LeftArrow", "release LeftArrow");
 
         protected static T Field<T>(object target, string name) => SceneKit.Get<T>(target, name);
     }

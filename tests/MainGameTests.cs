@@ -28,16 +28,140 @@ namespace Tests
         }
 
         [Fact]
+        public void TheMonsterWalksForwardAndTurnsWhileAKeyIsHeld()
+        {
+            StartRun();
+            Transform holder = Player.GetControllerTransform();
+            Vector3 start = Player.transform.position;
+            Run("press RightArrow", "wait 0.5", "release RightArrow");
+            float heading = holder.localEulerAngles.y;
+            Assert.InRange(heading, 25f, 40f);
+            Run("wait 0.5");
+            Assert.Equal(heading, holder.localEulerAngles.y, 3);
+            Assert.True((Player.transform.position - start).magnitude > 15f);
+        }
+
+        [Fact]
         public void WalkingIntoABuildingSmashesItForScoreAndThreat()
         {
             StartRun();
-            BuildingPiece tower = Object.FindObjectsOfType<BuildingPiece>().OrderBy(b => (b.transform.position - Player.transform.position).magnitude).First();
+            BuildingPiece tower = Nearest<BuildingPiece>();
             float startY = tower.transform.position.y;
             Run("wait 3");
             Assert.True(GameData.score >= 100);
             Assert.True(GameData.threatLevel > 1f);
             Assert.Equal(10, tower.gameObject.layer);
             Assert.True(tower.transform.position.y < startY - 20);
+            Assert.True(GameData.rampageValue >= 100);
         }
+
+        [Fact]
+        public void APropInThePathIsFlattenedAndScores()
+        {
+            StartRun();
+            PropPiece tree = Nearest<PropPiece>();
+            Run("wait 1");
+            Assert.Equal(0.003f, tree.transform.localScale.y, 4);
+            Assert.Equal(50, GameData.score);
+        }
+
+        [Fact]
+        public void NewTilesLoadAroundTheMonsterAsItWalks()
+        {
+            StartRun();
+            Assert.Equal(9, Object.FindObjectsOfType<Tile>().Length);
+            Run("wait 8");
+            Assert.Equal(1, Find<GameController>().GetUserTileLocation().y);
+            Tile[] tiles = Object.FindObjectsOfType<Tile>();
+            Assert.Equal(9, tiles.Length);
+            Assert.Contains(tiles, t => t.location == new TileLocation(0, 2));
+            Assert.DoesNotContain(tiles, t => t.location.y < 0);
+            Assert.True(tiles.First(t => t.location == new TileLocation(0, 2)).GetComponentsInChildren<BuildingPiece>().Length > 0);
+        }
+
+        [Fact]
+        public void CiviliansDriveTheRoads()
+        {
+            VehicleManager cars = Find<CityWorldManager>().vehicleManager;
+            Assert.NotEmpty(cars.activeNonHostileVehicles);
+            Vehicle car = cars.activeNonHostileVehicles[0];
+            Vector3 start = car.transform.position;
+            Run("wait 1");
+            Assert.True((car.transform.position - start).magnitude > 5f);
+            float x = Mathf.Repeat(car.transform.position.x, 200f), z = Mathf.Repeat(car.transform.position.z, 200f);
+            Assert.True(Mathf.Abs(x - 100f) < 8f || Mathf.Abs(z - 100f) < 8f);
+        }
+
+        [Fact]
+        public void MilitaryComeWithThreatAndWoundTheMonster()
+        {
+            StartRun();
+            GameData.threatLevel = 3;
+            VehicleManager vehicles = Find<CityWorldManager>().vehicleManager;
+            for (int i = 0; i < 40 && GameData.playerHealth == 10; i++) Run("wait 1");
+            Assert.NotEmpty(vehicles.activeHostileVehicles);
+            Assert.True(GameData.playerHealth < 10);
+            Assert.NotEqual(Vector3.zero, GameData.lastCollisionPosition);
+        }
+
+        [Fact]
+        public void AVehicleTheMonsterReachesExplodesForScoreAndAchievement()
+        {
+            StartRun();
+            GameData.threatLevel = 5;
+            VehicleManager vehicles = Find<CityWorldManager>().vehicleManager;
+            for (int i = 0; i < 40 && vehicles.activeHostileVehicles.Count == 0; i++) Run("wait 0.5");
+            MilitaryVehicle tank = vehicles.activeHostileVehicles[0];
+            int score = GameData.score;
+            tank.transform.position = Player.transform.position + new Vector3(0, 0, 3);
+            Run("wait 0.1");
+            Assert.Equal(score + 30, GameData.score);
+            Assert.False(tank.GetComponent<Rigidbody>().isKinematic);
+            Assert.Equal(1, AVAchievementManager.Instance.AchievementList.First(a => a.Type == tank.achievementType).Progress);
+        }
+
+        [Fact]
+        public void AFullGaugeShowsTheRampageButtonAndPressingItRampages()
+        {
+            StartRun();
+            GameData.rampageValue = GameData.rampageLimit;
+            Run("wait 0.1");
+            Assert.True(Find<HUD>().rampageBtn.gameObject.activeSelf);
+            Run("click HUD.RampageBtn_OnClick", "wait 0.1");
+            Assert.True(GameData.inRampage);
+            Assert.Equal(1.5f, Player.playerAnimator.speed);
+            Assert.Equal(0, GameData.rampageValue);
+            Run("wait 5.1");
+            Assert.False(GameData.inRampage);
+        }
+
+        [Fact]
+        public void RampageJuiceFillsTheGaugeAtOnce()
+        {
+            SaveData.RampageJuices = 1;
+            StartRun();
+            Run("wait 1.1", "click HUD.FillRampageClick", "wait 0.1");
+            Assert.True(GameData.inRampage);
+            Assert.Equal(0, SaveData.RampageJuices);
+        }
+
+        [Fact]
+        public void TheFirstBuildingTutorialShowsOncePausesAndCloses()
+        {
+            StartRun();
+            HUD hud = Find<HUD>();
+            for (int i = 0; i < 60 && !hud.inTutorial; i++) Run("wait 0.5");
+            Assert.True(hud.damageBuildingsTutorial.activeSelf);
+            Assert.False(Player.playerAnimator.enabled);
+            Run("click HUD.EndTutorial");
+            Assert.True(hud.inTutorial);
+            Run("wait 1", "click HUD.EndTutorial");
+            Assert.False(hud.inTutorial);
+            Assert.True(Player.playerAnimator.enabled);
+            Assert.True(SaveData.DestroyBuildingTutorial);
+        }
+
+        protected static T Nearest<T>() where T : Component =>
+            Object.FindObjectsOfType<T>().OrderBy(b => (b.transform.position - Player.transform.position).magnitude).First();
     }
 }

@@ -242,7 +242,10 @@ namespace UnityEngine
                 foreach (Component c in g.components)
                 {
                     if (!(c is Collider col) || !col.Live || col.isTrigger || c is CharacterController) continue;
-                    if (RayBox(origin, d, col.bounds, out float t) && t <= best)
+                    // As in Unity, a ray that starts inside a collider does not hit it.
+                    Bounds b = col.bounds;
+                    if (b.Contains(origin)) continue;
+                    if (RayBox(origin, d, b, out float t) && t <= best)
                     {
                         best = t; found = true;
                         hit = new RaycastHit { collider = col, distance = t, point = origin + d * t };
