@@ -154,8 +154,10 @@ namespace Host
             gameOver.tryCharacterPanel = tryPanel;
 
             SettingsScreen settings = Make<SettingsScreen>("SettingsScreen", ui.transform);
+            settings.gameLight = gameLight;
             menu.settingsScreen = settings;
             PauseScreen pause = Make<PauseScreen>("PauseScreen", ui.transform);
+            pause.gameLight = gameLight;
             menu.pauseScreen = pause;
 
             BoughtCharacterUnlockScreen bought = Make<BoughtCharacterUnlockScreen>("BoughtCharacterScreen", ui.transform, false);

@@ -205,23 +205,35 @@ namespace UnityEngine
         internal static void Forget(Collider c) => contacts.RemoveWhere(p => p.Item1 == (object)c || p.Item2 == (object)c);
         internal static void Reset() { contacts.Clear(); }
 
+        struct Entry { public Collider collider; public Bounds bounds; }
+        static Entry[] cache;
+        static int cacheFrame = -1;
+
+        /// Live colliders and their world boxes, taken once a frame (and after each step), as a
+        /// physics scene holds them between syncs.
+        static Entry[] Entries()
+        {
+            if (cache == null || cacheFrame != Time.frameCount)
+            {
+                var list = new List<Entry>();
+                foreach (GameObject g in EngineRuntime.Live())
+                    if (g.hierActive)
+                        foreach (Component c in g.components)
+                            if (c is Collider col && col.Live) list.Add(new Entry { collider = col, bounds = col.bounds });
+                cache = list.ToArray();
+                cacheFrame = Time.frameCount;
+            }
+            return cache;
+        }
+        internal static void Invalidate() => cache = null;
+
         internal static IEnumerable<Collider> Colliders(Bounds region, int mask)
         {
-            foreach (GameObject g in EngineRuntime.Live())
-            {
-                if (!g.hierActive || ((1 << g.layer) & mask) == 0) continue;
-                foreach (Component c in g.components)
-                    if (c is Collider col && col.Live && col.bounds.Intersects(region)) yield return col;
-            }
+            foreach (Entry e in Entries())
+                if (((1 << e.collider.gameObject.layer) & mask) != 0 && e.collider.Live && e.bounds.Intersects(region)) yield return e.collider;
         }
 
-        static IEnumerable<Collider> AllLive()
-        {
-            foreach (GameObject g in EngineRuntime.Live())
-                if (g.hierActive)
-                    foreach (Component c in g.components)
-                        if (c is Collider col && col.Live) yield return col;
-        }
+        static IEnumerable<Collider> AllLive() => Entries().Where(e => e.collider.Live).Select(e => e.collider);
 
         public static bool Raycast(Vector3 origin, Vector3 direction) => Raycast(origin, direction, out _, float.PositiveInfinity, ~0);
         public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance) => Raycast(origin, direction, out _, maxDistance, ~0);
@@ -236,20 +248,16 @@ namespace UnityEngine
             Vector3 d = direction.normalized;
             float best = maxDistance;
             bool found = false;
-            foreach (GameObject g in EngineRuntime.Live())
+            foreach (Entry e in Entries())
             {
-                if (!g.hierActive || ((1 << g.layer) & layerMask) == 0) continue;
-                foreach (Component c in g.components)
+                Collider col = e.collider;
+                if (((1 << col.gameObject.layer) & layerMask) == 0 || !col.Live || col.isTrigger || col is CharacterController) continue;
+                // As in Unity, a ray that starts inside a collider does not hit it.
+                if (e.bounds.Contains(origin)) continue;
+                if (RayBox(origin, d, e.bounds, out float t) && t <= best)
                 {
-                    if (!(c is Collider col) || !col.Live || col.isTrigger || c is CharacterController) continue;
-                    // As in Unity, a ray that starts inside a collider does not hit it.
-                    Bounds b = col.bounds;
-                    if (b.Contains(origin)) continue;
-                    if (RayBox(origin, d, b, out float t) && t <= best)
-                    {
-                        best = t; found = true;
-                        hit = new RaycastHit { collider = col, distance = t, point = origin + d * t };
-                    }
+                    best = t; found = true;
+                    hit = new RaycastHit { collider = col, distance = t, point = origin + d * t };
                 }
             }
             return found;
@@ -284,7 +292,7 @@ namespace UnityEngine
         public static bool CheckSphere(Vector3 position, float radius, int layerMask) => OverlapSphere(position, radius, layerMask).Length > 0;
         public static Collider[] OverlapSphere(Vector3 position, float radius) => OverlapSphere(position, radius, ~0);
         public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask) =>
-            Colliders(new Bounds(position, Vector3.one * radius * 2), layerMask).Where(c => SphereBox(position, radius, c.bounds)).ToArray();
+            Entries().Where(e => ((1 << e.collider.gameObject.layer) & layerMask) != 0 && e.collider.Live && SphereBox(position, radius, e.bounds)).Select(e => e.collider).ToArray();
         public static Collider[] OverlapBox(Vector3 center, Vector3 halfExtents, Quaternion q, int layerMask) =>
             Colliders(new Bounds(center, halfExtents * 2), layerMask).ToArray();
 
@@ -301,17 +309,19 @@ namespace UnityEngine
                 r.transform.position += r.velocity * step;
                 if (r.angularVelocity.sqrMagnitude > 0) r.transform.Rotate(r.angularVelocity * Mathf.Rad2Deg * step, Space.World);
             }
+            Invalidate();
             var movers = AllLive().Where(c => c.attachedRigidbody != null || c is CharacterController).ToArray();
             if (movers.Length == 0) { contacts.Clear(); return; }
-            var all = AllLive().ToArray();
+            var all = Entries();
             var now = new HashSet<(Collider, Collider)>();
             foreach (Collider a in movers)
             {
                 Bounds ab = a.bounds;
-                foreach (Collider b in all)
+                foreach (Entry e in all)
                 {
-                    if (a == b || b.transform.IsChildOf(a.transform.root) && a.transform.root == b.transform.root) continue;
-                    if (!ab.Intersects(b.bounds)) continue;
+                    Collider b = e.collider;
+                    if (a == b || b.transform.root == a.transform.root) continue;
+                    if (!ab.Intersects(e.bounds)) continue;
                     var key = a.GetHashCode() < b.GetHashCode() ? (a, b) : (b, a);
                     now.Add(key);
                 }

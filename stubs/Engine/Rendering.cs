@@ -22,18 +22,28 @@ namespace UnityEngine
         public Color backgroundColor;
 
         /// The enabled camera tagged MainCamera.
+        static Camera mainCache;
+        static int mainFrame = -1;
         public static Camera main
         {
             get
             {
-                foreach (GameObject g in EngineRuntime.Live())
-                    if (g.hierActive && g.tag == "MainCamera")
-                    {
-                        Camera c = g.GetComponent<Camera>();
-                        if (c != null && c.enabled) return c;
-                    }
-                return null;
+                if (mainFrame == Time.frameCount && mainCache != null && mainCache.isActiveAndEnabled) return mainCache;
+                mainFrame = Time.frameCount;
+                mainCache = Find();
+                return mainCache;
             }
+        }
+
+        static Camera Find()
+        {
+            foreach (GameObject g in EngineRuntime.Live())
+                if (g.hierActive && g.tag == "MainCamera")
+                {
+                    Camera c = g.GetComponent<Camera>();
+                    if (c != null && c.enabled) return c;
+                }
+            return null;
         }
 
         public Vector3 WorldToViewportPoint(Vector3 p)

@@ -187,8 +187,14 @@ namespace UnityEngine
         public static bool Loading => loadDepth > 0;
         public static event Action FrameEnded;
 
-        internal static long Register(GameObject g) { objects.Add(g); return counter++; }
-        internal static IEnumerable<GameObject> Live() => objects.Where(o => !o.destroyed).ToArray();
+        static GameObject[] liveCache;
+        internal static long Register(GameObject g) { objects.Add(g); liveCache = null; return counter++; }
+        /// The live objects, kept until an object is made or destroyed.
+        internal static GameObject[] Live()
+        {
+            if (liveCache == null) liveCache = objects.Where(o => !o.destroyed).ToArray();
+            return liveCache;
+        }
         public static IEnumerable<GameObject> AllObjects => Live();
 
         internal static void Track(MonoBehaviour b) { if (tracked.Add(b)) behaviours.Add(b); }
@@ -237,6 +243,10 @@ namespace UnityEngine
             Input.Reset();
             SceneManager.Reset();
             Physics.Reset();
+            Application.ResetQuit();
+            AudioListener.volume = 1f;
+            AudioSource.Played.Clear();
+            AdColony.Ads.ClearListeners();
         }
 
         public static void Frame()
@@ -353,6 +363,7 @@ namespace UnityEngine
                         foreach (Component c in g.components.ToArray()) DestroyComponent(c, g.hierActive);
                         g.hierActive = false;
                         g.destroyed = true;
+                        liveCache = null;
                         if (g.transform.parent != null) g.transform.parent.children.Remove(g.transform);
                         break;
                     }
