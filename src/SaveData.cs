@@ -441,8 +441,8 @@ public class SaveData : MonoBehaviour
 
 	public static int GiftCount
 	{
-		get { return PlayerPrefs.GetInt("GiftCount", 0); }
-		set { PlayerPrefs.SetInt("GiftCount", value); }
+		get { return PlayerPrefs.GetInt("GiftsCollected", 0); }
+		set { PlayerPrefs.SetInt("GiftsCollected", value); }
 	}
 
     public static int SecondsToShowStarterPack

@@ -14,22 +14,33 @@ namespace Tests
     /// plays it through the host's own scene code and commands.
     public abstract class GameTest : IDisposable
     {
-        protected readonly GameHost game;
+        protected GameHost game;
         readonly string dataPath;
+        readonly StringWriter output = new StringWriter();
+        readonly TextWriter console = Console.Out;
 
         protected GameTest()
         {
             Environment.SetEnvironmentVariable("GAME_OFFLINE", "1");
+            Environment.SetEnvironmentVariable("GAME_INSTALLED_APPS", null);
             Environment.SetEnvironmentVariable("GAME_RANDOM_SEED", "7");
             UnityEngine.Random.InitState(7);
             Debug.Quiet = true;
             EngineRuntime.RethrowExceptions = true;
             dataPath = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+            Console.SetOut(output);
             game = GameHost.Launch(dataPath);
         }
 
+        /// The app is closed and opened again on the same phone: the saved data stays.
+        protected void Relaunch() => game = GameHost.Launch(dataPath);
+
+        /// What the game and its services have printed so far.
+        protected string Printed => output.ToString();
+
         public void Dispose()
         {
+            Console.SetOut(console);
             EngineRuntime.ResetAll();
             if (Directory.Exists(dataPath)) Directory.Delete(dataPath, true);
         }
@@ -49,6 +60,9 @@ namespace Tests
 
         /// Holding a steering key on the title screen starts a run.
         protected void StartRun() => Run("press LeftArrow", "release LeftArrow");
+
+        /// A returning player: the events page, which opens by itself until seen, has been seen.
+        protected static void SeenEventsPage() => SaveData.HasSeenEventsPage = true;
 
         protected static T Field<T>(object target, string name) => SceneKit.Get<T>(target, name);
     }

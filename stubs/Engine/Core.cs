@@ -103,9 +103,9 @@ namespace UnityEngine
             go.tag = src.tag;
             go.activeSelfValue = src.activeSelf;
             map[src] = go;
+            if (src.transform is RectTransform) go.AddComponent<RectTransform>();
             map[src.transform] = go.transform;
             go.transform.CopyLocal(src.transform);
-            if (go.transform is RectTransform rt && src.transform is RectTransform srt) { rt.anchoredPosition = srt.anchoredPosition; rt.sizeDelta = srt.sizeDelta; }
             foreach (Component c in src.components)
             {
                 if (c is Transform) continue;

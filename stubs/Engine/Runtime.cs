@@ -246,6 +246,7 @@ namespace UnityEngine
             Application.ResetQuit();
             AudioListener.volume = 1f;
             AudioSource.Played.Clear();
+            WWW.Requested.Clear();
             AdColony.Ads.ClearListeners();
         }
 

@@ -155,8 +155,7 @@ namespace UnityEngine
         public static string identifier => Environment.GetEnvironmentVariable("GAME_IDENTIFIER") ?? "com.studio.monstergame";
         public static string persistentDataPath =>
             Environment.GetEnvironmentVariable("GAME_DATA_PATH") ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "monstergame");
-        public static NetworkReachability internetReachability =>
-            Environment.GetEnvironmentVariable("GAME_OFFLINE") == "1" ? NetworkReachability.NotReachable : NetworkReachability.ReachableViaLocalAreaNetwork;
+        public static NetworkReachability internetReachability => NetworkReachability.ReachableViaLocalAreaNetwork;
         public static RuntimePlatform platform => RuntimePlatform.Android;
         public static bool isMobilePlatform => true;
         public static int targetFrameRate = 60;

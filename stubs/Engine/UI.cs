@@ -137,9 +137,12 @@ namespace UnityEngine.Advertisements
 
 namespace UnityEngine
 {
-    /// A real HTTP GET; with no network it reports its error, as a phone offline does.
+    /// A real HTTP GET; with no network (the setting GAME_OFFLINE=1) it reports its error at once,
+    /// as on a phone whose connection reaches nothing.
     public class WWW : IDisposable
     {
+        /// Every address asked for, in order.
+        public static readonly List<string> Requested = new List<string>();
         static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
         readonly Task task;
         public string url { get; }
@@ -151,6 +154,7 @@ namespace UnityEngine
         public WWW(string url)
         {
             this.url = url;
+            Requested.Add(url);
             task = Fetch();
         }
 
@@ -158,7 +162,7 @@ namespace UnityEngine
         {
             try
             {
-                if (Application.internetReachability == NetworkReachability.NotReachable) throw new HttpRequestException("Cannot resolve destination host");
+                if (Environment.GetEnvironmentVariable("GAME_OFFLINE") == "1") throw new HttpRequestException("Cannot resolve destination host");
                 HttpResponseMessage r = await client.GetAsync(url).ConfigureAwait(false);
                 text = await r.Content.ReadAsStringAsync().ConfigureAwait(false);
                 if (!r.IsSuccessStatusCode) error = ((int)r.StatusCode) + " " + r.ReasonPhrase;

@@ -1,0 +1,134 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+    public class ServiceTests : GameTest
+    {
+        GameServicesService Services => (GameServicesService)PluginInterface.GameServicesInstance;
+        DeviceService Device => (DeviceService)PluginInterface.NativeInstance;
+
+        void Die()
+        {
+            GameData.playerHealth = 0;
+            Run("wait 4");
+        }
+
+        [Fact]
+        public void TheMonthlyEventStartsCountsRunsAndPaysMilestones()
+        {
+            Run("click StartScreen.GoToEvents");
+            Assert.IsType<MonthlyEvent>(CurrentMenu);
+            Assert.True(SaveData.MonthlyEventActive);
+            Assert.Equal(1, SaveData.MonthlyEventNumber);
+            Assert.Contains("timeRemainingNumberText: 30", Show());
+            Run("click MonthlyEvent.Close_OnClick");
+            Assert.IsType<StartScreen>(CurrentMenu);
+
+            StartRun();
+            Run("wait 3");
+            int score = GameData.score;
+            Die();
+            Assert.Equal(score, SaveData.MonthlyEventScore);
+            Assert.Equal(-1, Find<MonthlyEvent>().GetRewardAvailable());
+
+            Run("click GameOver.EventRewardsClick");
+            for (int i = 0; i < 5; i++) Run("click MonthlyEvent.BrarerixsCheatButton_OnClick");
+            Assert.Equal(0, Find<MonthlyEvent>().GetRewardAvailable());
+            int coins = SaveData.Coins;
+            Run("click MonthlyEvent.CollectReward_OnClick", "wait 5");
+            Assert.Equal(coins + 100, SaveData.Coins);
+            Assert.Equal(-1, Find<MonthlyEvent>().GetRewardAvailable());
+        }
+
+        [Fact]
+        public void ThirtyDaysOnTheEventPausesForSeventyTwoHours()
+        {
+            Run("click StartScreen.GoToEvents");
+            SaveData.MonthlyEventStartDate = DateTime.Now.AddDays(-31);
+            Relaunch();
+            Run("wait 0.1");
+            Assert.False(SaveData.MonthlyEventActive);
+            Assert.True(SaveData.MonthlyEventInBuffer);
+            Assert.Equal(1, SaveData.DragonUnlockTokens);
+            Run("click StartScreen.GoToEvents", "wait 0.1");
+            Assert.Contains("eventEndedText: ", Show());
+        }
+
+        [Fact]
+        public void ADragonEggPurchaseGoesThroughBillingUnpaid()
+        {
+            Run("click StartScreen.GoToEvents", "click MonthlyEvent.OpenDragonEggWindow_OnClick", "click MonthlyEvent.PurchaseDragonEgg_OnClick");
+            Assert.Contains("[billing] purchase of", Printed);
+            Assert.Equal(2, SaveData.CharactersUnlocked);
+        }
+
+        [Fact]
+        public void OneRunAchievementsResetEachRunAndUnlockWhenReached()
+        {
+            SeenEventsPage();
+            StartRun();
+            GameData.score = 300;
+            Die();
+            AVAchievementID score = AVAchievementManager.Instance.AchievementList.First(a => a.Name == "Score 10000");
+            Assert.Equal(300, score.Progress);
+            Run("click GameOver.RetryBtn_OnClick", "wait 6.5");
+            StartRun();
+            Assert.Equal(0, score.Progress);
+            GameData.score = 12000;
+            Die();
+            Assert.Contains("Score 10000", Services.Unlocked);
+            Run("click GameOver.AchBtn_OnClick");
+            Assert.Contains("Score 10000 12000/10000 unlocked", Printed);
+        }
+
+        [Fact]
+        public void BestScoresArePostedPerModeAndListed()
+        {
+            SaveData.UnlockCharacter("smashycitymedievilmode");
+            SaveData.CurrentCharacter = "smashycitymedievilmode";
+            SeenEventsPage();
+            Relaunch();
+            StartRun();
+            GameData.score = 4321;
+            Die();
+            Assert.Equal(4321, SaveData.BestMedievalScore);
+            Assert.Equal(4321, Services.Scores["Medieval Score"]);
+            Assert.False(Services.Scores.ContainsKey("Best Score"));
+            Run("click GameOver.LeaderBtn_OnClick");
+            Assert.Contains("Medieval Score: 4321", Printed);
+        }
+
+        [Fact]
+        public void PausingTheAppSchedulesRemindersAndResumingCancelsThem()
+        {
+            PlayerPrefs.SetInt("GiftsCollected", 3);
+            Run("click StartScreen.GoToEvents", "click MonthlyEvent.Close_OnClick", "pause-app");
+            Assert.Equal(new[] { "#0", "#3", "#4" }, Device.Notifications.Select(n => n.Split(' ')[0]));
+            Assert.Contains("Monthly Event ending soon!", Device.Notifications[1]);
+            Run("resume-app");
+            Assert.Empty(Device.Notifications);
+            Assert.Contains("[device] notifications cancelled", Printed);
+        }
+
+        [Fact]
+        public void TheEeaLookupRetriesOfflineAndConsentIsStored()
+        {
+            Run("wait 1");
+            Assert.Single(WWW.Requested, u => u.Contains("pubvendors"));
+            Run("wait 30");
+            Assert.Equal(2, WWW.Requested.Count(u => u.Contains("pubvendors")));
+            Assert.False(AVConsentForm.HasPickedConsent);
+
+            AVConsentForm.isInEEAOrUnknown = true;
+            Run("click StartScreen.SettingsBtn_OnClick", "click SettingsScreen.UpdateConsent_OnClick");
+            Assert.True(Find<AVConsentForm>().Popup.activeSelf);
+            Run("click AVConsentForm.NoOnClick");
+            Assert.True(AVConsentForm.HasPickedConsent);
+            Assert.False(AVConsentForm.PersonalisedAdsAllowed);
+            Assert.False(Find<AVConsentForm>().Popup.activeSelf);
+        }
+    }
+}
