@@ -1,0 +1,114 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace Tests
+{
+    public class PortalTests : GameTest
+    {
+        /// Walks the monster into the portal of that kind, placed just ahead of it, and waits for
+        /// the transition to load its scene.
+        void EnterPortal<T>(string scene) where T : Portal
+        {
+            SeenEventsPage();
+            StartRun();
+            T portal = Object.FindObjectsOfType<T>().Single();
+            portal.transform.parent.position = Player.transform.position + new Vector3(0, 0, 10);
+            Run("wait 0.5");
+            Assert.True(GameData.IsPaused);
+            Run("wait 1.5");
+            Assert.Equal(scene, SceneManager.GetActiveScene().name);
+            Assert.False(MenuManager.Instance.gameRoot.activeSelf);
+        }
+
+        void AssertBackInTheWorld()
+        {
+            Assert.Equal("GameScene", SceneManager.GetActiveScene().name);
+            Assert.Equal(1, SceneManager.sceneCount);
+            Assert.True(MenuManager.Instance.gameRoot.activeSelf);
+            Run("wait 1.1");
+            Assert.False(GameData.IsPaused);
+            Assert.IsType<HUD>(CurrentMenu);
+        }
+
+        [Fact]
+        public void PortalsSpawnWhenARunStarts()
+        {
+            StartRun();
+            Portal[] portals = Object.FindObjectsOfType<Portal>();
+            Assert.Equal(4, portals.Length);
+            Assert.All(portals, p => Assert.True(Field<Collider>(p, "portalCollider").enabled));
+            Assert.All(portals, p => Assert.Equal("Open", Field<Animator>(p, "portalPlaneAnim").CurrentState));
+        }
+
+        [Fact]
+        public void BankSmashPaysCoinsOnTapsUntilThePoliceArrive()
+        {
+            EnterPortal<PortalBankSmash>("BankSmash");
+            Run("wait 4.1");
+            for (int i = 0; i < 20; i++) Run("tap");
+            Assert.Equal(3, SaveData.Coins);
+            Assert.Contains("scoreText: 分数: 20", Show());
+            Run("wait 15");
+            Assert.Contains("gameOverText: 游戏结束", Show());
+            Run("wait 6");
+            AssertBackInTheWorld();
+        }
+
+        [Fact]
+        public void WhackAWormScoresWhacksAndEndsOnAMiss()
+        {
+            EnterPortal<PortalWhackAWorm>("WhackAWorm");
+            Run("wait 4.1");
+            Whack whack = Find<Whack>();
+            GameObject[] worms = Field<GameObject[]>(whack, "worms");
+            int shown = System.Array.FindIndex(worms, w => w.activeSelf);
+            Assert.True(shown >= 0);
+            Run("click Whack.Tap " + shown);
+            Assert.Contains("scoreText: 分数: 1", Show());
+            Run("click Whack.Tap " + shown);
+            Assert.False(whack.playing);
+            Run("wait 1.3");
+            Assert.Contains(EngineRuntime.AllObjects, g => g.name == "gameOver" && g.activeInHierarchy);
+            Run("wait 3.1");
+            AssertBackInTheWorld();
+        }
+
+        [Fact]
+        public void FlappyDemonFlapsOnTapsAndFallsToItsDeath()
+        {
+            EnterPortal<PortalFlappyDemon>("FlappyDemon");
+            DemonFlap flap = Find<DemonFlap>();
+            for (int i = 0; i < 60 && !Field<bool>(flap, "started"); i++) Run("wait 0.1");
+            Transform demon = EngineRuntime.AllObjects.First(g => g.name == "Demon").transform;
+            float y = demon.position.y;
+            Run("tap", "wait 0.2");
+            Assert.True(demon.position.y > y);
+            Assert.NotEmpty(Object.FindObjectsOfType<FlappyObstacle>());
+            Run("wait 8");
+            AssertBackInTheWorld();
+        }
+
+        [Fact]
+        public void EyeverwingShootsWavesPicksUpAmmoAndEndsOnAHit()
+        {
+            EnterPortal<PortalEyeverwing>("Eyeverwing");
+            Run("wait 4");
+            Assert.True(Find<EyeverwingScore>().GetScore() > 0);
+            EyeverwingShoot shoot = Find<EyeverwingShoot>();
+            PickupDropper dropper = EngineRuntime.AllObjects.SelectMany(g => g.GetComponents<PickupDropper>()).First();
+            AmmoPickup ammo = Object.Instantiate(Field<PickupDropper.PickupDrop[]>(dropper, "droppablePickups")[0].pickupObj).GetComponent<AmmoPickup>();
+            ammo.transform.position = shoot.transform.position;
+            Run("wait 0.1");
+            Assert.Equal(1, Field<int>(shoot, "currentLevel"));
+
+            EnemyPoolable enemy = Object.FindObjectsOfType<EnemyPoolable>().First();
+            enemy.transform.position = shoot.transform.position;
+            Run("wait 0.1");
+            Assert.False(shoot.enabled);
+            Run("wait 2.5");
+            AssertBackInTheWorld();
+        }
+    }
+}
