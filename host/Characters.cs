@@ -21,11 +21,59 @@ namespace Host
             Character("smashycitymudman", "MudMan", PlayerController.Environment.CITY, PlayerController.Rarity.EXOTIC, pumpkins: true),
             Character("smashycityplant", "Amy", PlayerController.Environment.CITY, PlayerController.Rarity.RARE),
             Character("smashycitygolem", "Sylvester", PlayerController.Environment.CITY, PlayerController.Rarity.RARE),
-            Character(Dragons[0], "Griffin", PlayerController.Environment.FANTASY, PlayerController.Rarity.LEGENDARY),
-            Character(Dragons[1], "Polar Bear", PlayerController.Environment.CITY, PlayerController.Rarity.LEGENDARY),
-            Character(Dragons[2], "Gary", PlayerController.Environment.CITY, PlayerController.Rarity.LEGENDARY),
-            Character(Dragons[3], "Alison", PlayerController.Environment.CITY, PlayerController.Rarity.LEGENDARY),
+            MeteorShower(Character(Dragons[0], "Griffin", PlayerController.Environment.FANTASY, PlayerController.Rarity.LEGENDARY)),
+            Frost(Character(Dragons[1], "Polar Bear", PlayerController.Environment.CITY, PlayerController.Rarity.LEGENDARY)),
+            Trails(Character(Dragons[2], "Gary", PlayerController.Environment.CITY, PlayerController.Rarity.LEGENDARY)),
+            DragonRampage(Character(Dragons[3], "Alison", PlayerController.Environment.CITY, PlayerController.Rarity.LEGENDARY)),
         };
+
+        /// Rampaging rains meteors that smash what they land on; each meteor's clip ends in the
+        /// event that removes it.
+        static PlayerController MeteorShower(PlayerController pc)
+        {
+            pc.meteorShowerRampage = true;
+            MeteorController meteors = Make<MeteorController>("MeteorController", pc.animationHolder.transform);
+            GameObject meteor = Make("Meteor", meteors.transform, false);
+            meteor.AddComponent<Meteor>();
+            Box(meteor, new Vector3(6, 6, 6), default, true);
+            meteor.AddComponent<Rigidbody>().isKinematic = true;
+            GameObject fall = Make("Fall", meteor.transform);
+            Animator(fall, Clip("Fall", 1f).Event(1f, "MeteorAnimationFinished"));
+            fall.AddComponent<OnOffAnimEvent>();
+            Set(meteors, "meteor", meteor);
+            Set(meteors, "player", pc.animationHolder);
+            Set(meteors, "pc", pc);
+            pc.meteorControl = meteors;
+            return pc;
+        }
+
+        static PlayerController Frost(PlayerController pc)
+        {
+            pc.enableSnow = true;
+            pc.useFrostAttack = true;
+            pc.frostParticles = Make<ParticleSystem>("FrostParticles", pc.transform, false);
+            return pc;
+        }
+
+        static PlayerController Trails(PlayerController pc)
+        {
+            pc.spawnsTrail = true;
+            pc.trailPrefab = Prefab("Trail");
+            pc.trailPrefab.AddComponent<TrailParticle>();
+            TrailEmitter emitter = Make<TrailEmitter>("RampageTrail", pc.animationHolder.transform);
+            emitter.trailPrefab = pc.trailPrefab;
+            pc.trailEmmiters = new[] { emitter };
+            return pc;
+        }
+
+        static PlayerController DragonRampage(PlayerController pc)
+        {
+            pc.dragonRampageObj = new[] { Make("Dragon", pc.animationHolder.transform, false) };
+            pc.fireRing = Make("FireRing", pc.animationHolder.transform, false);
+            pc.rampagelight = true;
+            pc.rampageLightColor = Color.red;
+            return pc;
+        }
 
         static PlayerController Character(string id, string name, PlayerController.Environment env, PlayerController.Rarity rarity, bool cows = false, bool pumpkins = false)
         {
@@ -76,6 +124,7 @@ namespace Host
             pc.trailEmmiter = Make("TrailEmitter", go.transform);
             if (cows)
                 pc.abductionObject = Make("AbductionBeam", holder.transform);
+            pc.deathParticle = Make("DeathParticle", go.transform, false);
 
             FillBlanks(go, new GameObject[0]);
             return pc;
@@ -100,6 +149,11 @@ namespace Host
             v.darkMaterial = new Material(Shader.Find("Standard")) { name = "Burnt" };
             v.startMaterial = new Material(Shader.Find("Standard")) { name = name };
             SceneKit.Make<MeshRenderer>("Model", v.transform).sharedMaterial = v.startMaterial;
+            if (name == "PoliceCar")
+            {
+                PoliceLights lights = SceneKit.Make<PoliceLights>("PoliceLights", v.transform);
+                Set(lights, "Lights", new[] { SceneKit.Make("RedLight", lights.transform), SceneKit.Make("BlueLight", lights.transform) });
+            }
             return v;
         }
     }

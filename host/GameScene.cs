@@ -29,7 +29,14 @@ namespace Host
             gameCamera.gameObject.tag = "MainCamera";
             gameCamera.transform.localPosition = new Vector3(-60, 80, -60);
             gameCamera.transform.LookAt(cameraHolder.transform.position);
+            gameCamera.gameObject.AddComponent<CameraOrthoTransparencySort>();
             Light gameLight = Make<Light>("GameLight", gameRoot.transform);
+            ScrollTexture clouds = Make<ScrollTexture>("Clouds", cameraHolder.transform);
+            clouds.meshRenderer = clouds.gameObject.AddComponent<MeshRenderer>();
+            clouds.meshRenderer.sharedMaterial = new Material(Shader.Find("Standard")) { name = "Clouds" };
+            Set(clouds, "scrollSpeedX", 0.05f);
+            Make<UVScroll>("Water", gameRoot.transform).material = new Material(Shader.Find("Standard")) { name = "Water" };
+            Make<ScreenShotUtility>("ScreenShotUtility", managers.transform);
 
             // Managers.
             AudioManager audio = Make<AudioManager>("AudioManager", managers.transform);
@@ -167,6 +174,17 @@ namespace Host
             bought.eggHolder = Animator(Make("EggHolder", bought.transform), Clip("Wobble", 1, true));
             menu.boughtCharacterScreen = bought;
 
+            SeasonalPanel seasonal = Make<SeasonalPanel>("SeasonalPanel", start.transform);
+            DateEnabled christmas = seasonal.gameObject.AddComponent<DateEnabled>();
+            christmas.startDate = new Vector2(1, 12);
+            christmas.duration = 31;
+            Text("seasonalText", seasonal.transform, "Season's smashings!");
+            WebGlItems web = Make<WebGlItems>("WebGlItems", ui.transform);
+            web.onWebGl = new[] { Make("webOnlyBanner", web.transform) };
+            web.onEverythingElse = new[] { Make("appBanner", web.transform) };
+            ColorMatch flash = Make<ColorMatch>("FlashColor", hud.transform);
+            flash.me = hud.flashIconLeft = Make<Image>("flashIconLeft", hud.transform);
+            flash.target = hud.flashIcon = Make<Image>("flashIcon", hud.transform);
             LoadingScreen loading = Make<LoadingScreen>("LoadingScreen", ui.transform);
             loading.text = Text("loadingText", loading.transform, "Hold left or right to start").gameObject;
             menu.loadingScreen = loading;
@@ -216,6 +234,9 @@ namespace Host
         {
             GameObject go = Prefab(name);
             go.AddComponent<ParticleSystem>().mainSettings.duration = 1f;
+            go.AddComponent<ParticleClear>();
+            go.AddComponent<FXControl>();
+            go.AddComponent<FaceCamera>();
             return go;
         }
 
@@ -283,6 +304,10 @@ namespace Host
             Set(portal, "portalPlaneAnim", plane);
             Set(portal, "portalRenderTexture", Make<MeshRenderer>("PortalRenderTexture", portal.transform));
             Set(portal, "portalPointer", Make("PortalPointer", portal.transform));
+            Make<BillboardPlane>("Glow", portal.transform);
+            PortalTextureSetup texture = Make<PortalTextureSetup>("PortalTexture", portal.transform);
+            Set(texture, "portalCamera", Make<Camera>("PortalCamera", portal.transform));
+            Set(texture, "portalCameraMat", new Material(Shader.Find("Standard")) { name = "PortalView" });
             return root;
         }
 

@@ -62,6 +62,9 @@ namespace Host
             Set(controller, "portalTran", transition);
             Set(controller, "smack", smack);
             Set(smack, "timerEvent", timer);
+            GameObject cow = Make("cow", smack.transform, false);
+            cow.AddComponent<FlyingCow>();
+            Set(smack, "cow", cow);
             Set(smack, "miniExplosions", Enumerable.Range(0, 5).Select(i => Make("miniExplosion" + i, smack.transform, false)).ToArray());
             Set(smack, "smoke", Enumerable.Range(0, 10).Select(i => Particle("smoke" + i, smack.transform, false)).ToArray());
             Make<BSOpenSequence>("OpenSequence", root.transform);

@@ -29,7 +29,11 @@ namespace UnityEngine
         internal static void Reset() { timeScale = 1; time = unscaledTime = deltaTime = 0; frameCount = 0; fixedDeltaTime = FrameStep; }
     }
 
-    public enum KeyCode { None, A, D, Escape, LeftArrow, RightArrow, UpArrow, DownArrow, Space, Return, Mouse0 }
+    public enum KeyCode
+    {
+        None, A, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
+        Escape, LeftArrow, RightArrow, UpArrow, DownArrow, Space, Return, Mouse0
+    }
     public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
     public struct Touch
     {
