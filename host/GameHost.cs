@@ -20,12 +20,14 @@ namespace Host
         public MenuManager Menu => MenuManager.Instance;
 
         /// Launches the game: a fresh engine, the game's static state as at launch, GameScene
-        /// loaded and its first frame run. dataPath is where PlayerPrefs are kept.
-        public static GameHost Launch(string dataPath = null)
+        /// loaded and its first frame run. dataPath is where PlayerPrefs are kept; build, when
+        /// given, sets the build's flags (GameData.CompileForAmazon, IsWebDistro) before the start.
+        public static GameHost Launch(string dataPath = null, Action build = null)
         {
             if (dataPath != null) Environment.SetEnvironmentVariable("GAME_DATA_PATH", dataPath);
             EngineRuntime.ResetAll();
             ResetGameStatics();
+            build?.Invoke();
             SceneManager.RegisterBuilder(GameScene.Name, GameScene.Build);
             MiniGames.Register();
             SceneManager.LoadNow(GameScene.Name);

@@ -197,6 +197,9 @@ namespace Host
             msgBox.messageText = Text("msgMessage", msgBox.PanelParent.transform);
             AVTextInputBox input = Make<AVTextInputBox>("TextInputBox", ui.transform);
             input.PanelParent = Make("TextInputPanel", input.transform, false);
+            input.InputTextField = Make<InputField>("InputTextField", input.PanelParent.transform);
+            input.InputTextLabel = Text("InputTextLabel", input.InputTextField.transform);
+            input.InputTextField.textComponent = input.InputTextLabel;
 
             scene.AddRange(EngineRuntime.AllObjects);
             FillBlanks(managers, scene);

@@ -33,7 +33,7 @@ namespace Tests
         }
 
         /// The app is closed and opened again on the same phone: the saved data stays.
-        protected void Relaunch() => game = GameHost.Launch(dataPath);
+        protected void Relaunch(Action build = null) => game = GameHost.Launch(dataPath, build);
 
         /// What the game and its services have printed so far.
         protected string Printed => output.ToString();

@@ -192,9 +192,18 @@ namespace UnityEngine
         public static int height = 1920;
     }
 
+    /// Nothing is rendered: a screenshot is a blank 1 x 1 PNG written where asked.
     public static class ScreenCapture
     {
-        public static void CaptureScreenshot(string file) => Debug.Log("Screenshot " + file);
+        static readonly byte[] BlankPng = Convert.FromBase64String(
+            "iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mP8/5+hHgAHggJ/PchI7wAAAABJRU5ErkJggg==");
+        public static void CaptureScreenshot(string file)
+        {
+            string dir = Path.GetDirectoryName(file);
+            if (!string.IsNullOrEmpty(dir)) Directory.CreateDirectory(dir);
+            File.WriteAllBytes(file, BlankPng);
+            Debug.Log("Screenshot " + file);
+        }
     }
 
     [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }

@@ -91,7 +91,18 @@ namespace UnityEngine.UI
     }
     public class InputField : Selectable
     {
-        public string text = "";
+        [NonSerialized] string value = "";
+        /// The Text that shows what is typed, as Unity keeps it in step with the field.
+        public Text textComponent;
+        public string text
+        {
+            get => value;
+            set
+            {
+                this.value = value ?? "";
+                if (textComponent != null) textComponent.text = this.value;
+            }
+        }
         public int characterLimit;
         public class OnChangeEvent : UnityEvent<string> { }
         public OnChangeEvent onValueChanged = new OnChangeEvent();

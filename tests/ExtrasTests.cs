@@ -1,0 +1,188 @@
+using System;
+using System.IO;
+using System.Linq;
+using Newtonsoft.Json;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Tests
+{
+    public class ExtrasTests : GameTest
+    {
+        void PlayAs(string id)
+        {
+            SaveData.UnlockCharacter(id);
+            SaveData.CurrentCharacter = id;
+            SeenEventsPage();
+            Relaunch();
+        }
+
+        void Rampage()
+        {
+            SaveData.RampageTutorial = true;
+            SaveData.LoadTutorialValues();
+            StartRun();
+            GameData.rampageValue = GameData.rampageLimit;
+            Run("click HUD.RampageBtn_OnClick", "wait 0.1");
+            Assert.True(GameData.inRampage);
+        }
+
+        [Fact]
+        public void GameOverShowsThePromoSlotWithNoHouseAdsFromTheUnreachableServer()
+        {
+            SeenEventsPage();
+            StartRun();
+            GameData.playerHealth = 0;
+            Run("wait 4");
+            AVPromoAdRenderer promo = Find<GameOver>().promoAd;
+            Assert.True(promo.gameObject.activeSelf);
+            Assert.Null(Field<AVHouseAd>(promo, "advert"));
+            Run("click AVPromoAdRenderer.Click", "click AVPromoAdRenderer.Close");
+            Assert.False(promo.gameObject.activeSelf);
+            Assert.True(GameData.LoadedInters);
+        }
+
+        [Fact]
+        public void AmazonBuildsShowAdColonyInterstitialsAndRewardedVideos()
+        {
+            int before = Printed.Length;
+            Relaunch(() => GameData.CompileForAmazon = true);
+            Run("wait 1.1");
+            string printed = Printed.Substring(before);
+            Assert.Contains("[adcolony] showing ad of zone YOUR_ADCOLONY_INTERSTITIAL_ZONE_ID", printed);
+            Assert.DoesNotContain("[billing] store connected", printed);
+            AVAdColonyManager.AdColonyAdsInstance.ShowRewardedVideo("gift");
+            Assert.Equal(20, SaveData.Coins);
+        }
+
+        [Fact]
+        public void TheTextInputBoxAnswersWithTheTypedText()
+        {
+            AVTextInputBoxResponse answer = AVTextInputBoxResponse.CANCEL;
+            string typed = null;
+            AVTextInputBox.Show("name", "Rex", AVTextInputBoxType.OK, (r, t) => { answer = r; typed = t; });
+            Run("wait 0.1");
+            AVTextInputBox box = Find<AVTextInputBox>();
+            Assert.True(AVTextInputBox.IsShowingDialog());
+            Assert.Equal("NAME", box.MainTextLabel.text);
+            box.InputTextField.text = "Godzilla";
+            box.ButtonOk.onClick.Invoke();
+            Assert.Equal(AVTextInputBoxResponse.OK, answer);
+            Assert.Equal("Godzilla", typed);
+            Assert.False(AVTextInputBox.IsShowingDialog());
+        }
+
+        [Fact]
+        public void AMeteorShowerRampageRainsMeteorsThatClearThemselves()
+        {
+            PlayAs("smashycitygriffin");
+            Rampage();
+            Run("wait 0.3");
+            Assert.NotEmpty(UnityEngine.Object.FindObjectsOfType<Meteor>());
+            Run("wait 6");
+            Assert.False(GameData.inRampage);
+            Run("wait 1.5");
+            Assert.Empty(UnityEngine.Object.FindObjectsOfType<Meteor>());
+        }
+
+        [Fact]
+        public void ADragonRampageShowsItsDragonsFireRingAndLight()
+        {
+            PlayAs("smashycityaligatorgreen");
+            Rampage();
+            Assert.True(Player.dragonRampageObj[0].activeSelf);
+            Assert.True(Player.fireRing.activeSelf);
+            Assert.Equal(Color.red, Find<GameController>().gameLight.color);
+            Run("wait 5.1");
+            Assert.False(Player.dragonRampageObj[0].activeSelf);
+            Assert.Equal(Color.white, Find<GameController>().gameLight.color);
+        }
+
+        [Fact]
+        public void TrailsFollowTheWalkAndTheRampage()
+        {
+            PlayAs("smashycityshrimp");
+            Rampage();
+            Run("wait 1");
+            Assert.NotEmpty(UnityEngine.Object.FindObjectsOfType<TrailParticle>());
+            Assert.True(Player.trailEmmiters[0].CanSpawn);
+        }
+
+        [Fact]
+        public void AFrostCharacterBringsTheSnow()
+        {
+            Material world = MaterialManager.Instance.materials[0].material;
+            Assert.Equal("Grass", world.mainTexture.name);
+            PlayAs("smashycitypolarbear");
+            Assert.Equal("Snow", MaterialManager.Instance.materials[0].material.mainTexture.name);
+        }
+
+        [Fact]
+        public void AFallingBuildingTrailsDustUntilMostOfItsFall()
+        {
+            StartRun();
+            Run("wait 2.2");
+            FallingBuildingParticle dust = UnityEngine.Object.FindObjectsOfType<FallingBuildingParticle>().Single();
+            BuildingPiece tower = UnityEngine.Object.FindObjectsOfType<BuildingPiece>().First(b => b.gameObject.layer == 10);
+            Assert.True((tower.transform.position - dust.transform.position).magnitude < 2f);
+            Run("wait 2");
+            Assert.False(dust.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void SmallSceneMotionsRun()
+        {
+            Run("wait 0.5");
+            Assert.Contains(EngineRuntime.AllObjects, g => g.name == "RedLight" && g.transform.localScale.x > 0);
+            Material clouds = Find<ScrollTexture>().meshRenderer.material;
+            Run("wait 1");
+            Assert.NotNull(clouds);
+            Assert.False(EngineRuntime.AllObjects.First(g => g.name == "webOnlyBanner").activeSelf);
+            Assert.Equal(TransparencySortMode.Orthographic, Find<GameController>().gameCamera.transparencySortMode);
+            Assert.NotNull(Field<Camera>(Find<PortalTextureSetup>(), "portalCamera").targetTexture);
+        }
+
+        [Fact]
+        public void SeasonalPanelsShowOnlyInsideTheirYearlyWindow()
+        {
+            Assert.True(DateEnabled.IsOnPeriod(new Vector2(DateTime.Now.AddDays(-1).Day, DateTime.Now.AddDays(-1).Month), 3));
+            Assert.False(DateEnabled.IsOnPeriod(new Vector2(DateTime.Now.AddDays(2).Day, DateTime.Now.AddDays(2).Month), 3));
+            bool december = DateTime.Now.Month == 12;
+            Assert.Equal(december, EngineRuntime.AllObjects.Any(g => g.name == "seasonalText" && g.activeInHierarchy));
+        }
+
+        [Fact]
+        public void TheScreenshotKeySavesNumberedScreenshots()
+        {
+            Directory.CreateDirectory("Screenshots");
+            foreach (string f in Directory.GetFiles("Screenshots")) File.Delete(f);
+            Run("press A", "release A", "press A", "release A");
+            Assert.True(File.Exists("Screenshots/Screenshot-0.png"));
+            Assert.True(File.Exists("Screenshots/Screenshot-1.png"));
+        }
+
+        [Fact]
+        public void BuildingsAndPropsExportInTheLevelDataFormat()
+        {
+            BuildingPiece building = UnityEngine.Object.FindObjectsOfType<BuildingPiece>().First(b => b.name == "shop");
+            TileData.Piece piece = JsonConvert.DeserializeObject<TileData.Piece>((string)building.GetJson());
+            Assert.Equal("shop", piece.Name);
+            Assert.Equal(building.transform.localPosition.x, piece.X);
+            Assert.Equal(90f, piece.RY, 3);
+            PropPiece prop = UnityEngine.Object.FindObjectsOfType<PropPiece>().First();
+            Assert.Equal(prop.name, JsonConvert.DeserializeObject<TileData.Piece>((string)prop.GetJson()).Name);
+        }
+
+        [Fact]
+        public void NumbersAreShortenedAndGrouped()
+        {
+            Assert.Equal("50M", 50000000L.ToCompressed());
+            Assert.Equal("1000K", 999999.ToCompressed());
+            Assert.Equal("-123,456", AVMathFunctions.NumberCoder(-123456, ","));
+            Vector2 turned = AVMathFunctions.RotatePoint(new Vector2(2, 1), new Vector2(1, 1), 90);
+            Assert.Equal(1f, turned.x, 3);
+            Assert.Equal(2f, turned.y, 3);
+        }
+    }
+}
