@@ -95,7 +95,8 @@ namespace Host
             string typeName = target.Substring(0, dot), method = target.Substring(dot + 1);
             Component comp = EngineRuntime.AllObjects.Where(g => g.activeInHierarchy)
                 .SelectMany(g => g.GetComponents<Component>())
-                .FirstOrDefault(c => c.GetType().Name == typeName && (!(c is Behaviour b) || b.enabled));
+                .FirstOrDefault(c => c.GetType().Name == typeName && (!(c is Behaviour b) || b.enabled)
+                    && !(c is Menu m && m.Panel != null && !m.Panel.activeInHierarchy));
             if (comp == null) return "nothing active of type " + typeName + "\n";
             MethodInfo m = comp.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public)
                 .FirstOrDefault(x => x.Name == method && x.GetParameters().Length == (arg == null ? 0 : 1));

@@ -109,6 +109,8 @@ namespace Host
             hud.rearDamageTutorial = Make("rearDamageTutorial", hud.transform, false);
             hud.rampageJuiceTutorial = Make("rampageJuiceTutorial", hud.transform, false);
             hud.tapText = Make("tapText", hud.transform, false);
+            foreach (GameObject tutorial in new[] { hud.damageBuildingsTutorial, hud.rampageTutorial, hud.rearDamageTutorial, hud.rampageJuiceTutorial })
+                TapArea(tutorial.transform, hud.EndTutorial);
             menu.hud = hud;
             gc.hud = hud;
 

@@ -37,13 +37,6 @@ namespace Host
             return root;
         }
 
-        /// A full-screen button: a tap lands on it.
-        static void TapArea(Transform parent, UnityAction onTap)
-        {
-            Button b = Make<Button>("TapArea", parent);
-            b.onClick.AddListener(onTap);
-        }
-
         static GameObject Particle(string name, Transform parent, bool active = true)
         {
             GameObject go = Make(name, parent, active);
