@@ -14,23 +14,18 @@ public class HatchCharacterPanel : MonoBehaviour
 
     public void MyEnable()
     {
-        List<PlayerController> locked = new List<PlayerController>();
-        PlayerController[] prefabs = gameController.GetCharacterPrefabs();
-        List<string> dragons = new List<string>(MenuManager.Instance.monthlyEvent.dragonUnlockRefNames);
-        // As in BuyCharacterPanel, index 0 is never offered, and event dragons hatch only from
-        // dragon eggs.
-        for (int i = 1; i < prefabs.Length; i++)
-        {
-            if (prefabs[i].hatchable && !SaveData.CharacterUnlocked(prefabs[i].unlockReferenceName) && !dragons.Contains(prefabs[i].unlockReferenceName))
-            {
-                locked.Add(prefabs[i]);
-            }
-        }
-
+        List<PlayerController> locked = LockedCharacters(gameController).FindAll(c => c.hatchable);
         gameObject.SetActive(false);
         if (locked.Count == 0 || (fromDeath && SaveData.Coins < HatchCost))
         {
-            MenuManager.Instance.GiftBoxMenuList.Clear();
+            // Nothing to hatch: this queue entry is done, and the next one runs, as the bought
+            // character screen's play button does.
+            List<System.Action> queue = MenuManager.Instance.GiftBoxMenuList;
+            queue.RemoveAt(0);
+            if (queue.Count > 0)
+            {
+                queue[0].Invoke();
+            }
             return;
         }
         if (fromDeath)
@@ -39,5 +34,24 @@ public class HatchCharacterPanel : MonoBehaviour
             SaveData.SaveCoins();
         }
         MenuManager.Instance.GoToBoughtCharacterScreen(locked[Random.Range(0, locked.Count)].unlockReferenceName, true);
+    }
+
+    /// <summary>
+    /// The characters still locked that can be offered: as in BuyCharacterPanel, index 0 is
+    /// never offered, and the event's dragons come only from dragon eggs.
+    /// </summary>
+    public static List<PlayerController> LockedCharacters(GameController gameController)
+    {
+        List<PlayerController> locked = new List<PlayerController>();
+        PlayerController[] prefabs = gameController.GetCharacterPrefabs();
+        List<string> dragons = new List<string>(MenuManager.Instance.monthlyEvent.dragonUnlockRefNames);
+        for (int i = 1; i < prefabs.Length; i++)
+        {
+            if (!SaveData.CharacterUnlocked(prefabs[i].unlockReferenceName) && !dragons.Contains(prefabs[i].unlockReferenceName))
+            {
+                locked.Add(prefabs[i]);
+            }
+        }
+        return locked;
     }
 }

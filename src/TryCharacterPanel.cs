@@ -20,16 +20,7 @@ public class TryCharacterPanel : MonoBehaviour
     public void SetUp(bool fromStart)
     {
         this.fromStart = fromStart;
-        List<PlayerController> locked = new List<PlayerController>();
-        PlayerController[] prefabs = gameController.GetCharacterPrefabs();
-        List<string> dragons = new List<string>(MenuManager.Instance.monthlyEvent.dragonUnlockRefNames);
-        for (int i = 1; i < prefabs.Length; i++)
-        {
-            if (!SaveData.CharacterUnlocked(prefabs[i].unlockReferenceName) && !dragons.Contains(prefabs[i].unlockReferenceName))
-            {
-                locked.Add(prefabs[i]);
-            }
-        }
+        List<PlayerController> locked = HatchCharacterPanel.LockedCharacters(gameController);
         if (locked.Count == 0)
         {
             gameObject.SetActive(false);

@@ -44,6 +44,21 @@ namespace Tests
         }
 
         [Fact]
+        public void AMonsterEggRewardHatchesACharacterForFree()
+        {
+            Run("click StartScreen.GoToEvents");
+            for (int i = 0; i < 50; i++) Run("click MonthlyEvent.BrarerixsCheatButton_OnClick");
+            int unlocked = SaveData.CharactersUnlocked;
+            Run("click MonthlyEvent.CollectUnclaimedRewards_OnClick");
+            Assert.Equal(100, SaveData.Coins);
+            Assert.Equal(3, SaveData.RampageJuices);
+            Assert.IsType<BoughtCharacterUnlockScreen>(CurrentMenu);
+            Run("click BoughtCharacterUnlockScreen.TouchArea_OnClick");
+            Assert.Equal(unlocked + 1, SaveData.CharactersUnlocked);
+            Assert.Equal(100, SaveData.Coins);
+        }
+
+        [Fact]
         public void ThirtyDaysOnTheEventPausesForSeventyTwoHours()
         {
             Run("click StartScreen.GoToEvents");
