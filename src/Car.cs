@@ -33,16 +33,9 @@ public class Car : Vehicle
 
     public override bool MyUpdate(List<Tile> tiles, Vector3 playerLocation, Transform playerTransform)
     {
-        if (hasExploded)
+        if (Wrecked(playerLocation, out bool burning))
         {
-            deathTime += Time.deltaTime;
-            return deathTime < wreckTime;
-        }
-        if (ShouldExplode())
-        {
-            hasExploded = true;
-            Explode(playerLocation);
-            return true;
+            return burning;
         }
         if (targetJunction == null)
         {
@@ -54,6 +47,28 @@ public class Car : Vehicle
         }
         Drive(tiles, playerLocation);
         return true;
+    }
+
+    /// <summary>
+    /// True once the monster has reached the car: it explodes, then its wreck burns for wreckTime
+    /// (burning says whether it still does).
+    /// </summary>
+    protected bool Wrecked(Vector3 playerLocation, out bool burning)
+    {
+        burning = true;
+        if (hasExploded)
+        {
+            deathTime += Time.deltaTime;
+            burning = deathTime < wreckTime;
+            return true;
+        }
+        if (ShouldExplode())
+        {
+            hasExploded = true;
+            Explode(playerLocation);
+            return true;
+        }
+        return false;
     }
 
     /// <summary>

@@ -20,16 +20,9 @@ public class Helicopter : MilitaryVehicle
 
     public override bool MyUpdate(List<Tile> tiles, Vector3 playerLocation, Transform playerTransform)
     {
-        if (hasExploded)
+        if (Wrecked(playerLocation, out bool burning))
         {
-            deathTime += Time.deltaTime;
-            return deathTime < wreckTime;
-        }
-        if (ShouldExplode())
-        {
-            hasExploded = true;
-            Explode(playerLocation);
-            return true;
+            return burning;
         }
 
         Vector3 toPlayer = playerLocation - transform.position;

@@ -26,16 +26,9 @@ public class MilitaryVehicle : Car
 
     public override bool MyUpdate(List<Tile> tiles, Vector3 playerLocation, Transform playerTransform)
     {
-        if (hasExploded)
+        if (Wrecked(playerLocation, out bool burning))
         {
-            deathTime += Time.deltaTime;
-            return deathTime < wreckTime;
-        }
-        if (ShouldExplode())
-        {
-            hasExploded = true;
-            Explode(playerLocation);
-            return true;
+            return burning;
         }
         if (targetJunction == null)
         {
