@@ -52,28 +52,13 @@ public class Tile : MonoBehaviour
         built = true;
         foreach (TileData.Piece piece in data.buildings)
         {
-            BuildingPiece prefab = loader.GetBuildingPrefab(piece.Name);
-            if (prefab == null)
-            {
-                Debug.LogWarning("No building prefab named " + piece.Name);
-                continue;
-            }
-            BuildingPiece b = Instantiate(prefab, transform);
-            SetLocal(b.transform, piece);
+            BuildingPiece b = Spawn(loader.GetBuildingPrefab(piece.Name), piece);
             b.AddCoin();
             buildings.Add(b);
         }
         foreach (TileData.Piece piece in data.props)
         {
-            PropPiece prefab = loader.GetPropPrefab(piece.Name);
-            if (prefab == null)
-            {
-                Debug.LogWarning("No prop prefab named " + piece.Name);
-                continue;
-            }
-            PropPiece p = Instantiate(prefab, transform);
-            SetLocal(p.transform, piece);
-            props.Add(p);
+            props.Add(Spawn(loader.GetPropPrefab(piece.Name), piece));
         }
         foreach (TileData.Spot spot in data.pumpkins)
         {
@@ -83,11 +68,14 @@ public class Tile : MonoBehaviour
         }
     }
 
-    private static void SetLocal(Transform t, TileData.Piece piece)
+    private T Spawn<T>(T prefab, TileData.Piece piece) where T : Component
     {
+        T spawned = Instantiate(prefab, transform);
+        Transform t = spawned.transform;
         t.localPosition = new Vector3(piece.X, piece.Y, piece.Z);
         t.localEulerAngles = new Vector3(piece.RX, piece.RY, piece.RZ);
         t.localScale = new Vector3(piece.SX, piece.SY, piece.SZ);
+        return spawned;
     }
 
     private void ResetPieces()
