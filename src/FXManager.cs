@@ -48,7 +48,6 @@ public class FXManager : MonoBehaviour
             pool = new List<GameObject>();
             pools[prefab] = pool;
         }
-        pool.RemoveAll(g => g == null);
         GameObject item = pool.Find(g => !g.activeSelf);
         if (item == null)
         {
@@ -177,7 +176,7 @@ public class FXManager : MonoBehaviour
         }
         foreach (GameObject item in pool)
         {
-            if (item == null || !item.activeInHierarchy || !Reachable(item.transform))
+            if (!item.activeInHierarchy || !Reachable(item.transform))
             {
                 continue;
             }
@@ -211,11 +210,8 @@ public class FXManager : MonoBehaviour
         {
             foreach (GameObject item in pool)
             {
-                if (item != null)
-                {
-                    item.SetActive(false);
-                    item.transform.parent = transform;
-                }
+                item.SetActive(false);
+                item.transform.parent = transform;
             }
         }
         fallingParticles.Clear();
