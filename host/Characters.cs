@@ -8,19 +8,26 @@ namespace Host
 {
     public static class Characters
     {
-        public static readonly string[] Dragons = { "smashycitygriffin", "smashycitypolarbear", "smashycityshrimp", "smashycityaligatorgreen" };
+        static string Iap(int i) => IAPs.InAppPurchases[i].name;
+
+        /// The store entries (IAPs.InAppPurchases) the characters are sold under.
+        public static readonly string Lizard = Iap(0), Wolf = Iap(1), Blob = Iap(2), Golem = Iap(3), Shrimp = Iap(4),
+            Alligator = Iap(5), Plant = Iap(6), Eyeball = Iap(8), MudMan = Iap(9), PolarBear = Iap(10), Griffin = Iap(11),
+            StarterPack = Iap(12), Medieval = Iap(13);
+
+        public static readonly string[] Dragons = { Griffin, PolarBear, Shrimp, Alligator };
 
         public static PlayerController[] Build() => new[]
         {
             Character("unlockeddefault", "Rex", PlayerController.Environment.CITY, PlayerController.Rarity.COMMON),
-            Character("smashycitylizardgreen", "Claire", PlayerController.Environment.CITY, PlayerController.Rarity.COMMON),
-            Character("smashycitywolfblue", "Harry", PlayerController.Environment.CITY, PlayerController.Rarity.RARE),
-            Character("smashycityblob", "Bob", PlayerController.Environment.CITY, PlayerController.Rarity.RARE),
-            Character("smashycitymedievilmode", "Sir Smash", PlayerController.Environment.FANTASY, PlayerController.Rarity.EPIC),
-            Character("smashycityeyeball", "Eyeball", PlayerController.Environment.CITY, PlayerController.Rarity.EXOTIC, cows: true),
-            Character("smashycitymudman", "MudMan", PlayerController.Environment.CITY, PlayerController.Rarity.EXOTIC, pumpkins: true),
-            Character("smashycityplant", "Amy", PlayerController.Environment.CITY, PlayerController.Rarity.RARE),
-            Character("smashycitygolem", "Sylvester", PlayerController.Environment.CITY, PlayerController.Rarity.RARE),
+            Character(Lizard, "Claire", PlayerController.Environment.CITY, PlayerController.Rarity.COMMON),
+            Character(Wolf, "Harry", PlayerController.Environment.CITY, PlayerController.Rarity.RARE),
+            Character(Blob, "Bob", PlayerController.Environment.CITY, PlayerController.Rarity.RARE),
+            Character(Medieval, "Sir Smash", PlayerController.Environment.FANTASY, PlayerController.Rarity.EPIC),
+            Character(Eyeball, "Eyeball", PlayerController.Environment.CITY, PlayerController.Rarity.EXOTIC, cows: true),
+            Character(MudMan, "MudMan", PlayerController.Environment.CITY, PlayerController.Rarity.EXOTIC, pumpkins: true),
+            Character(Plant, "Amy", PlayerController.Environment.CITY, PlayerController.Rarity.RARE),
+            Character(Golem, "Sylvester", PlayerController.Environment.CITY, PlayerController.Rarity.RARE),
             MeteorShower(Character(Dragons[0], "Griffin", PlayerController.Environment.FANTASY, PlayerController.Rarity.LEGENDARY)),
             Frost(Character(Dragons[1], "Polar Bear", PlayerController.Environment.CITY, PlayerController.Rarity.LEGENDARY)),
             Trails(Character(Dragons[2], "Gary", PlayerController.Environment.CITY, PlayerController.Rarity.LEGENDARY)),

@@ -76,7 +76,7 @@ namespace Tests
         [Fact]
         public void AMeteorShowerRampageRainsMeteorsThatClearThemselves()
         {
-            PlayAs("smashycitygriffin");
+            PlayAs(Host.Characters.Griffin);
             Rampage();
             Run("wait 0.3");
             Assert.NotEmpty(UnityEngine.Object.FindObjectsOfType<Meteor>());
@@ -89,7 +89,7 @@ namespace Tests
         [Fact]
         public void ADragonRampageShowsItsDragonsFireRingAndLight()
         {
-            PlayAs("smashycityaligatorgreen");
+            PlayAs(Host.Characters.Alligator);
             Rampage();
             Assert.True(Player.dragonRampageObj[0].activeSelf);
             Assert.True(Player.fireRing.activeSelf);
@@ -102,7 +102,7 @@ namespace Tests
         [Fact]
         public void TrailsFollowTheWalkAndTheRampage()
         {
-            PlayAs("smashycityshrimp");
+            PlayAs(Host.Characters.Shrimp);
             Rampage();
             Run("wait 1");
             Assert.NotEmpty(UnityEngine.Object.FindObjectsOfType<TrailParticle>());
@@ -114,7 +114,7 @@ namespace Tests
         {
             Material world = MaterialManager.Instance.materials[0].material;
             Assert.Equal("Grass", world.mainTexture.name);
-            PlayAs("smashycitypolarbear");
+            PlayAs(Host.Characters.PolarBear);
             Assert.Equal("Snow", MaterialManager.Instance.materials[0].material.mainTexture.name);
         }
 

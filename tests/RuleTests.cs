@@ -72,8 +72,8 @@ namespace Tests
         {
             Assert.All(Object.FindObjectsOfType<PropPiece>(), p => Assert.False(p.IsCow));
             Assert.Empty(Object.FindObjectsOfType<Pumpkin>());
-            SaveData.UnlockCharacter("smashycitymudman");
-            Run("click StartScreen.CharacterBtn_OnClick", "click KensCharacterSelectScreen.SelectCharacter smashycitymudman", "click KensCharacterSelectScreen.PlayBtn_OnClick");
+            SaveData.UnlockCharacter(Host.Characters.MudMan);
+            Run("click StartScreen.CharacterBtn_OnClick", "click KensCharacterSelectScreen.SelectCharacter " + Host.Characters.MudMan, "click KensCharacterSelectScreen.PlayBtn_OnClick");
             Assert.NotEmpty(Object.FindObjectsOfType<Pumpkin>());
             Assert.Empty(Find<CityWorldManager>().vehicleManager.activeNonHostileVehicles);
             StartRun();
@@ -85,8 +85,8 @@ namespace Tests
         [Fact]
         public void AnAbductedCowCountsForACowCharacter()
         {
-            SaveData.UnlockCharacter("smashycityeyeball");
-            SaveData.CurrentCharacter = "smashycityeyeball";
+            SaveData.UnlockCharacter(Host.Characters.Eyeball);
+            SaveData.CurrentCharacter = Host.Characters.Eyeball;
             Relaunch();
             PropPiece cow = Object.FindObjectsOfType<PropPiece>().First(p => p.IsCow);
             StartRun();

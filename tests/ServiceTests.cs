@@ -102,8 +102,8 @@ namespace Tests
         [Fact]
         public void BestScoresArePostedPerModeAndListed()
         {
-            SaveData.UnlockCharacter("smashycitymedievilmode");
-            SaveData.CurrentCharacter = "smashycitymedievilmode";
+            SaveData.UnlockCharacter(Host.Characters.Medieval);
+            SaveData.CurrentCharacter = Host.Characters.Medieval;
             SeenEventsPage();
             Relaunch();
             StartRun();
