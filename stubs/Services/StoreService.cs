@@ -1,6 +1,7 @@
 // Stand-in for the app store's billing behind PluginInterface.BillingInstance. Every purchase
 // answers unpaid; only a test's own call to SetPaid marks a product as paid, and only then does a
-// purchase run its onPurchase. Restoring finds nothing.
+// purchase run its onPurchase and record that a purchase was made (GameData.MadeAnIAP). Restoring
+// finds nothing.
 using System;
 using System.Collections.Generic;
 
@@ -18,6 +19,7 @@ public class StoreService : PluginInterface.AVBillingInterface
             return;
         }
         Console.WriteLine("[billing] purchase of " + iap.displayName + ": paid");
+        UnityEngine.PlayerPrefs.SetInt("AVMadePurchase", 1);
         iap.onPurchase?.Invoke();
     }
 
