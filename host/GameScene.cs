@@ -37,6 +37,7 @@ namespace Host
             Set(clouds, "scrollSpeedX", 0.05f);
             Make<UVScroll>("Water", gameRoot.transform).material = new Material(Shader.Find("Standard")) { name = "Water" };
             Make<ScreenShotUtility>("ScreenShotUtility", managers.transform);
+            Make<TestSington1>("SingletonCheck", managers.transform);
 
             // Managers.
             AudioManager audio = Make<AudioManager>("AudioManager", managers.transform);

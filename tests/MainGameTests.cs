@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -23,6 +24,7 @@ namespace Tests
             StartRun();
             Assert.IsType<HUD>(CurrentMenu);
             Assert.Contains("scoreTxt: $0", Show());
+            Assert.DoesNotContain("loadingText", Show());
             Assert.Equal(1, SaveData.TotalPlays);
             Assert.Equal(10, Find<HeartHolder>().hearts.Count(h => h.gameObject.activeSelf));
         }
@@ -102,6 +104,19 @@ namespace Tests
             Assert.NotEmpty(vehicles.activeHostileVehicles);
             Assert.True(GameData.playerHealth < 10);
             Assert.NotEqual(Vector3.zero, GameData.lastCollisionPosition);
+        }
+
+        [Fact]
+        public void HelicoptersComeAboveThreatFiveAndFlyAtTheMonster()
+        {
+            StartRun();
+            GameData.threatLevel = 7;
+            Run("wait 0.1");
+            List<Helicopter> helicopters = Find<CityWorldManager>().vehicleManager.activeHelicopters;
+            Assert.Equal(2, helicopters.Count);
+            float distance = (helicopters[0].transform.position - Player.transform.position).magnitude;
+            Run("wait 2");
+            Assert.True((helicopters[0].transform.position - Player.transform.position).magnitude < distance - 20);
         }
 
         [Fact]
