@@ -50,6 +50,9 @@ namespace Tests
             for (int i = 0; i < 20; i++) Run("tap");
             Assert.Equal(3, SaveData.Coins);
             Assert.Contains("scoreText: 分数: 20", Show());
+            Assert.Contains(EngineRuntime.AllObjects, g => g.name.StartsWith("smoke") && g.name.EndsWith("(Clone)"));
+            Run("wait 1");
+            Assert.DoesNotContain(EngineRuntime.AllObjects, g => g.name.StartsWith("smoke") && g.name.EndsWith("(Clone)"));
             Run("wait 15");
             Assert.Contains("gameOverText: 游戏结束", Show());
             Run("wait 6");

@@ -182,8 +182,11 @@ namespace UnityEngine
     public enum ParticleSystemStopAction { None, Disable, Destroy, Callback }
     public enum ParticleSystemShapeType { Sphere, Box, Mesh, MeshRenderer }
 
-    public class ParticleSystem : Component
+    /// Plays when its object becomes active (playOnAwake), for main.duration seconds, then stops and
+    /// carries out main.stopAction.
+    public class ParticleSystem : Behaviour
     {
+        [Serializable]
         public class MainSettings
         {
             public float duration = 1f;
@@ -192,6 +195,7 @@ namespace UnityEngine
             public Color startColor;
             public float simulationSpeed = 1;
         }
+        [Serializable]
         public class ShapeSettings
         {
             public MeshRenderer meshRenderer;
@@ -219,6 +223,8 @@ namespace UnityEngine
         [NonSerialized] float startedAt = float.NegativeInfinity;
         [NonSerialized] bool playing;
         [NonSerialized] bool hooked;
+
+        internal override void OnEnabled() { if (playOnAwake) Play(); }
 
         public MainModule main => new MainModule { s = mainSettings };
         public ShapeModule shape => new ShapeModule { s = shapeSettings };
