@@ -165,6 +165,7 @@ namespace Host
 
             SettingsScreen settings = Make<SettingsScreen>("SettingsScreen", ui.transform);
             settings.gameLight = gameLight;
+            settings.httpHouseAd = Make("httpHouseAd", settings.transform, false);
             menu.settingsScreen = settings;
             PauseScreen pause = Make<PauseScreen>("PauseScreen", ui.transform);
             pause.gameLight = gameLight;
@@ -335,6 +336,7 @@ namespace Host
         {
             GameOver g = Make<GameOver>("GameOver", parent);
             g.gameController = gc;
+            g.LoadPanl = Make("LoadPanl", g.transform, false);
             g.slideInBars = Enumerable.Range(0, 4).Select(i => Make<RectTransform>("slideInBar" + i, g.transform)).ToArray();
             g.baseButtonHolder = Make<RectTransform>("baseButtonHolder", g.transform);
             g.facebookBtn = Make<RectTransform>("facebookBtn", g.transform);
@@ -357,6 +359,7 @@ namespace Host
         {
             MonthlyEvent e = Make<MonthlyEvent>("MonthlyEvent", parent);
             e.Panel = Make("EventPanel", e.transform, false);
+            Set(e, "dragonEggWindow", Make("dragonEggWindow", e.Panel.transform, false));
             e.dragonUnlockRefNames = Characters.Dragons;
             Set(e, "dragonControllers", characters.Where(c => Characters.Dragons.Contains(c.unlockReferenceName)).ToArray());
             e.rewardSprites = Enumerable.Range(0, 4).Select(i => new Sprite { name = ((MonthlyEvent.RewardTypes)i).ToString() }).ToArray();
