@@ -23,9 +23,9 @@ namespace Host
 
         /// The scene's camera, its portal transition wired to the controller, and the countdown
         /// timer whose clip raises its AnimationEventReceiver after three seconds.
-        static GameObject Common(string name, UnityAction shown, UnityAction hidden, out PortalTransition transition, out AnimationEventReceiver timer)
+        static GameObject Common(Transform scene, string name, UnityAction shown, UnityAction hidden, out PortalTransition transition, out AnimationEventReceiver timer)
         {
-            GameObject root = Make(name);
+            GameObject root = Make(name, scene);
             Camera cam = Make<Camera>("Camera", root.transform);
             cam.gameObject.tag = "MainCamera";
             transition = GameScene.BuildPortalTransition(root.transform);
@@ -36,6 +36,9 @@ namespace Host
             timer = countdown.AddComponent<AnimationEventReceiver>();
             return root;
         }
+
+        /// The scene's empty references, filled from what the scene itself holds.
+        static void FillScene(GameObject root) => FillBlanks(root, root.GetComponentsInChildren<Transform>(true).Select(t => t.gameObject));
 
         static GameObject Particle(string name, Transform parent, bool active = true)
         {
@@ -48,8 +51,7 @@ namespace Host
         {
             GameObject root = Make("BankSmash");
             BSController controller = root.AddComponent<BSController>();
-            GameObject common = Common("BankSmashScene", controller.SceneTranstionShown, controller.SceneTransitionHidden, out PortalTransition transition, out AnimationEventReceiver timer);
-            common.transform.parent = root.transform;
+            Common(root.transform, "BankSmashScene", controller.SceneTranstionShown, controller.SceneTransitionHidden, out PortalTransition transition, out AnimationEventReceiver timer);
             Smack smack = Make<Smack>("Smack", root.transform);
             Set(controller, "countdownTimer", timer.gameObject);
             Set(controller, "portalTran", transition);
@@ -68,15 +70,14 @@ namespace Host
             Set(controller, "gameOver", Make("gameOver", root.transform, false));
             Set(controller, "whiteFlash", Make("whiteFlash", root.transform, false));
             TapArea(root.transform, smack.Tap);
-            FillBlanks(root, root.GetComponentsInChildren<Transform>(true).Select(t => t.gameObject));
+            FillScene(root);
         }
 
         static void WhackAWorm()
         {
             GameObject root = Make("WhackAWorm");
             WAWController controller = root.AddComponent<WAWController>();
-            GameObject common = Common("WhackAWormScene", controller.SceneTranstionShown, controller.SceneTransitionHidden, out PortalTransition transition, out AnimationEventReceiver timer);
-            common.transform.parent = root.transform;
+            Common(root.transform, "WhackAWormScene", controller.SceneTranstionShown, controller.SceneTransitionHidden, out PortalTransition transition, out AnimationEventReceiver timer);
             Whack whack = Make<Whack>("Whack", root.transform);
             Set(whack, "timerEvent", timer);
             Set(whack, "worms", Enumerable.Range(0, 6).Select(i => Make("worm" + i, whack.transform)).ToArray());
@@ -87,15 +88,14 @@ namespace Host
             Set(controller, "whiteFlash", Make("whiteFlash", root.transform, false));
             Make<WAWScore>("WAWScore", root.transform);
             Make<WAWCoins>("WAWCoins", root.transform);
-            FillBlanks(root, root.GetComponentsInChildren<Transform>(true).Select(t => t.gameObject));
+            FillScene(root);
         }
 
         static void FlappyDemon()
         {
             GameObject root = Make("FlappyDemon");
             FlappyController controller = root.AddComponent<FlappyController>();
-            GameObject common = Common("FlappyDemonScene", controller.SceneTranstionShown, controller.SceneTransitionHidden, out PortalTransition transition, out AnimationEventReceiver timer);
-            common.transform.parent = root.transform;
+            Common(root.transform, "FlappyDemonScene", controller.SceneTranstionShown, controller.SceneTransitionHidden, out PortalTransition transition, out AnimationEventReceiver timer);
             Set(controller, "countdownTimer", timer.gameObject);
             Set(controller, "portalTran", transition);
 
@@ -130,7 +130,7 @@ namespace Host
             Set(spawner, "obstaclePrefab", FlappyObstaclePrefab());
             Set(controller, "obstacleSpawner", spawner);
             TapArea(root.transform, () => { });
-            FillBlanks(root, root.GetComponentsInChildren<Transform>(true).Select(t => t.gameObject));
+            FillScene(root);
         }
 
         static FlappyObstacle FlappyObstaclePrefab()
@@ -163,8 +163,7 @@ namespace Host
         {
             GameObject root = Make("Eyeverwing");
             EyeverwingController controller = root.AddComponent<EyeverwingController>();
-            GameObject common = Common("EyeverwingScene", controller.SceneTranstionShown, () => { }, out PortalTransition transition, out AnimationEventReceiver timer);
-            common.transform.parent = root.transform;
+            GameObject common = Common(root.transform, "EyeverwingScene", controller.SceneTranstionShown, () => { }, out PortalTransition transition, out AnimationEventReceiver timer);
             Camera cam = common.GetComponentInChildren<Camera>();
             cam.transform.position = new Vector3(40, 0, 15);
             cam.transform.LookAt(new Vector3(0, 0, 15));
@@ -202,7 +201,7 @@ namespace Host
             });
             Make<EyeverwingScore>("EyeverwingScore", root.transform);
             TapArea(root.transform, () => { });
-            FillBlanks(root, root.GetComponentsInChildren<Transform>(true).Select(t => t.gameObject));
+            FillScene(root);
         }
 
         static EyeverwingAttackPooling AttackPool(string name, int bullets, Transform parent)
