@@ -24,7 +24,7 @@ public class AVAchievementID
     public bool OneRun;
     public AchievementType Type;
     public long m_Progress;
-    public bool Submitted;
+    public bool m_Submitted;
 
     /// <summary>
     /// Every change is saved at once.
@@ -39,15 +39,28 @@ public class AVAchievementID
         }
     }
 
+    /// <summary>
+    /// Saved at once too, so an unlocked achievement stays unlocked after a relaunch.
+    /// </summary>
+    public bool Submitted
+    {
+        get { return m_Submitted; }
+        set
+        {
+            m_Submitted = value;
+            Save();
+        }
+    }
+
     public void Save()
     {
         PlayerPrefs.SetString("Achievement" + Name, m_Progress.ToString());
-        PlayerPrefs.SetInt("AchievementSubmitted" + Name, Submitted ? 1 : 0);
+        PlayerPrefs.SetInt("AchievementSubmitted" + Name, m_Submitted ? 1 : 0);
     }
 
     public void Load()
     {
         long.TryParse(PlayerPrefs.GetString("Achievement" + Name, "0"), out m_Progress);
-        Submitted = PlayerPrefs.GetInt("AchievementSubmitted" + Name, 0) == 1;
+        m_Submitted = PlayerPrefs.GetInt("AchievementSubmitted" + Name, 0) == 1;
     }
 }

@@ -402,7 +402,11 @@ public class GameOver : Menu {
         CytarenSdk.PlayVideo(() => {
                 SaveData.NextVideoTime = SaveData.GameTime + Random.Range(0, 60);
                 SaveData.LastVideoPlayCount = SaveData.TotalPlays;
-                PluginInterface.UnityAdsInstance.ShowVideo("gift", "rewardedVideo");
+                if (GameData.CompileForAmazon == true) {
+                    AVAdColonyManager.AdColonyAdsInstance.ShowRewardedVideo("gift");
+                } else {
+                    PluginInterface.UnityAdsInstance.ShowVideo("gift", "rewardedVideo");
+                }
             }
         );
     }

@@ -52,13 +52,14 @@ public class MilitaryVehicle : Car
     }
 
     /// <summary>
-    /// Fires at a visible monster in range every attackInterval; true while it is attacking.
+    /// Fires at a visible monster in range every attackInterval, never while the game is paused or the
+    /// monster is invincible; true while it is attacking.
     /// </summary>
     protected bool Attack(Vector3 playerLocation, Transform playerTransform)
     {
         Vector3 toPlayer = playerLocation - transform.position;
         toPlayer.y = 0;
-        if (GameData.playerHealth <= 0 || toPlayer.magnitude > attackRange || !CanSeePlayer(playerLocation))
+        if (GameData.IsPaused || GameData.invincible || GameData.playerHealth <= 0 || toPlayer.magnitude > attackRange || !CanSeePlayer(playerLocation))
         {
             return false;
         }

@@ -71,11 +71,15 @@ public class Tile : MonoBehaviour
     private T Spawn<T>(T prefab, TileData.Piece piece) where T : Component
     {
         T spawned = Instantiate(prefab, transform);
-        Transform t = spawned.transform;
+        Put(spawned.transform, piece);
+        return spawned;
+    }
+
+    private static void Put(Transform t, TileData.Piece piece)
+    {
         t.localPosition = new Vector3(piece.X, piece.Y, piece.Z);
         t.localEulerAngles = new Vector3(piece.RX, piece.RY, piece.RZ);
         t.localScale = new Vector3(piece.SX, piece.SY, piece.SZ);
-        return spawned;
     }
 
     private void ResetPieces()
@@ -92,16 +96,26 @@ public class Tile : MonoBehaviour
             {
                 b.juice.gameObject.SetActive(false);
             }
+            // A building still sinking when the run ended stops sinking and stands again.
+            b.StopAllCoroutines();
+            foreach (iTween sinking in b.GetComponents<iTween>())
+            {
+                DestroyImmediate(sinking);
+            }
             b.Reset();
             b.AddCoin();
         }
-        foreach (PropPiece p in props)
+        for (int i = 0; i < props.Count; i++)
         {
+            PropPiece p = props[i];
             if (p.transform.parent != transform)
             {
                 p.transform.parent = transform;
             }
+            p.StopAllCoroutines();
             p.Reset();
+            // A cow hidden before its Start recorded where it stands goes back to its spot.
+            Put(p.transform, data.props[i]);
         }
     }
 

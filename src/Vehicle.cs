@@ -374,6 +374,11 @@ public abstract class Vehicle : MonoBehaviour
         // Explosions spread outward at 100 units per second, so a car 250 units away waits 2.5
         // seconds.
         yield return new WaitForSeconds(distance / 100);
+        if (hasExploded)
+        {
+            yield break;
+        }
+        hasExploded = true;
         Explode(position);
         // Applies a second, longer-range push from the blast point after Explode's own short-range
         // force.

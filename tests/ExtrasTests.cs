@@ -52,7 +52,10 @@ namespace Tests
             string printed = Printed.Substring(before);
             Assert.Contains("[adcolony] showing ad of zone YOUR_ADCOLONY_INTERSTITIAL_ZONE_ID", printed);
             Assert.DoesNotContain("[billing] store connected", printed);
-            AVAdColonyManager.AdColonyAdsInstance.ShowRewardedVideo("gift");
+            SeenEventsPage();
+            StartRun();
+            GameData.playerHealth = 0;
+            Run("wait 4", "click GameOver.VideoClick");
             Assert.Equal(20, SaveData.Coins);
         }
 

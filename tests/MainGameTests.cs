@@ -136,6 +136,29 @@ namespace Tests
         }
 
         [Fact]
+        public void ACarCaughtInTwoBlastsExplodesOnceAndStops()
+        {
+            VehicleManager cars = Find<CityWorldManager>().vehicleManager;
+            Vehicle car = cars.activeNonHostileVehicles[0];
+            car.BlowUp(car.transform.position);
+            car.BlowUp(car.transform.position);
+            Run("wait 0.1");
+            Assert.Equal(1, AVAchievementManager.Instance.AchievementList.First(a => a.Type == car.achievementType).Progress);
+            Assert.True(Field<bool>(car, "hasExploded"));
+        }
+
+        [Fact]
+        public void ABuildingSinkingWhenTheRunEndsStandsInTheNextRun()
+        {
+            StartRun();
+            BuildingPiece tower = Nearest<BuildingPiece>();
+            float startY = tower.transform.position.y;
+            Run("wait 2.5", "click HUD.PauseBtn_OnClick", "click PauseScreen.GoHome", "wait 2");
+            Assert.True(tower.gameObject.activeInHierarchy);
+            Assert.Equal(startY, tower.transform.position.y);
+        }
+
+        [Fact]
         public void AFullGaugeShowsTheRampageButtonAndPressingItRampages()
         {
             StartRun();

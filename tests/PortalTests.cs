@@ -94,6 +94,32 @@ namespace Tests
         }
 
         [Fact]
+        public void AFlappyDemonGateScoresAndAPipeKills()
+        {
+            EnterPortal<PortalFlappyDemon>("FlappyDemon");
+            Run("wait 3.1");
+            Transform demon = EngineRuntime.AllObjects.First(g => g.name == "Demon").transform;
+            FlappyObstacle row = Object.FindObjectsOfType<FlappyObstacle>().First();
+            Transform gate = row.transform.Find("ScoreGate");
+            gate.position = demon.position;
+            Run("wait 0.1");
+            Assert.Contains("分数: 1", Show());
+            row.transform.Find("Upper").position = demon.position - new Vector3(0, 8, 0);
+            Run("wait 0.1");
+            Assert.True(Field<bool>(Find<DemonFlap>(), "dead") || !Field<bool>(Find<DemonFlap>(), "canTap"));
+        }
+
+        [Fact]
+        public void TheWorldDoesNotAttackDuringAMiniGame()
+        {
+            EnterPortal<PortalBankSmash>("BankSmash");
+            float health = GameData.playerHealth;
+            GameData.threatLevel = 5;
+            Run("wait 12");
+            Assert.Equal(health, GameData.playerHealth);
+        }
+
+        [Fact]
         public void EyeverwingShootsWavesPicksUpAmmoAndEndsOnAHit()
         {
             EnterPortal<PortalEyeverwing>("Eyeverwing");

@@ -97,6 +97,31 @@ namespace Tests
         }
 
         [Fact]
+        public void ACowCharacterFindsTheCowsWhereTheyStandInTheNextRun()
+        {
+            SaveData.UnlockCharacter(Host.Characters.Eyeball);
+            Run("click StartScreen.CharacterBtn_OnClick", "click KensCharacterSelectScreen.SelectCharacter " + Host.Characters.Eyeball, "click KensCharacterSelectScreen.PlayBtn_OnClick");
+            StartRun();
+            Run("click HUD.PauseBtn_OnClick", "click PauseScreen.GoHome", "wait 1");
+            PropPiece[] cows = Object.FindObjectsOfType<PropPiece>().Where(p => p.IsCow).ToArray();
+            Assert.NotEmpty(cows);
+            Assert.All(cows, c => Assert.Equal(Vector3.one, c.transform.localScale));
+            Assert.All(cows, c => Assert.NotEqual(Vector3.zero, c.transform.localPosition));
+        }
+
+        [Fact]
+        public void FantasyTilesJoinTheirRoadsAndNoRoadEndsAtABuilding()
+        {
+            WorldManager fantasy = Find<GameController>().fantasyManager;
+            var tiles = fantasy.tileLoader.LoadTiles();
+            foreach (TileData below in tiles)
+                foreach (TileData above in tiles)
+                    if (fantasy.TileFits(false, -1, below.northRoads, -1, -1, above))
+                        Assert.Equal(below.junctions[0].Exits.Contains('N'), above.junctions[0].Exits.Contains('S'));
+            Assert.False(fantasy.TileFits(false, -1, tiles[0].northRoads, -1, -1, tiles[0]));
+        }
+
+        [Fact]
         public void CarsFarFromTheMonsterAreParked()
         {
             VehicleManager cars = Find<CityWorldManager>().vehicleManager;

@@ -100,6 +100,15 @@ namespace Tests
         }
 
         [Fact]
+        public void AnAchievementUnlocksOnceAcrossARelaunch()
+        {
+            AVAchievementManager.Instance.AddProgressToAchievements(AVAchievementID.AchievementType.DestroyHelicopters, 1);
+            Relaunch();
+            AVAchievementManager.Instance.AddProgressToAchievements(AVAchievementID.AchievementType.DestroyHelicopters, 1);
+            Assert.Single(Printed.Split('\n'), l => l.Contains("achievement unlocked: Chopper Down"));
+        }
+
+        [Fact]
         public void BestScoresArePostedPerModeAndListed()
         {
             SaveData.UnlockCharacter(Host.Characters.Medieval);

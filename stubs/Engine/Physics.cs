@@ -320,7 +320,7 @@ namespace UnityEngine
                 foreach (Entry e in all)
                 {
                     Collider b = e.collider;
-                    if (a == b || b.transform.root == a.transform.root) continue;
+                    if (a.gameObject == b.gameObject || (a.attachedRigidbody != null && a.attachedRigidbody == b.attachedRigidbody)) continue;
                     if (!ab.Intersects(e.bounds)) continue;
                     var key = a.GetHashCode() < b.GetHashCode() ? (a, b) : (b, a);
                     now.Add(key);
