@@ -8,12 +8,13 @@ namespace Host
 {
     public static class Characters
     {
-        static string Iap(int i) => IAPs.InAppPurchases[i].name;
+        static string Iap(string displayName) => IAPs.InAppPurchases.First(p => p.displayName == displayName).name;
 
-        /// The store entries (IAPs.InAppPurchases) the characters are sold under.
-        public static readonly string Lizard = Iap(0), Wolf = Iap(1), Blob = Iap(2), Golem = Iap(3), Shrimp = Iap(4),
-            Alligator = Iap(5), Plant = Iap(6), Eyeball = Iap(8), MudMan = Iap(9), PolarBear = Iap(10), Griffin = Iap(11),
-            StarterPack = Iap(12), Medieval = Iap(13);
+        /// The store entries (IAPs.InAppPurchases) the characters are sold under, by their names.
+        public static readonly string Lizard = Iap("Claire the Lizard"), Wolf = Iap("Harry the Wolf"), Blob = Iap("Bob the Blob"),
+            Golem = Iap("Sylvester the Golem"), Shrimp = Iap("Gary the Lobster"), Alligator = Iap("Alison the Alligator"),
+            Plant = Iap("Amy the Killer Plant"), Eyeball = Iap("Eyeball"), MudMan = Iap("MudMan"), PolarBear = Iap("Polar Bear"),
+            Griffin = Iap("Griffin"), StarterPack = Iap("Starter Pack"), Medieval = Iap("medievil mode");
 
         public static readonly string[] Dragons = { Griffin, PolarBear, Shrimp, Alligator };
 
@@ -21,7 +22,7 @@ namespace Host
         {
             Character("unlockeddefault", "Rex", PlayerController.Environment.CITY, PlayerController.Rarity.COMMON),
             Character(Lizard, "Claire", PlayerController.Environment.CITY, PlayerController.Rarity.COMMON),
-            Character(Wolf, "Harry", PlayerController.Environment.CITY, PlayerController.Rarity.RARE),
+            CoinDoubler(Character(Wolf, "Harry", PlayerController.Environment.CITY, PlayerController.Rarity.RARE)),
             Character(Blob, "Bob", PlayerController.Environment.CITY, PlayerController.Rarity.RARE),
             Character(Medieval, "Sir Smash", PlayerController.Environment.FANTASY, PlayerController.Rarity.EPIC),
             Character(Eyeball, "Eyeball", PlayerController.Environment.CITY, PlayerController.Rarity.EXOTIC, cows: true),
@@ -51,6 +52,12 @@ namespace Host
             Set(meteors, "player", pc.animationHolder);
             Set(meteors, "pc", pc);
             pc.meteorControl = meteors;
+            return pc;
+        }
+
+        static PlayerController CoinDoubler(PlayerController pc)
+        {
+            pc.hasCoinDoubler = true;
             return pc;
         }
 
@@ -94,10 +101,10 @@ namespace Host
             pc.rarity = rarity;
             pc.CanSpawnCows = cows;
             pc.CanSpawnPumpkins = pumpkins;
+            pc.IAPDetails = IAPs.InAppPurchases.FirstOrDefault(p => p.name == id);
             pc.health = 10f;
             pc.rampageLimit = 2000;
             pc.rampageDuration = 5f;
-            pc.IAPDetails = IAPs.InAppPurchases.FirstOrDefault(p => p.name == id);
             pc.headlines = new[] { name + " smashes the town", "Monster on the loose" };
             pc.taglines = new[] { "Damage estimated at ${0}", "Insurers count {0} in losses" };
             pc.characterSelectLines = new[] { name, rarity.ToString().ToLower() + " monster" };
@@ -158,6 +165,7 @@ namespace Host
             SceneKit.Make<MeshRenderer>("Model", v.transform).sharedMaterial = v.startMaterial;
             if (name == "PoliceCar")
             {
+                v.gameObject.AddComponent<NeeNaaw>();
                 PoliceLights lights = SceneKit.Make<PoliceLights>("PoliceLights", v.transform);
                 Set(lights, "Lights", new[] { SceneKit.Make("RedLight", lights.transform), SceneKit.Make("BlueLight", lights.transform) });
             }

@@ -60,6 +60,21 @@ namespace Host
         /// Runs one typed command; returns what it prints.
         public string Run(string line)
         {
+            try
+            {
+                return Command(line);
+            }
+            catch (Exception e) when (!EngineRuntime.RethrowExceptions)
+            {
+                // As Unity's console: the error is logged and the game goes on.
+                Exception cause = e is TargetInvocationException t ? t.InnerException : e;
+                Debug.LogError(cause.ToString());
+                return "error: " + cause.GetType().Name + ": " + cause.Message + "\n";
+            }
+        }
+
+        string Command(string line)
+        {
             string[] parts = line.Trim().Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
             if (parts.Length == 0 || parts[0].StartsWith("#")) return "";
             switch (parts[0])
@@ -67,7 +82,9 @@ namespace Host
                 case "press": Input.Press(Key(parts[1])); Frames(1); return "";
                 case "release": Input.Release(Key(parts[1])); Frames(1); return "";
                 case "tap": Tap(); return "";
-                case "wait": Wait(float.Parse(parts[1], CultureInfo.InvariantCulture)); return "";
+                case "hold": Input.SetMouse(true, new Vector3(Number(parts[1]), Number(parts[2]))); Frames(1); return "";
+                case "let-go": Input.SetMouse(false, Input.mousePosition); Frames(1); return "";
+                case "wait": Wait(Number(parts[1])); return "";
                 case "show": return Show();
                 case "click": return Click(parts[1], parts.Length > 2 ? parts[2] : null);
                 case "pause-app": EngineRuntime.SendToAll("OnApplicationPause", true); Frames(1); return "";
@@ -86,39 +103,46 @@ namespace Host
             Frames(1);
         }
 
+        static float Number(string s) => float.Parse(s, CultureInfo.InvariantCulture);
+
         static KeyCode Key(string name) => (KeyCode)Enum.Parse(typeof(KeyCode), name, true);
 
-        /// What a Button's onClick does: calls the public method on the active component of that type.
+        /// A finger on a shown button: runs the onClick of an active, interactable Button wired to
+        /// that handler (Type.Method) with that fixed argument.
         public string Click(string target, string arg)
         {
             int dot = target.LastIndexOf('.');
             string typeName = target.Substring(0, dot), method = target.Substring(dot + 1);
-            Component comp = EngineRuntime.AllObjects.Where(g => g.activeInHierarchy)
-                .SelectMany(g => g.GetComponents<Component>())
-                .FirstOrDefault(c => c.GetType().Name == typeName && (!(c is Behaviour b) || b.enabled)
-                    && !(c is Menu m && m.Panel != null && !m.Panel.activeInHierarchy));
-            if (comp == null) return "nothing active of type " + typeName + "\n";
-            MethodInfo m = comp.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public)
-                .FirstOrDefault(x => x.Name == method && x.GetParameters().Length == (arg == null ? 0 : 1));
-            if (m == null) return typeName + " has no public " + method + "\n";
-            object[] args = arg == null ? null : new[] { Convert.ChangeType(arg, m.GetParameters()[0].ParameterType, CultureInfo.InvariantCulture) };
-            m.Invoke(comp, args);
-            Frames(1);
-            return "";
+            foreach (GameObject g in EngineRuntime.AllObjects.Where(g => g.activeInHierarchy).ToArray())
+                foreach (Button b in g.GetComponents<Button>())
+                    if (b.enabled && b.interactable && b.onClick.Handlers().Any(h => h.target != null && h.target.GetType().Name == typeName
+                        && h.method == method && Convert.ToString(h.argument, CultureInfo.InvariantCulture) == (arg ?? "")))
+                    {
+                        b.onClick.Invoke();
+                        Frames(1);
+                        return "";
+                    }
+            return "no button shown for " + target + (arg == null ? "" : " " + arg) + "\n";
         }
 
-        /// The screen: the active menu, then every active text with its object's name.
+        /// The screen: the active menu, then every active text with its object's name, then the
+        /// active images by name (a numbered run counted: heart x10), arrows with where they point.
         public string Show()
         {
             var sb = new StringBuilder();
             object current = Menu == null ? null : typeof(MenuManager).GetField("m_CurrentMenu", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Menu);
             sb.Append("== menu: ").Append(current == null ? "none" : current.GetType().Name).Append(" ==\n");
+            var images = new List<string>();
             foreach (GameObject g in EngineRuntime.AllObjects)
             {
                 if (!g.activeInHierarchy) continue;
                 string text = g.GetComponent<Text>()?.text ?? g.GetComponent<TMP_Text>()?.text;
                 if (!string.IsNullOrEmpty(text)) sb.Append(g.name).Append(": ").Append(text.Replace("\n", " / ")).Append('\n');
+                if (g.GetComponent<Image>() is Image image && image.enabled)
+                    images.Add(g.name.StartsWith("PortalArrow") ? g.name + " at " + ((RectTransform)g.transform).anchoredPosition : g.name.TrimEnd("0123456789".ToCharArray()));
             }
+            if (images.Count > 0)
+                sb.Append("images: ").Append(string.Join(", ", images.GroupBy(n => n).Select(n => n.Count() > 1 ? n.Key + " x" + n.Count() : n.Key))).Append('\n');
             return sb.ToString();
         }
     }

@@ -71,12 +71,14 @@ namespace Host
             // Portals.
             PortalManager portalManager = Make<PortalManager>("PortalManager", managers.transform);
             PortalTransition transition = BuildPortalTransition(ui.transform);
+            RectTransform arrows = Make<RectTransform>("PortalArrows", ui.transform);
+            arrows.sizeDelta = new Vector2(Screen.width, Screen.height);
             var portals = new List<GameObject>
             {
-                BuildPortal<PortalBankSmash>("BankSmashPortal", gameRoot.transform, Color.red),
-                BuildPortal<PortalWhackAWorm>("WhackAWormPortal", gameRoot.transform, Color.green),
-                BuildPortal<PortalFlappyDemon>("FlappyDemonPortal", gameRoot.transform, Color.blue),
-                BuildPortal<PortalEyeverwing>("EyeverwingPortal", gameRoot.transform, Color.white),
+                BuildPortal<PortalBankSmash>("BankSmashPortal", gameRoot.transform, Color.red, arrows),
+                BuildPortal<PortalWhackAWorm>("WhackAWormPortal", gameRoot.transform, Color.green, arrows),
+                BuildPortal<PortalFlappyDemon>("FlappyDemonPortal", gameRoot.transform, Color.blue, arrows),
+                BuildPortal<PortalEyeverwing>("EyeverwingPortal", gameRoot.transform, Color.white, arrows),
             };
             Set(portalManager, "portalTransition", transition);
             Set(portalManager, "portalsToSpawn", portals.ToArray());
@@ -97,7 +99,7 @@ namespace Host
             HUD hud = Make<HUD>("HUD", ui.transform);
             hud.gameController = gc;
             hud.gameRoot = gameRoot;
-            hud.threatStars = Many("threatStar", 5, hud.transform);
+            hud.threatStars = Enumerable.Range(0, 5).Select(i => Make<Image>("threatStar" + i, hud.transform).gameObject).ToArray();
             hud.portalIcons = Many("portalIcon", 4, hud.transform);
             hud.heartHolder = Make<HeartHolder>("heartHolder", hud.transform);
             hud.heartHolder.hearts = Enumerable.Range(0, 20).Select(i => Make<Image>("heart" + i, hud.heartHolder.transform)).ToArray();
@@ -110,6 +112,13 @@ namespace Host
             hud.rearDamageTutorial = Make("rearDamageTutorial", hud.transform, false);
             hud.rampageJuiceTutorial = Make("rampageJuiceTutorial", hud.transform, false);
             hud.tapText = Make("tapText", hud.transform, false);
+            hud.pauseBtn = Button(Make("pauseBtn", hud.transform), hud, "PauseBtn_OnClick");
+            hud.rampageBtn = Button(Make<Image>("rampageBtn", hud.transform, false).gameObject, hud, "RampageBtn_OnClick").GetComponent<Button>();
+            hud.rampageBtn2 = Button(Make<Image>("rampageBtn2", hud.transform, false).gameObject, hud, "RampageBtn_OnClick");
+            hud.rampageBtn2Left = Button(Make<Image>("rampageBtn2Left", hud.transform, false).gameObject, hud, "RampageBtn_OnClick");
+            hud.rampageJuiceHolder = Button(Make("rampageJuiceHolder", hud.transform), hud, "FillRampageClick");
+            var portalPopup = Make<PortalPopup>("PortalPopup", hud.transform);
+            Button(Make("Close", portalPopup.transform), portalPopup, "CloseOnClick");
             foreach (GameObject tutorial in new[] { hud.damageBuildingsTutorial, hud.rampageTutorial, hud.rearDamageTutorial, hud.rampageJuiceTutorial })
                 TapArea(tutorial.transform, hud.EndTutorial);
             menu.hud = hud;
@@ -125,13 +134,25 @@ namespace Host
             start.jawz = Find(characters, Characters.Plant);
             start.gran = Find(characters, Characters.Golem);
             start.promo = Make("promo", start.transform, false);
+            Buttons(start.transform, start, "SettingsBtn_OnClick", "CharacterBtn_OnClick", "GoToEvents");
+            start.tryBtn = Button(Make("tryBtn", start.transform), start, "TryBtnPressed");
+            start.promoButton = Button(Make("promoButton", start.transform), start, "PromoPressed");
+            Buttons(start.promo.transform, start, "GoToPromo");
+            Button(Make("Close", start.promo.transform), start.promo.AddComponent<PortalPopup>(), "CloseOnClick");
             Set(start, "WhatsNewPopup", Make("WhatsNewPopup", start.transform, false));
             menu.startScreen = start;
 
             KensCharacterSelectScreen select = Make<KensCharacterSelectScreen>("CharacterSelect", ui.transform);
             select.gameController = gc;
             select.characterHolder = Make("CharacterHolder", gameRoot.transform).transform;
-            select.menuCamera = gameCamera.gameObject;
+            Camera menuCamera = Make<Camera>("MenuCamera", select.characterHolder);
+            menuCamera.gameObject.tag = "MainCamera";
+            select.menuCamera = menuCamera.gameObject;
+            select.playBtn = Button(Make("playBtn", select.transform), select, "PlayBtn_OnClick");
+            select.buyBtn = Button(Make("buyBtn", select.transform), select, "BuyBtn_OnClick");
+            Buttons(select.transform, select, "NextBtn_OnClick", "PreviousBtn_OnClick", "BackBtn_OnClick");
+            foreach (PlayerController c in characters)
+                Button(Make(c.characterName, select.transform), select, "SelectCharacter", c.unlockReferenceName);
             menu.characterSelect = select;
 
             GameOver gameOver = BuildGameOver(ui.transform, gc);
@@ -145,6 +166,13 @@ namespace Host
             sps.char3UnlockReferenceName = characters[3].unlockReferenceName;
             sps.unlockReferenceName = Characters.StarterPack;
             sps.IAPDetails = IAPs.InAppPurchases.First(p => p.name == Characters.StarterPack);
+            Button(Make("BuyOnClick", sps.transform), sps, "BuyOnClick");
+            StarterPackScreen_Newspaper deal = gameOver.starterPackSet.AddComponent<StarterPackScreen_Newspaper>();
+            Set(deal, "sps", sps);
+            Set(deal, "oldPriceText", Make<TextMeshProUGUI>("oldPriceText", deal.transform));
+            Set(deal, "newPriceText", Text("newPriceText", deal.transform));
+            Set(deal, "timerText", Make<TextMeshProUGUI>("timerText", deal.transform));
+            Buttons(deal.transform, deal, "StarterPack_OnClick");
             Set(gc, "sps", sps);
             Set(gameOver, "sps", sps);
             menu.sps = sps;
@@ -160,15 +188,20 @@ namespace Host
             TryCharacterPanel tryPanel = Make<TryCharacterPanel>("TryCharacterPanel", ui.transform, false);
             tryPanel.gameController = gc;
             tryPanel.startScreen = start;
+            Buttons(tryPanel.transform, tryPanel, "TryBtn_OnClick", "CloseBtn_OnClick");
             start.tryPanel = tryPanel;
             gameOver.tryCharacterPanel = tryPanel;
 
             SettingsScreen settings = Make<SettingsScreen>("SettingsScreen", ui.transform);
             settings.gameLight = gameLight;
             settings.httpHouseAd = Make("httpHouseAd", settings.transform, false);
+            settings.notificationBtn = Button(Make("notificationBtn", settings.transform), settings, "NotificationBtn_OnClick");
+            Buttons(settings.transform, settings, "ResetTutorial_OnClick", "UpdateConsent_OnClick", "PrivacyPolicy_OnClick", "LeftHandModeBtn_OnClick",
+                "RestoreBtn_OnClick", "BackBtn_OnClick", "MuteBtn_OnClick", "QualityBtn_OnClick");
             menu.settingsScreen = settings;
             PauseScreen pause = Make<PauseScreen>("PauseScreen", ui.transform);
             pause.gameLight = gameLight;
+            Buttons(pause.transform, pause, "PrivacyBtn_OnClick", "QualityBtn_OnClick", "ResumeBtn_OnClick", "MuteBtn_OnClick", "GoHome");
             menu.pauseScreen = pause;
 
             BoughtCharacterUnlockScreen bought = Make<BoughtCharacterUnlockScreen>("BoughtCharacterScreen", ui.transform, false);
@@ -176,6 +209,8 @@ namespace Host
             bought.eggAnimator = Animator(Make("Egg", bought.transform), Clip("Idle", 1, true), Clip("Open", 1));
             bought.dragonEggAnimator = Animator(Make("DragonEgg", bought.transform), Clip("Idle", 1, true), Clip("Open", 1));
             bought.eggHolder = Animator(Make("EggHolder", bought.transform), Clip("Wobble", 1, true));
+            bought.playBtn = Button(Make("playBtn", bought.transform), bought, "PlayBtn_OnClick");
+            TapArea(bought.transform, bought.TouchArea_OnClick);
             menu.boughtCharacterScreen = bought;
 
             SeasonalPanel seasonal = Make<SeasonalPanel>("SeasonalPanel", start.transform);
@@ -185,6 +220,8 @@ namespace Host
             Text("seasonalText", seasonal.transform, "Season's smashings!");
             WebGlItems web = Make<WebGlItems>("WebGlItems", ui.transform);
             web.onWebGl = new[] { Make("webOnlyBanner", web.transform) };
+            Make<WebGlBar>("WebGlBar", web.onWebGl[0].transform);
+            Make<DisableOnWeb>("DisableOnWeb", web.transform).disableOnWeb = new[] { gameOver.rateBtn };
             web.onEverythingElse = new[] { Make("appBanner", web.transform) };
             ColorMatch flash = Make<ColorMatch>("FlashColor", hud.transform);
             flash.me = hud.flashIconLeft = Make<Image>("flashIconLeft", hud.transform);
@@ -195,15 +232,22 @@ namespace Host
 
             AVConsentForm consent = Make<AVConsentForm>("ConsentForm", ui.transform);
             consent.Popup = Make("ConsentPopup", consent.transform, false);
+            consent.YesButton = Make<Button>("YesButton", consent.Popup.transform);
+            consent.NoButton = Make<Button>("NoButton", consent.Popup.transform);
             AVMsgBox msgBox = Make<AVMsgBox>("MsgBox", ui.transform);
             msgBox.PanelParent = Make("MsgBoxPanel", msgBox.transform, false);
             msgBox.titleText = Text("msgTitle", msgBox.PanelParent.transform);
             msgBox.messageText = Text("msgMessage", msgBox.PanelParent.transform);
+            msgBox.okBtn = Button(Make("okBtn", msgBox.PanelParent.transform), msgBox, "OkBtn_OnClick");
+            msgBox.yesBtn = Button(Make("yesBtn", msgBox.PanelParent.transform), msgBox, "YesBtn_OnClick");
+            msgBox.noBtn = Button(Make("noBtn", msgBox.PanelParent.transform), msgBox, "NoBtn_OnClick");
             AVTextInputBox input = Make<AVTextInputBox>("TextInputBox", ui.transform);
             input.PanelParent = Make("TextInputPanel", input.transform, false);
             input.InputTextField = Make<InputField>("InputTextField", input.PanelParent.transform);
             input.InputTextLabel = Text("InputTextLabel", input.InputTextField.transform);
             input.InputTextField.textComponent = input.InputTextLabel;
+            input.ButtonOk = Make<Button>("ButtonOk", input.PanelParent.transform);
+            input.ButtonClose = Make<Button>("ButtonClose", input.PanelParent.transform);
 
             scene.AddRange(EngineRuntime.AllObjects);
             FillBlanks(managers, scene);
@@ -298,23 +342,29 @@ namespace Host
             return p;
         }
 
-        static GameObject BuildPortal<T>(string name, Transform parent, Color color) where T : Portal
+        static GameObject BuildPortal<T>(string name, Transform parent, Color color, RectTransform arrows) where T : Portal
         {
             GameObject root = Make(name, parent);
             T portal = Make<T>("Portal", root.transform);
             portal.gameObject.layer = PortalLayer;
             portal.PortalColor = color;
             Set(portal, "portalCollider", Box(portal.gameObject, new Vector3(20, 20, 4), new Vector3(0, 10, 0)));
+            Make<BillboardPlane>("Glow", portal.transform);
+            PortalTextureSetup texture = Make<PortalTextureSetup>("PortalTexture", portal.transform);
+            Set(texture, "portalCamera", Make<Camera>("PortalCamera", portal.transform));
+            Set(texture, "portalCameraMat", new Material(Shader.Find("Standard")) { name = "PortalView" });
             Animator plane = Animator(Make("PortalPlane", portal.transform), Clip("Closed", 1, true), Clip("Open", 1, true));
             plane.AddTrigger("OpenPortal", "Open");
             plane.AddTrigger("ClosePortal", "Closed");
             Set(portal, "portalPlaneAnim", plane);
             Set(portal, "portalRenderTexture", Make<MeshRenderer>("PortalRenderTexture", portal.transform));
-            Set(portal, "portalPointer", Make("PortalPointer", portal.transform));
-            Make<BillboardPlane>("Glow", portal.transform);
-            PortalTextureSetup texture = Make<PortalTextureSetup>("PortalTexture", portal.transform);
-            Set(texture, "portalCamera", Make<Camera>("PortalCamera", portal.transform));
-            Set(texture, "portalCameraMat", new Material(Shader.Find("Standard")) { name = "PortalView" });
+            PortalPointer pointer = Make<PortalPointer>("PortalPointer", portal.transform);
+            Set(portal, "portalPointer", pointer.gameObject);
+            Set(pointer, "rectTransform", arrows);
+            Set(pointer, "pointerTran", Make<RectTransform>("PortalPointerTran", pointer.transform));
+            Set(pointer, "pointerImageTran", Make<Image>("PortalArrow" + name.Replace("Portal", ""), Get<Transform>(pointer, "pointerTran")).transform);
+            Set(Make<PortalEnabler>("PortalEnabler", portal.transform), "portalCam", Get<Camera>(texture, "portalCamera"));
+
             return root;
         }
 
@@ -343,6 +393,21 @@ namespace Host
             g.twitterBtn = Make<RectTransform>("twitterBtn", g.transform);
             g.promoAd = Make<AVPromoAdRenderer>("PromoAd", g.transform, false);
             g.promoAd.slotName = "gameover";
+            Buttons(g.promoAd.transform, g.promoAd, "Click", "Close");
+            g.retryBtn = Button(Make("retryBtn", g.transform), g, "RetryBtn_OnClick");
+            g.shareBtn = Button(Make("shareBtn", g.transform), g, "ShareBtn_OnClick");
+            g.settingsBtn = Button(Make("settingsBtn", g.transform), g, "SettingsBtn_OnClick");
+            g.leaderBtn = Button(Make("leaderBtn", g.transform), g, "LeaderBtn_OnClick");
+            g.achBtn = Button(Make("achBtn", g.transform), g, "AchBtn_OnClick");
+            g.characterBtn = Button(Make("characterBtn", g.transform), g, "CharacterBtn_OnClick");
+            g.giftBtn = Button(Make("giftBtn", g.transform), g, "GiftBtn_OnClick");
+            g.videoPanel = Make("videoPanel", g.transform);
+            g.videoBtn = Button(Make("videoBtn", g.videoPanel.transform), g, "VideoClick");
+            g.ratePanel = Make("ratePanel", g.transform);
+            g.rateBtn = Button(Make("rateBtn", g.ratePanel.transform), g, "RateBtn_OnClick");
+            g.newspaper = Make("newspaper", g.transform);
+            g.starterPackSet = Button(Make("starterPackSet", g.newspaper.transform), g, "NewspaperDealsClick");
+            Buttons(g.transform, g, "EventRewardsClick", "DealsClick");
             GiftPanel gift = Make<GiftPanel>("GiftPanel", g.transform, false);
             gift.giftBox = Make<GiftBox>("GiftBox", gift.transform);
             gift.giftBox.boxAnimator = Animator(Make("Box", gift.giftBox.transform), Clip("Idle", 1, true), Clip("Open", 1));
@@ -352,6 +417,7 @@ namespace Host
             g.giftPanel = gift;
             g.buyCharacterPanel = Make<BuyCharacterPanel>("BuyCharacterPanel", g.transform, false);
             g.buyCharacterPanel.gameRoot = gc;
+            Buttons(g.buyCharacterPanel.transform, g.buyCharacterPanel, "BuyBtn_OnClick");
             return g;
         }
 
@@ -359,7 +425,13 @@ namespace Host
         {
             MonthlyEvent e = Make<MonthlyEvent>("MonthlyEvent", parent);
             e.Panel = Make("EventPanel", e.transform, false);
-            Set(e, "dragonEggWindow", Make("dragonEggWindow", e.Panel.transform, false));
+            GameObject eggWindow = Make("dragonEggWindow", e.Panel.transform, false);
+            Set(e, "dragonEggWindow", eggWindow);
+            Buttons(eggWindow.transform, e, "PurchaseDragonEgg_OnClick", "CloseDragonEggWindow_OnClick");
+            Buttons(e.Panel.transform, e, "Close_OnClick", "BrarerixsCheatButton_OnClick");
+            foreach (var (field, handler) in new[] { ("startEventButton", "StartEvent_OnClick"), ("collectRewardButton", "CollectReward_OnClick"),
+                ("unlockDragonButton", "OpenDragonEggWindow_OnClick"), ("collectUnclaimedRewardButton", "CollectUnclaimedRewards_OnClick") })
+                Set(e, field, Button(Make(field, e.Panel.transform), e, handler).GetComponent<Button>());
             e.dragonUnlockRefNames = Characters.Dragons;
             Set(e, "dragonControllers", characters.Where(c => Characters.Dragons.Contains(c.unlockReferenceName)).ToArray());
             e.rewardSprites = Enumerable.Range(0, 4).Select(i => new Sprite { name = ((MonthlyEvent.RewardTypes)i).ToString() }).ToArray();

@@ -57,6 +57,7 @@ namespace Host
             Set(controller, "portalTran", transition);
             Set(controller, "smack", smack);
             Set(smack, "timerEvent", timer);
+            Set(Make<BankWobble>("Bank", smack.transform), "smack", smack);
             GameObject cow = Make("cow", smack.transform, false);
             cow.AddComponent<FlyingCow>();
             Set(smack, "cow", cow);
@@ -80,7 +81,8 @@ namespace Host
             Common(root.transform, "WhackAWormScene", controller.SceneTranstionShown, controller.SceneTransitionHidden, out PortalTransition transition, out AnimationEventReceiver timer);
             Whack whack = Make<Whack>("Whack", root.transform);
             Set(whack, "timerEvent", timer);
-            Set(whack, "worms", Enumerable.Range(0, 6).Select(i => Make("worm" + i, whack.transform)).ToArray());
+            Set(whack, "worms", Enumerable.Range(0, 6).Select(i => Make<Image>("worm" + i, whack.transform).gameObject).ToArray());
+            for (int i = 0; i < 6; i++) Button(Make("hole" + i, whack.transform), whack, "Tap", i);
             Set(controller, "countdownTimer", timer.gameObject);
             Set(controller, "portalTran", transition);
             Set(controller, "whack", whack);
@@ -129,7 +131,6 @@ namespace Host
             ObstacleSpawner spawner = Make<ObstacleSpawner>("ObstacleSpawner", root.transform);
             Set(spawner, "obstaclePrefab", FlappyObstaclePrefab());
             Set(controller, "obstacleSpawner", spawner);
-            TapArea(root.transform, () => { });
             FillScene(root);
         }
 
@@ -200,7 +201,6 @@ namespace Host
                 new EnemySpawner.SpawnPosition { chance = 1, spawns = new[] { new EnemySpawner.EnemySpawn { position = Vector3.zero, poolToSpawnFrom = enemies } } },
             });
             Make<EyeverwingScore>("EyeverwingScore", root.transform);
-            TapArea(root.transform, () => { });
             FillScene(root);
         }
 
@@ -237,6 +237,7 @@ namespace Host
             NPCManager manager = e.AddComponent<NPCManager>();
             manager.health = health;
             manager.movement = move;
+            Set(manager, "healthBarCanvasTransform", Make<StayForward>("HealthBarCanvas", e.transform).transform);
             PickupDropper dropper = e.AddComponent<PickupDropper>();
             Set(dropper, "droppablePickups", new[]
             {

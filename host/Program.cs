@@ -11,8 +11,10 @@ namespace Host
     {
         public static int Main(string[] args)
         {
-            Console.WriteLine("Starting GameScene. Commands: press KEY, release KEY, tap, click Type.Method [arg], wait SECONDS, show, pause-app, resume-app, quit");
-            GameHost game = GameHost.Launch();
+            Console.WriteLine("Starting GameScene. Commands: press KEY, release KEY, tap, hold X Y, let-go, click Type.Method [arg], wait SECONDS, show, pause-app, resume-app, quit");
+            // The build's flags: an Amazon build (GAME_AMAZON=1) and a WebGL build (GAME_WEB=1).
+            bool amazon = Environment.GetEnvironmentVariable("GAME_AMAZON") == "1", web = Environment.GetEnvironmentVariable("GAME_WEB") == "1";
+            GameHost game = GameHost.Launch(null, () => { GameData.CompileForAmazon = amazon; GameData.IsWebDistro = web; });
             IEnumerable<string> lines = args.Length > 0 ? ReadScripts(args) : ReadInput();
             foreach (string line in lines)
             {

@@ -24,7 +24,7 @@ namespace Tests
             SaveData.LoadTutorialValues();
             StartRun();
             GameData.rampageValue = GameData.rampageLimit;
-            Run("click HUD.RampageBtn_OnClick", "wait 0.1");
+            Run("wait 0.1", "click HUD.RampageBtn_OnClick", "wait 0.1");
             Assert.True(GameData.inRampage);
         }
 
@@ -53,6 +53,7 @@ namespace Tests
             Assert.Contains("[adcolony] showing ad of zone YOUR_ADCOLONY_INTERSTITIAL_ZONE_ID", printed);
             Assert.DoesNotContain("[billing] store connected", printed);
             SeenEventsPage();
+            Answer("http://google.com", "ok");
             StartRun();
             GameData.playerHealth = 0;
             Run("wait 4", "click GameOver.VideoClick");

@@ -22,18 +22,27 @@ namespace Tests
         protected GameTest()
         {
             Environment.SetEnvironmentVariable("GAME_OFFLINE", "1");
-            Environment.SetEnvironmentVariable("GAME_INSTALLED_APPS", null);
             Environment.SetEnvironmentVariable("GAME_RANDOM_SEED", "7");
             UnityEngine.Random.InitState(7);
             Debug.Quiet = true;
             EngineRuntime.RethrowExceptions = true;
             dataPath = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+            Environment.SetEnvironmentVariable("GAME_WEB_FOLDER", Path.Combine(dataPath, "web"));
             Console.SetOut(output);
             game = GameHost.Launch(dataPath);
         }
 
         /// The app is closed and opened again on the same phone: the saved data stays.
         protected void Relaunch(Action build = null) => game = GameHost.Launch(dataPath, build);
+
+        /// The web answers this address with text (in the folder GAME_WEB_FOLDER points at).
+        protected void Answer(string address, string text)
+        {
+            var uri = new Uri(address);
+            string file = Path.Combine(dataPath, "web", uri.Host + uri.AbsolutePath.TrimEnd('/'));
+            Directory.CreateDirectory(Path.GetDirectoryName(file));
+            File.WriteAllText(file, text);
+        }
 
         /// What the game and its services have printed so far.
         protected string Printed => output.ToString();

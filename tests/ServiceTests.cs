@@ -75,6 +75,7 @@ namespace Tests
         [Fact]
         public void ADragonEggPurchaseGoesThroughBillingUnpaid()
         {
+            SaveData.DragonUnlockTokens = 1;
             Run("click StartScreen.GoToEvents", "click MonthlyEvent.OpenDragonEggWindow_OnClick", "click MonthlyEvent.PurchaseDragonEgg_OnClick");
             Assert.Contains("[billing] purchase of", Printed);
             Assert.Equal(2, SaveData.CharactersUnlocked);

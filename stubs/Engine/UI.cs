@@ -2,6 +2,7 @@
 // Unity Ads namespace, the event system namespace and WWW (a real HTTP GET).
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Net.Http;
 using System.Threading.Tasks;
 
@@ -18,8 +19,26 @@ namespace UnityEngine.Events
         public void AddListener(UnityAction a) => listeners.Add(a);
         public void RemoveListener(UnityAction a) => listeners.Remove(a);
         public void RemoveAllListeners() => listeners.Clear();
-        public int ListenerCount => listeners.Count;
         public void Invoke() { foreach (UnityAction a in listeners.ToArray()) a(); }
+
+        /// The call a scene file sets in the inspector: a method of a target, with the fixed
+        /// argument the button passes.
+        public void AddPersistentListener(Object target, string method, object argument = null)
+        {
+            var m = target.GetType().GetMethod(method, argument == null ? Type.EmptyTypes : new[] { argument.GetType() });
+            UnityAction call = () => m.Invoke(target, argument == null ? null : new[] { argument });
+            listeners.Add(call);
+            calls[call] = (target, method, argument);
+        }
+
+        readonly Dictionary<UnityAction, (Object target, string method, object argument)> calls = new Dictionary<UnityAction, (Object, string, object)>();
+
+        /// Each listener as the handler it calls: its target, method name and fixed argument.
+        public IEnumerable<(Object target, string method, object argument)> Handlers()
+        {
+            foreach (UnityAction a in listeners)
+                yield return calls.TryGetValue(a, out var c) ? c : (a.Target as Object, a.Method.Name, null);
+        }
     }
 
     public class UnityEvent<T0> : UnityEventBase
@@ -149,7 +168,8 @@ namespace UnityEngine.Advertisements
 namespace UnityEngine
 {
     /// A real HTTP GET; with no network (the setting GAME_OFFLINE=1) it reports its error at once,
-    /// as on a phone whose connection reaches nothing.
+    /// as on a phone whose connection reaches nothing. The setting GAME_WEB_FOLDER answers from a
+    /// local folder instead: the address's host and path as a file under it.
     public class WWW : IDisposable
     {
         /// Every address asked for, in order.
@@ -173,6 +193,16 @@ namespace UnityEngine
         {
             try
             {
+                string folder = Environment.GetEnvironmentVariable("GAME_WEB_FOLDER");
+                if (folder != null)
+                {
+                    // The address's host and path name a file under the folder; none: not found.
+                    var address = new Uri(url);
+                    string file = Path.Combine(folder, address.Host + address.AbsolutePath.TrimEnd('/'));
+                    if (File.Exists(file)) text = File.ReadAllText(file);
+                    else error = "404 Not Found";
+                    return;
+                }
                 if (Environment.GetEnvironmentVariable("GAME_OFFLINE") == "1") throw new HttpRequestException("Cannot resolve destination host");
                 HttpResponseMessage r = await client.GetAsync(url).ConfigureAwait(false);
                 text = await r.Content.ReadAsStringAsync().ConfigureAwait(false);

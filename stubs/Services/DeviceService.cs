@@ -1,20 +1,16 @@
 // Stand-in for the phone behind PluginInterface.NativeInstance: the store opens as an address,
-// notifications are recorded and printed, and the apps counted as installed come from the setting
-// GAME_INSTALLED_APPS (comma-separated package names; none when unset).
+// notifications are recorded and printed, and no partner app is installed: only a test's own call
+// may add one to InstalledApps.
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using UnityEngine;
 
 public class DeviceService : PluginInterface.AVNativeInterface
 {
     public readonly List<string> Notifications = new List<string>();
+    public readonly List<string> InstalledApps = new List<string>();
 
-    public bool IsAppInstalled(string androidPackage, string iosAppId)
-    {
-        string apps = Environment.GetEnvironmentVariable("GAME_INSTALLED_APPS") ?? "";
-        return apps.Split(',').Select(a => a.Trim()).Contains(androidPackage);
-    }
+    public bool IsAppInstalled(string androidPackage, string iosAppId) => InstalledApps.Contains(androidPackage);
 
     public void CancelNotifications()
     {

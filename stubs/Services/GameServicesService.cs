@@ -1,19 +1,25 @@
 // Stand-in for the game services (achievements and leaderboards) behind
 // PluginInterface.GameServicesInstance: the leaderboards come from the plugin config, unlocked
-// achievements and the best score per board are kept here and printed on request.
+// achievements and the best score per board are kept, as the server would, in a file beside the
+// PlayerPrefs, and printed on request.
 using System;
 using System.Collections.Generic;
-using System.Linq;
+using System.IO;
+using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
+using UnityEngine;
 
 public class GameServicesService : PluginInterface.AVGameServicesInterface
 {
     public List<AVLeaderboardID> leaderBoardList { get; } = new List<AVLeaderboardID>();
-    public readonly List<string> Unlocked = new List<string>();
-    public readonly Dictionary<string, long> Scores = new Dictionary<string, long>();
+    public List<string> Unlocked = new List<string>();
+    public Dictionary<string, long> Scores = new Dictionary<string, long>();
+
+    static string FilePath => Path.Combine(Application.persistentDataPath, "gameservices.json");
 
     public GameServicesService()
     {
+        if (File.Exists(FilePath)) JsonConvert.PopulateObject(File.ReadAllText(FilePath), this);
         foreach (JToken item in PluginInterface.GetArray("GameServices/Leaderboards"))
             leaderBoardList.Add(new AVLeaderboardID
             {
@@ -27,6 +33,7 @@ public class GameServicesService : PluginInterface.AVGameServicesInterface
     public bool UnlockAchievement(AVAchievementID ach)
     {
         if (!Unlocked.Contains(ach.Name)) Unlocked.Add(ach.Name);
+        Save();
         Console.WriteLine("[game services] achievement unlocked: " + ach.Name);
         return true;
     }
@@ -34,7 +41,14 @@ public class GameServicesService : PluginInterface.AVGameServicesInterface
     public void UpdateLeaderboard(AVLeaderboardID board, long score)
     {
         if (!Scores.TryGetValue(board.Name, out long best) || score > best) Scores[board.Name] = score;
+        Save();
         Console.WriteLine("[game services] " + board.Name + " score " + score);
+    }
+
+    void Save()
+    {
+        Directory.CreateDirectory(Application.persistentDataPath);
+        File.WriteAllText(FilePath, JsonConvert.SerializeObject(new { Unlocked, Scores }));
     }
 
     public void ShowAchievements()
