@@ -125,8 +125,9 @@ namespace Host
             return "no button shown for " + target + (arg == null ? "" : " " + arg) + "\n";
         }
 
-        /// The screen: the active menu, then every active text with its object's name, then the
-        /// active images by name (a numbered run counted: heart x10), arrows with where they point.
+        /// The screen: the active menu, then every active text with its object's name, the monster's
+        /// heading, and the active images by name (a numbered run counted: heart x10), arrows with
+        /// where they point.
         public string Show()
         {
             var sb = new StringBuilder();
@@ -139,10 +140,19 @@ namespace Host
                 string text = g.GetComponent<Text>()?.text ?? g.GetComponent<TMP_Text>()?.text;
                 if (!string.IsNullOrEmpty(text)) sb.Append(g.name).Append(": ").Append(text.Replace("\n", " / ")).Append('\n');
                 if (g.GetComponent<Image>() is Image image && image.enabled)
-                    images.Add(g.name.StartsWith("PortalArrow") ? g.name + " at " + ((RectTransform)g.transform).anchoredPosition : g.name.TrimEnd("0123456789".ToCharArray()));
+                    images.Add(g.name.StartsWith("PortalArrow") ? g.name + " at " + ((RectTransform)g.transform).anchoredPosition : g.name);
+            }
+            // The monster as the screen shows it: which way it walks, in screen directions.
+            PlayerController monster = UnityEngine.Object.FindObjectOfType<PlayerController>();
+            if (monster != null && Camera.main != null && monster.gameObject.activeInHierarchy)
+            {
+                Transform body = monster.GetControllerTransform();
+                Vector3 heading = Camera.main.WorldToViewportPoint(body.position + body.forward) - Camera.main.WorldToViewportPoint(body.position);
+                Vector3 onScreen = new Vector3(heading.x * Screen.width, heading.y * Screen.height, 0).normalized;
+                sb.Append(string.Format(CultureInfo.InvariantCulture, "monster heading: ({0:F2}, {1:F2})\n", onScreen.x, onScreen.y));
             }
             if (images.Count > 0)
-                sb.Append("images: ").Append(string.Join(", ", images.GroupBy(n => n).Select(n => n.Count() > 1 ? n.Key + " x" + n.Count() : n.Key))).Append('\n');
+                sb.Append("images: ").Append(string.Join(", ", images.GroupBy(n => n.TrimEnd("0123456789".ToCharArray())).Select(n => n.Count() > 1 ? n.Key + " x" + n.Count() : n.First()))).Append('\n');
             return sb.ToString();
         }
     }

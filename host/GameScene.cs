@@ -107,18 +107,16 @@ namespace Host
             hud.rageBar.sprite = new Sprite { name = "rage" };
             hud.rageBarLeft = Make<Image>("rageBarLeft", hud.transform);
             hud.rageBarLeft.sprite = new Sprite { name = "rageLeft" };
-            hud.damageBuildingsTutorial = Make("damageBuildingsTutorial", hud.transform, false);
-            hud.rampageTutorial = Make("rampageTutorial", hud.transform, false);
-            hud.rearDamageTutorial = Make("rearDamageTutorial", hud.transform, false);
-            hud.rampageJuiceTutorial = Make("rampageJuiceTutorial", hud.transform, false);
+            hud.damageBuildingsTutorial = Make<Image>("damageBuildingsTutorial", hud.transform, false).gameObject;
+            hud.rampageTutorial = Make<Image>("rampageTutorial", hud.transform, false).gameObject;
+            hud.rearDamageTutorial = Make<Image>("rearDamageTutorial", hud.transform, false).gameObject;
+            hud.rampageJuiceTutorial = Make<Image>("rampageJuiceTutorial", hud.transform, false).gameObject;
             hud.tapText = Make("tapText", hud.transform, false);
             hud.pauseBtn = Button(Make("pauseBtn", hud.transform), hud, "PauseBtn_OnClick");
             hud.rampageBtn = Button(Make<Image>("rampageBtn", hud.transform, false).gameObject, hud, "RampageBtn_OnClick").GetComponent<Button>();
             hud.rampageBtn2 = Button(Make<Image>("rampageBtn2", hud.transform, false).gameObject, hud, "RampageBtn_OnClick");
             hud.rampageBtn2Left = Button(Make<Image>("rampageBtn2Left", hud.transform, false).gameObject, hud, "RampageBtn_OnClick");
             hud.rampageJuiceHolder = Button(Make("rampageJuiceHolder", hud.transform), hud, "FillRampageClick");
-            var portalPopup = Make<PortalPopup>("PortalPopup", hud.transform);
-            Button(Make("Close", portalPopup.transform), portalPopup, "CloseOnClick");
             foreach (GameObject tutorial in new[] { hud.damageBuildingsTutorial, hud.rampageTutorial, hud.rearDamageTutorial, hud.rampageJuiceTutorial })
                 TapArea(tutorial.transform, hud.EndTutorial);
             menu.hud = hud;

@@ -1,4 +1,6 @@
+using System.Globalization;
 using System.Linq;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -30,6 +32,34 @@ namespace Tests
             Run("wait 1.1");
             Assert.False(GameData.IsPaused);
             Assert.IsType<HUD>(CurrentMenu);
+        }
+
+        static Vector2 Read(string screen, string pattern)
+        {
+            Match m = Regex.Match(screen, pattern + @" \(([-\d.]+), ([-\d.]+)\)");
+            return m.Success ? new Vector2(float.Parse(m.Groups[1].Value, CultureInfo.InvariantCulture), float.Parse(m.Groups[2].Value, CultureInfo.InvariantCulture)) : Vector2.zero;
+        }
+
+        [Fact]
+        public void APlayerSteersByThePortalArrowIntoAPortal()
+        {
+            SeenEventsPage();
+            StartRun();
+            for (int i = 0; i < 600 && SceneManager.GetActiveScene().name == "GameScene"; i++)
+            {
+                string screen = Show();
+                Vector2 arrow = Read(screen, @"PortalArrow\w+ at"), heading = Read(screen, "monster heading:");
+                float cross = heading.x * arrow.y - heading.y * arrow.x;
+                if (screen.Contains("Tutorial"))
+                    Run("tap");
+                else if (arrow != Vector2.zero && (cross > 0.1f * arrow.magnitude || heading.x * arrow.x + heading.y * arrow.y < 0))
+                    Run("press LeftArrow", "wait 0.1", "release LeftArrow");
+                else if (arrow != Vector2.zero && cross < -0.1f * arrow.magnitude)
+                    Run("press RightArrow", "wait 0.1", "release RightArrow");
+                else
+                    Run("wait 0.2");
+            }
+            Assert.NotEqual("GameScene", SceneManager.GetActiveScene().name);
         }
 
         [Fact]
@@ -65,9 +95,8 @@ namespace Tests
             EnterPortal<PortalWhackAWorm>("WhackAWorm");
             Run("wait 4.1");
             Whack whack = Find<Whack>();
-            GameObject[] worms = Field<GameObject[]>(whack, "worms");
-            int shown = System.Array.FindIndex(worms, w => w.activeSelf);
-            Assert.True(shown >= 0);
+            string shown = Regex.Match(Show(), @"images: .*\bworm(\d)").Groups[1].Value;
+            Assert.NotEqual("", shown);
             Run("click Whack.Tap " + shown);
             Assert.Contains("scoreText: 分数: 1", Show());
             Run("click Whack.Tap " + shown);
@@ -126,6 +155,11 @@ namespace Tests
             Run("wait 4");
             Assert.True(Find<EyeverwingScore>().GetScore() > 0);
             EyeverwingShoot shoot = Find<EyeverwingShoot>();
+            float y = shoot.transform.position.y;
+            Run("hold 540 1900", "wait 0.5");
+            Assert.True(shoot.transform.position.y > y + 1);
+            Run("let-go", "hold 540 0", "wait 0.5", "let-go");
+            Assert.True(shoot.transform.position.y < y);
             PickupDropper dropper = EngineRuntime.AllObjects.SelectMany(g => g.GetComponents<PickupDropper>()).First();
             AmmoPickup ammo = Object.Instantiate(Field<PickupDropper.PickupDrop[]>(dropper, "droppablePickups")[0].pickupObj).GetComponent<AmmoPickup>();
             ammo.transform.position = shoot.transform.position;

@@ -139,6 +139,18 @@ namespace Tests
         }
 
         [Fact]
+        public void AnEeaAnswerOpensTheConsentPopupAndYesIsStored()
+        {
+            Answer("https://adservice.google.com/getconfig/pubvendors", "{\"is_request_in_eea_or_unknown\": true}");
+            Relaunch();
+            Run("wait 1");
+            Assert.True(Find<AVConsentForm>().Popup.activeSelf);
+            Run("click AVConsentForm.YesOnClick");
+            Assert.True(AVConsentForm.HasPickedConsent);
+            Assert.True(AVConsentForm.PersonalisedAdsAllowed);
+        }
+
+        [Fact]
         public void TheEeaLookupRetriesOfflineAndConsentIsStored()
         {
             Run("wait 1");

@@ -179,7 +179,9 @@ namespace UnityEngine
         public string url { get; }
         public string text { get; private set; } = "";
         public string error { get; private set; }
-        public bool isDone => task.IsCompleted;
+        readonly int askedAt = Time.frameCount;
+        /// An answer arrives a frame after the question at the soonest, as over a network.
+        public bool isDone => task.IsCompleted && Time.frameCount > askedAt;
         public byte[] bytes => System.Text.Encoding.UTF8.GetBytes(text);
 
         public WWW(string url)
