@@ -144,7 +144,7 @@ namespace Host
             }
             // The monster as the screen shows it: which way it walks, in screen directions.
             PlayerController monster = UnityEngine.Object.FindObjectOfType<PlayerController>();
-            if (monster != null && Camera.main != null && monster.gameObject.activeInHierarchy)
+            if (current is HUD && monster != null && Camera.main != null)
             {
                 Transform body = monster.GetControllerTransform();
                 Vector3 heading = Camera.main.WorldToViewportPoint(body.position + body.forward) - Camera.main.WorldToViewportPoint(body.position);

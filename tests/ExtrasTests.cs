@@ -12,10 +12,8 @@ namespace Tests
     {
         void PlayAs(string id)
         {
-            SaveData.UnlockCharacter(id);
-            SaveData.CurrentCharacter = id;
             SeenEventsPage();
-            Relaunch();
+            Buy(id);
         }
 
         void Rampage()
@@ -93,7 +91,9 @@ namespace Tests
         [Fact]
         public void ADragonRampageShowsItsDragonsFireRingAndLight()
         {
-            PlayAs(Host.Characters.Alligator);
+            // The launch gift: the game unlocks this dragon for everyone.
+            SeenEventsPage();
+            Run("click StartScreen.CharacterBtn_OnClick", "click KensCharacterSelectScreen.SelectCharacter " + Host.Characters.Alligator, "click KensCharacterSelectScreen.PlayBtn_OnClick");
             Rampage();
             Assert.True(Player.dragonRampageObj[0].activeSelf);
             Assert.True(Player.fireRing.activeSelf);

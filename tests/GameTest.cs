@@ -67,6 +67,16 @@ namespace Tests
 
         protected static PlayerController Player => Find<PlayerController>();
 
+        /// A character owned the way the game gives one: the store marks its purchase paid (a test's
+        /// own call), the buy button buys it and the bought-character screen hatches it; the
+        /// monster is then the current one, back on the title screen.
+        protected void Buy(string id)
+        {
+            ((StoreService)PluginInterface.BillingInstance).SetPaid(IAPs.InAppPurchases.First(p => p.name == id));
+            Run("click StartScreen.CharacterBtn_OnClick", "click KensCharacterSelectScreen.SelectCharacter " + id, "click KensCharacterSelectScreen.BuyBtn_OnClick",
+                "click BoughtCharacterUnlockScreen.TouchArea_OnClick", "wait 0.6", "click BoughtCharacterUnlockScreen.PlayBtn_OnClick");
+        }
+
         /// Holding a steering key on the title screen starts a run.
         protected void StartRun() => Run("press LeftArrow", "release LeftArrow");
 

@@ -72,8 +72,7 @@ namespace Tests
         {
             Assert.All(Object.FindObjectsOfType<PropPiece>(), p => Assert.False(p.IsCow));
             Assert.Empty(Object.FindObjectsOfType<Pumpkin>());
-            SaveData.UnlockCharacter(Host.Characters.MudMan);
-            Run("click StartScreen.CharacterBtn_OnClick", "click KensCharacterSelectScreen.SelectCharacter " + Host.Characters.MudMan, "click KensCharacterSelectScreen.PlayBtn_OnClick");
+            Buy(Host.Characters.MudMan);
             Assert.NotEmpty(Object.FindObjectsOfType<Pumpkin>());
             Assert.Empty(Find<CityWorldManager>().vehicleManager.activeNonHostileVehicles);
             StartRun();
@@ -85,9 +84,7 @@ namespace Tests
         [Fact]
         public void AnAbductedCowCountsForACowCharacter()
         {
-            SaveData.UnlockCharacter(Host.Characters.Eyeball);
-            SaveData.CurrentCharacter = Host.Characters.Eyeball;
-            Relaunch();
+            Buy(Host.Characters.Eyeball);
             PropPiece cow = Object.FindObjectsOfType<PropPiece>().First(p => p.IsCow);
             StartRun();
             cow.Attack(true, Player.abductionObject);
@@ -99,8 +96,7 @@ namespace Tests
         [Fact]
         public void ACowCharacterFindsTheCowsWhereTheyStandInTheNextRun()
         {
-            SaveData.UnlockCharacter(Host.Characters.Eyeball);
-            Run("click StartScreen.CharacterBtn_OnClick", "click KensCharacterSelectScreen.SelectCharacter " + Host.Characters.Eyeball, "click KensCharacterSelectScreen.PlayBtn_OnClick");
+            Buy(Host.Characters.Eyeball);
             StartRun();
             Run("click HUD.PauseBtn_OnClick", "click PauseScreen.GoHome", "wait 1");
             PropPiece[] cows = Object.FindObjectsOfType<PropPiece>().Where(p => p.IsCow).ToArray();

@@ -112,10 +112,8 @@ namespace Tests
         [Fact]
         public void BestScoresArePostedPerModeAndListed()
         {
-            SaveData.UnlockCharacter(Host.Characters.Medieval);
-            SaveData.CurrentCharacter = Host.Characters.Medieval;
             SeenEventsPage();
-            Relaunch();
+            Buy(Host.Characters.Medieval);
             StartRun();
             GameData.score = 4321;
             Die();
