@@ -24,7 +24,7 @@ namespace Host
             Character(Lizard, "Claire", PlayerController.Environment.CITY, PlayerController.Rarity.COMMON),
             CoinDoubler(Character(Wolf, "Harry", PlayerController.Environment.CITY, PlayerController.Rarity.RARE)),
             Character(Blob, "Bob", PlayerController.Environment.CITY, PlayerController.Rarity.RARE),
-            Character(Medieval, "Sir Smash", PlayerController.Environment.FANTASY, PlayerController.Rarity.EPIC),
+            AppOnly(Character(Medieval, "Sir Smash", PlayerController.Environment.FANTASY, PlayerController.Rarity.EPIC)),
             Character(Eyeball, "Eyeball", PlayerController.Environment.CITY, PlayerController.Rarity.EXOTIC, cows: true),
             Character(MudMan, "MudMan", PlayerController.Environment.CITY, PlayerController.Rarity.EXOTIC, pumpkins: true),
             Character(Plant, "Amy", PlayerController.Environment.CITY, PlayerController.Rarity.RARE),
@@ -52,6 +52,12 @@ namespace Host
             Set(meteors, "player", pc.animationHolder);
             Set(meteors, "pc", pc);
             pc.meteorControl = meteors;
+            return pc;
+        }
+
+        static PlayerController AppOnly(PlayerController pc)
+        {
+            pc.inWebGLDISTRIBUTABLE = false;
             return pc;
         }
 

@@ -122,6 +122,8 @@ namespace Tests
             Assert.False(Services.Scores.ContainsKey("Best Score"));
             Run("click GameOver.LeaderBtn_OnClick");
             Assert.Contains("Medieval Score: 4321", Printed);
+            Relaunch();
+            Assert.Equal(4321, Services.Scores["Medieval Score"]);
         }
 
         [Fact]
