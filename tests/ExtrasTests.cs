@@ -68,10 +68,10 @@ namespace Tests
             AVTextInputBox box = Find<AVTextInputBox>();
             Assert.True(AVTextInputBox.IsShowingDialog());
             Assert.Equal("NAME", box.MainTextLabel.text);
-            box.InputTextField.text = "Godzilla";
+            box.InputTextField.text = "Stomper";
             box.ButtonOk.onClick.Invoke();
             Assert.Equal(AVTextInputBoxResponse.OK, answer);
-            Assert.Equal("Godzilla", typed);
+            Assert.Equal("Stomper", typed);
             Assert.False(AVTextInputBox.IsShowingDialog());
         }
 
@@ -137,11 +137,19 @@ namespace Tests
         [Fact]
         public void SmallSceneMotionsRun()
         {
-            Run("wait 0.5");
-            Assert.Contains(EngineRuntime.AllObjects, g => g.name == "RedLight" && g.transform.localScale.x > 0);
-            Material clouds = Find<ScrollTexture>().meshRenderer.material;
-            Run("wait 1");
-            Assert.NotNull(clouds);
+            StartRun();
+            GameData.threatLevel = 3;
+            PoliceLights lights = null;
+            for (int i = 0; i < 60 && lights == null; i++)
+            {
+                Run("wait 0.5");
+                lights = UnityEngine.Object.FindObjectsOfType<PoliceLights>().FirstOrDefault();
+            }
+            GameObject[] pair = Field<GameObject[]>(lights, "Lights");
+            float scale = pair[0].transform.localScale.x + pair[1].transform.localScale.x;
+            Run("wait 0.1");
+            Assert.NotEqual(scale, pair[0].transform.localScale.x + pair[1].transform.localScale.x);
+            Assert.InRange(Field<float>(Find<ScrollTexture>(), "offsetX"), 0.001f, 1f);
             Assert.False(EngineRuntime.AllObjects.First(g => g.name == "webOnlyBanner").activeSelf);
             Assert.Equal(TransparencySortMode.Orthographic, Find<GameController>().gameCamera.transparencySortMode);
             Assert.NotNull(Field<Camera>(Find<PortalTextureSetup>(), "portalCamera").targetTexture);
@@ -159,11 +167,21 @@ namespace Tests
         [Fact]
         public void TheScreenshotKeySavesNumberedScreenshots()
         {
-            Directory.CreateDirectory("Screenshots");
-            foreach (string f in Directory.GetFiles("Screenshots")) File.Delete(f);
-            Run("press A", "release A", "press A", "release A");
-            Assert.True(File.Exists("Screenshots/Screenshot-0.png"));
-            Assert.True(File.Exists("Screenshots/Screenshot-1.png"));
+            // The game writes under the working directory: here, the test's own folder.
+            string working = Directory.GetCurrentDirectory();
+            Directory.CreateDirectory(Application.persistentDataPath);
+            Directory.SetCurrentDirectory(Application.persistentDataPath);
+            try
+            {
+                Relaunch();
+                Run("press A", "release A", "press A", "release A");
+                Assert.True(File.Exists("Screenshots/Screenshot-0.png"));
+                Assert.True(File.Exists("Screenshots/Screenshot-1.png"));
+            }
+            finally
+            {
+                Directory.SetCurrentDirectory(working);
+            }
         }
 
         [Fact]

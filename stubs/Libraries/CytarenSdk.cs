@@ -1,4 +1,4 @@
-// Stand-in for the publisher's ad layer (CytarenSdk, AdSdkType, ADS_Center): a rewarded video is
+// Stand-in for the ad layer the game calls (CytarenSdk, AdSdkType, ADS_Center): a rewarded video is
 // watched at once and calls back; banners and interstitials are only logged. The ad network comes
 // from the setting GAME_AD_SDK (VIVO or PANGOLIN; VIVO when unset).
 using System;
