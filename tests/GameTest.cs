@@ -23,7 +23,6 @@ namespace Tests
         {
             Environment.SetEnvironmentVariable("GAME_OFFLINE", "1");
             Environment.SetEnvironmentVariable("GAME_RANDOM_SEED", "7");
-            UnityEngine.Random.InitState(7);
             Debug.Quiet = true;
             EngineRuntime.RethrowExceptions = true;
             dataPath = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));

@@ -2,13 +2,15 @@ using System.Globalization;
 using System.Linq;
 using System.Text.RegularExpressions;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace Tests
 {
     public class PortalTests : GameTest
     {
+        /// A mini-game scene is loaded while its root object stands.
+        static bool InMiniGame => EngineRuntime.AllObjects.Any(g => new[] { "BankSmash", "WhackAWorm", "FlappyDemon", "Eyeverwing" }.Contains(g.name));
+
         /// Walks the monster into the portal of that kind, placed just ahead of it, and waits for
         /// the transition to load its scene.
         void EnterPortal<T>(string scene) where T : Portal
@@ -20,14 +22,13 @@ namespace Tests
             Run("wait 0.5");
             Assert.True(GameData.IsPaused);
             Run("wait 1.5");
-            Assert.Equal(scene, SceneManager.GetActiveScene().name);
+            Assert.Contains(EngineRuntime.AllObjects, g => g.name == scene);
             Assert.False(MenuManager.Instance.gameRoot.activeSelf);
         }
 
         void AssertBackInTheWorld()
         {
-            Assert.Equal("GameScene", SceneManager.GetActiveScene().name);
-            Assert.Equal(1, SceneManager.sceneCount);
+            Assert.False(InMiniGame);
             Assert.True(MenuManager.Instance.gameRoot.activeSelf);
             Run("wait 1.1");
             Assert.False(GameData.IsPaused);
@@ -45,7 +46,7 @@ namespace Tests
         {
             SeenEventsPage();
             StartRun();
-            for (int i = 0; i < 600 && SceneManager.GetActiveScene().name == "GameScene"; i++)
+            for (int i = 0; i < 600 && !InMiniGame; i++)
             {
                 string screen = Show();
                 Vector2 arrow = Read(screen, @"PortalArrow\w+ at"), heading = Read(screen, "monster heading:");
@@ -59,7 +60,7 @@ namespace Tests
                 else
                     Run("wait 0.2");
             }
-            Assert.NotEqual("GameScene", SceneManager.GetActiveScene().name);
+            Assert.True(InMiniGame);
         }
 
         [Fact]

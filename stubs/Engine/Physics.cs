@@ -34,7 +34,6 @@ namespace UnityEngine
             }
         }
         public Vector3 ClosestPoint(Vector3 p) => bounds.ClosestPoint(p);
-        public Vector3 ClosestPointOnBounds(Vector3 p) => bounds.ClosestPoint(p);
     }
 
     public class BoxCollider : Collider
@@ -42,26 +41,6 @@ namespace UnityEngine
         public Vector3 center;
         public Vector3 size = Vector3.one;
         protected override Bounds LocalBounds => new Bounds(center, size);
-    }
-
-    public class SphereCollider : Collider
-    {
-        public Vector3 center;
-        public float radius = 0.5f;
-        protected override Bounds LocalBounds => new Bounds(center, Vector3.one * radius * 2);
-    }
-
-    public class CapsuleCollider : Collider
-    {
-        public Vector3 center;
-        public float radius = 0.5f, height = 2f;
-        protected override Bounds LocalBounds => new Bounds(center, new Vector3(radius * 2, height, radius * 2));
-    }
-
-    public class MeshCollider : Collider
-    {
-        public Vector3 size = Vector3.one;
-        protected override Bounds LocalBounds => new Bounds(Vector3.zero, size);
     }
 
     public class ControllerColliderHit
@@ -80,7 +59,6 @@ namespace UnityEngine
         public float radius = 0.5f, height = 2f;
         public bool detectCollisions = true;
         public Vector3 velocity { get; private set; }
-        public bool isGrounded => true;
         protected override Bounds LocalBounds => new Bounds(center, new Vector3(radius * 2, height, radius * 2));
 
         public bool SimpleMove(Vector3 speed)
@@ -91,10 +69,10 @@ namespace UnityEngine
             return true;
         }
 
-        public CollisionFlags Move(Vector3 motion)
+        void Move(Vector3 motion)
         {
             transform.position += motion;
-            if (!Live) return CollisionFlags.None;
+            if (!Live) return;
             Bounds b = bounds;
             foreach (Collider c in Physics.Colliders(b, ~0))
             {
@@ -103,13 +81,10 @@ namespace UnityEngine
                 foreach (Component comp in gameObject.components.ToArray())
                     if (comp is MonoBehaviour mb && mb.isActiveAndEnabled) mb.Call("OnControllerColliderHit", hit, true);
             }
-            return CollisionFlags.None;
         }
     }
 
-    [Flags] public enum CollisionFlags { None = 0, Sides = 1, Above = 2, Below = 4 }
     public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
-    public enum RigidbodyConstraints { None = 0, FreezeAll = 126 }
 
     public class Rigidbody : Component
     {
@@ -121,7 +96,6 @@ namespace UnityEngine
         public float drag;
         public float maxAngularVelocity = 7f;
         public float maxDepenetrationVelocity = 10f;
-        public RigidbodyConstraints constraints;
         public bool detectCollisions = true;
 
         public void AddForce(Vector3 f) => AddForce(f, ForceMode.Force);
@@ -144,7 +118,6 @@ namespace UnityEngine
             float m = angularVelocity.magnitude;
             if (m > maxAngularVelocity) angularVelocity = angularVelocity / m * maxAngularVelocity;
         }
-        public void AddTorque(float x, float y, float z) => AddTorque(new Vector3(x, y, z));
         public void AddExplosionForce(float force, Vector3 position, float radius) => AddExplosionForce(force, position, radius, 0f);
         public void AddExplosionForce(float force, Vector3 position, float radius, float upwards)
         {
@@ -154,26 +127,19 @@ namespace UnityEngine
             float falloff = radius > 0 ? 1f - dist / radius : 1f;
             AddForce((dist > 1e-4f ? d / dist : Vector3.up) * force * falloff);
         }
-        public void MovePosition(Vector3 p) => transform.position = p;
-        public void Sleep() { velocity = Vector3.zero; angularVelocity = Vector3.zero; }
     }
 
     public class Joint : Component
     {
         public bool enablePreprocessing = true;
-        public Rigidbody connectedBody;
     }
-    public class HingeJoint : Joint { }
     public class CharacterJoint : Joint { }
-    public class FixedJoint : Joint { }
 
     public class Collision
     {
         public Collider collider;
         public GameObject gameObject => collider.gameObject;
         public Transform transform => collider.transform;
-        public Rigidbody rigidbody => collider.attachedRigidbody;
-        public Vector3 relativeVelocity;
     }
 
     public struct RaycastHit
@@ -184,21 +150,11 @@ namespace UnityEngine
         public Transform transform => collider?.transform;
     }
 
-    public struct LayerMask
-    {
-        public int value;
-        public static implicit operator int(LayerMask m) => m.value;
-        public static implicit operator LayerMask(int v) => new LayerMask { value = v };
-        public static int GetMask(params string[] names) => 0;
-        public static int NameToLayer(string n) => 0;
-    }
-
     public enum QueryTriggerInteraction { UseGlobal, Ignore, Collide }
 
     public static class Physics
     {
         public static Vector3 gravity = new Vector3(0, -9.81f, 0);
-        public static bool autoSimulation = false;
         static readonly HashSet<(Collider, Collider)> contacts = new HashSet<(Collider, Collider)>();
 
         internal static void Forget(Rigidbody r) { }
@@ -235,13 +191,7 @@ namespace UnityEngine
 
         static IEnumerable<Collider> AllLive() => Entries().Where(e => e.collider.Live).Select(e => e.collider);
 
-        public static bool Raycast(Vector3 origin, Vector3 direction) => Raycast(origin, direction, out _, float.PositiveInfinity, ~0);
-        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance) => Raycast(origin, direction, out _, maxDistance, ~0);
         public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance, int layerMask) => Raycast(origin, direction, out _, maxDistance, layerMask);
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit) => Raycast(origin, direction, out hit, float.PositiveInfinity, ~0);
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit, float maxDistance) => Raycast(origin, direction, out hit, maxDistance, ~0);
-        public static bool Raycast(Ray ray, out RaycastHit hit, float maxDistance) => Raycast(ray.origin, ray.direction, out hit, maxDistance, ~0);
-        public static bool Raycast(Ray ray, out RaycastHit hit, float maxDistance, int layerMask) => Raycast(ray.origin, ray.direction, out hit, maxDistance, layerMask);
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit, float maxDistance, int layerMask)
         {
             hit = default;
@@ -264,7 +214,6 @@ namespace UnityEngine
         }
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit, float maxDistance, int layerMask, QueryTriggerInteraction q) =>
             Raycast(origin, direction, out hit, maxDistance, layerMask);
-        public static bool Linecast(Vector3 a, Vector3 b, int layerMask) => Raycast(a, b - a, out _, (b - a).magnitude, layerMask);
 
         static bool RayBox(Vector3 o, Vector3 d, Bounds b, out float t)
         {
@@ -288,13 +237,9 @@ namespace UnityEngine
 
         static bool SphereBox(Vector3 p, float r, Bounds b) => (b.ClosestPoint(p) - p).sqrMagnitude <= r * r;
 
-        public static bool CheckSphere(Vector3 position, float radius) => CheckSphere(position, radius, ~0);
         public static bool CheckSphere(Vector3 position, float radius, int layerMask) => OverlapSphere(position, radius, layerMask).Length > 0;
-        public static Collider[] OverlapSphere(Vector3 position, float radius) => OverlapSphere(position, radius, ~0);
         public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask) =>
             Entries().Where(e => ((1 << e.collider.gameObject.layer) & layerMask) != 0 && e.collider.Live && SphereBox(position, radius, e.bounds)).Select(e => e.collider).ToArray();
-        public static Collider[] OverlapBox(Vector3 center, Vector3 halfExtents, Quaternion q, int layerMask) =>
-            Colliders(new Bounds(center, halfExtents * 2), layerMask).ToArray();
 
         /// Moves the non-kinematic bodies and sends collision and trigger messages for new contacts.
         public static void Simulate(float step)

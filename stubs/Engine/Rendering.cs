@@ -14,12 +14,10 @@ namespace UnityEngine
     {
         public float orthographicSize = 30f;
         public bool orthographic = true;
-        public float fieldOfView = 60f;
         public float aspect = (float)Screen.width / Screen.height;
         public float nearClipPlane = 0.3f, farClipPlane = 1000f;
         public RenderTexture targetTexture;
         public TransparencySortMode transparencySortMode;
-        public Color backgroundColor;
 
         /// The enabled camera tagged MainCamera.
         static Camera mainCache;
@@ -52,11 +50,6 @@ namespace UnityEngine
             float h = orthographicSize, w = h * aspect;
             return new Vector3(local.x / (2 * w) + 0.5f, local.y / (2 * h) + 0.5f, local.z);
         }
-        public Vector3 WorldToScreenPoint(Vector3 p)
-        {
-            Vector3 v = WorldToViewportPoint(p);
-            return new Vector3(v.x * Screen.width, v.y * Screen.height, v.z);
-        }
         public Vector3 ScreenToWorldPoint(Vector3 s)
         {
             float h = orthographicSize, w = h * aspect;
@@ -77,9 +70,6 @@ namespace UnityEngine
     public class Texture2D : Texture
     {
         public Texture2D(int width, int height) { this.width = width; this.height = height; }
-        public void ReadPixels(Rect r, int x, int y) { }
-        public void Apply() { }
-        public byte[] EncodeToPNG() => new byte[0];
     }
     public class RenderTexture : Texture
     {
@@ -114,12 +104,8 @@ namespace UnityEngine
         public Material(Shader shader) { this.shader = shader; }
         public Material(Material source) { color = source.color; shader = source.shader; mainTexture = source.mainTexture; name = source.name; props = new Dictionary<string, object>(source.props); }
         public void SetTexture(string n, Texture t) { props[n] = t; if (n == "_MainTex") mainTexture = t; }
-        public Texture GetTexture(string n) => props.TryGetValue(n, out object t) ? t as Texture : null;
         public void SetTextureOffset(string n, Vector2 o) => props[n + "_ST"] = o;
         public void SetVector(string n, Vector4 v) => props[n] = v;
-        public void SetColor(string n, Color c) { props[n] = c; if (n == "_Color") color = c; }
-        public void SetFloat(string n, float f) => props[n] = f;
-        public Color GetColor(string n) => props.TryGetValue(n, out object c) ? (Color)c : color;
     }
 
     public class Renderer : Component
@@ -141,13 +127,8 @@ namespace UnityEngine
         }
         public Material[] materials { get => sharedMaterials; set => sharedMaterials = value; }
         public Bounds bounds => new Bounds(transform.position, transform.lossyScale);
-        public bool isVisible => true;
-        public ShadowCastingMode shadowCastingMode;
     }
     public class MeshRenderer : Renderer { }
-    public class SkinnedMeshRenderer : Renderer { }
-    public class SpriteRenderer : Renderer { public Sprite sprite; public Color color = Color.white; }
-    public class MeshFilter : Component { }
 
     public class AudioClip : Object { public float length = 1f; }
 
@@ -163,7 +144,6 @@ namespace UnityEngine
         public void Play() { if (clip != null) Start(clip); }
         public void PlayOneShot(AudioClip c) { if (c != null) Start(c); }
         public void PlayOneShot(AudioClip c, float v) => PlayOneShot(c);
-        public void Stop() => endTime = 0;
         public void Pause() => endTime = 0;
         void Start(AudioClip c)
         {
@@ -229,7 +209,6 @@ namespace UnityEngine
         public MainModule main => new MainModule { s = mainSettings };
         public ShapeModule shape => new ShapeModule { s = shapeSettings };
         public bool isPlaying => playing && (mainSettings.loop || Time.time - startedAt < mainSettings.duration);
-        public bool isStopped => !isPlaying;
 
         public void Play() => Play(true);
         public void Play(bool withChildren)
@@ -238,11 +217,8 @@ namespace UnityEngine
             startedAt = Time.time;
             if (!hooked) { hooked = true; EngineRuntime.FrameEnded += Tick; }
         }
-        public void Stop() => Stop(true);
-        public void Stop(bool withChildren) { playing = false; }
         public void Clear() => Clear(true);
         public void Clear(bool withChildren) { }
-        public void Emit(int count) => Play();
         public bool IsAlive() => IsAlive(true);
         public bool IsAlive(bool withChildren) => isPlaying;
 
@@ -265,22 +241,14 @@ namespace UnityEngine
     {
         public float length = 1f;
         public bool loop;
-        public List<AnimationEvent> events = new List<AnimationEvent>();
+        public readonly List<(float time, string method)> events = new List<(float, string)>();
         public AnimationClip() { }
         public AnimationClip(string name, float length, bool loop = false) { this.name = name; this.length = length; this.loop = loop; }
-        public AnimationClip Event(float time, string method, object parameter = null)
+        public AnimationClip Event(float time, string method)
         {
-            events.Add(new AnimationEvent { time = time, functionName = method, parameter = parameter });
+            events.Add((time, method));
             return this;
         }
-    }
-
-    public class AnimationEvent
-    {
-        public float time;
-        public string functionName;
-        public object parameter;
-        public string stringParameter { get => parameter as string; set => parameter = value; }
     }
 
     public struct AnimatorStateInfo
@@ -295,13 +263,6 @@ namespace UnityEngine
     {
         public AnimationClip clip;
         public float weight;
-    }
-
-    public class Animation : Behaviour
-    {
-        public bool Play() => true;
-        public bool Play(string n) => true;
-        public bool isPlaying => false;
     }
 
     /// Plays the host's clips: time runs at speed, events are sent as the clip passes them.
@@ -331,7 +292,6 @@ namespace UnityEngine
         AnimationClip Clip(string s) => clips.FirstOrDefault(c => c.name == s);
 
         public void Play(string stateName) => Play(stateName, 0, 0f);
-        public void Play(string stateName, int layer) => Play(stateName, layer, 0f);
         public void Play(string stateName, int layer, float normalizedTime)
         {
             if (!listed) { listed = true; All.Add(this); }
@@ -341,17 +301,12 @@ namespace UnityEngine
             FireEvents(c, -1f, stateTime);
         }
         public void CrossFade(string stateName, float duration) => Play(stateName);
-        public void CrossFade(string stateName, float duration, int layer) => Play(stateName);
         public void SetTrigger(string trigger)
         {
             int i = triggers.IndexOf(trigger);
             Play(i >= 0 ? triggerTargets[i] : trigger);
         }
-        public void ResetTrigger(string trigger) { }
         public void SetBool(string n, bool v) { }
-        public void SetFloat(string n, float v) { }
-        public void SetInteger(string n, int v) { }
-        public void Rebind() { state = defaultState; stateTime = 0; }
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer)
         {
@@ -383,9 +338,9 @@ namespace UnityEngine
         void FireEvents(AnimationClip c, float from, float to)
         {
             if (c == null) return;
-            foreach (AnimationEvent e in c.events.ToArray())
+            foreach (var e in c.events.ToArray())
                 if (e.time > from && e.time <= to && state == c.name)
-                    gameObject.SendMessage(e.functionName, e.parameter, SendMessageOptions.DontRequireReceiver);
+                    gameObject.SendMessage(e.method, SendMessageOptions.DontRequireReceiver);
         }
     }
 
@@ -395,15 +350,6 @@ namespace UnityEngine
         public static void Label(Rect r, string text) { }
     }
 
-    public class GUIStyle { }
-
-    public static class QualitySettings
-    {
-        public static int GetQualityLevel() => level;
-        static int level = 1;
-        public static void SetQualityLevel(int l) => level = l;
-        public static void SetQualityLevel(int l, bool apply) => level = l;
-    }
 }
 
 namespace UnityEngine.Rendering

@@ -63,7 +63,6 @@ namespace UnityEngine
     public sealed class WaitForSeconds : YieldInstruction { internal float seconds; public WaitForSeconds(float seconds) { this.seconds = seconds; } }
     public sealed class WaitForSecondsRealtime : YieldInstruction { internal float seconds; public WaitForSecondsRealtime(float time) { seconds = time; } }
     public sealed class WaitForEndOfFrame : YieldInstruction { }
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
     public class AsyncOperation : YieldInstruction { public bool isDone { get; internal set; } = true; public float progress => isDone ? 1 : 0; }
 
     public sealed class Coroutine : YieldInstruction
@@ -82,7 +81,6 @@ namespace UnityEngine
         [NonSerialized] internal List<Coroutine> coroutines = new List<Coroutine>();
         [NonSerialized] internal List<KeyValuePair<string, float>> invokes = new List<KeyValuePair<string, float>>();
 
-        public bool useGUILayout { get; set; }
 
         internal override void OnAwake() => Call("Awake");
         internal override void OnEnabled()
@@ -146,7 +144,6 @@ namespace UnityEngine
             if (c != null) c.methodName = methodName;
             return c;
         }
-        public void StopCoroutine(Coroutine c) { if (c != null) EngineRuntime.Stop(c); }
         public void StopCoroutine(IEnumerator routine)
         {
             foreach (Coroutine c in coroutines.ToArray()) if (c.routine == routine) EngineRuntime.Stop(c);
@@ -161,12 +158,7 @@ namespace UnityEngine
         }
 
         public void Invoke(string methodName, float time) => invokes.Add(new KeyValuePair<string, float>(methodName, Time.time + time));
-        public void CancelInvoke() => invokes.Clear();
-        public void CancelInvoke(string methodName) => invokes.RemoveAll(i => i.Key == methodName);
-        public bool IsInvoking(string methodName) => invokes.Any(i => i.Key == methodName);
-        public bool IsInvoking() => invokes.Count > 0;
 
-        public static void print(object message) => Debug.Log(message);
     }
 
     /// The engine's own loop: the host calls Frame() once per 1/60 s of game time.
@@ -240,6 +232,7 @@ namespace UnityEngine
             objects.Clear(); behaviours.Clear(); tracked.Clear(); pendingActivation.Clear(); pendingDestroy.Clear(); endOfFrame.Clear();
             loadDepth = 0;
             Time.Reset();
+            Random.Reseed();
             Input.Reset();
             SceneManager.Reset();
             Physics.Reset();

@@ -16,8 +16,6 @@ namespace UnityEngine
         public static float deltaTime { get; private set; }
         public static float unscaledDeltaTime => FrameStep;
         public static float fixedDeltaTime { get; set; } = FrameStep;
-        public static float realtimeSinceStartup => unscaledTime;
-        public static float timeSinceLevelLoad => time;
         public static int frameCount { get; private set; }
         internal static void Advance()
         {
@@ -39,7 +37,6 @@ namespace UnityEngine
     {
         public TouchPhase phase;
         public Vector2 position;
-        public int fingerId;
     }
 
     /// Keys, touches and the mouse are set by the host before each frame.
@@ -76,12 +73,9 @@ namespace UnityEngine
 
         public static bool GetKey(KeyCode k) => held.Contains(k);
         public static bool GetKeyDown(KeyCode k) { Expire(); return down.Contains(k) && stampFrame <= Time.frameCount; }
-        public static bool GetKeyUp(KeyCode k) => false;
         public static int touchCount { get { Expire(); return stampFrame <= Time.frameCount ? touches.Count : 0; } }
         public static Touch GetTouch(int i) => touches[i];
         public static bool GetMouseButton(int b) { Expire(); return b == 0 && (mouseHeld || (mouseDown && stampFrame <= Time.frameCount)); }
-        public static bool GetMouseButtonDown(int b) { Expire(); return b == 0 && mouseDown && stampFrame <= Time.frameCount; }
-        public static bool GetMouseButtonUp(int b) => false;
     }
 
     /// Kept in a JSON file under Application.persistentDataPath.
@@ -112,9 +106,6 @@ namespace UnityEngine
         public static int GetInt(string key, int defaultValue = 0) => Data.TryGetValue(key, out object v) && (v is long || v is double) ? Convert.ToInt32(v) : defaultValue;
         public static float GetFloat(string key, float defaultValue = 0) => Data.TryGetValue(key, out object v) && (v is long || v is double) ? Convert.ToSingle(v) : defaultValue;
         public static string GetString(string key, string defaultValue = "") => Data.TryGetValue(key, out object v) && v is string s ? s : defaultValue;
-        public static bool HasKey(string key) => Data.ContainsKey(key);
-        public static void DeleteKey(string key) { Data.Remove(key); Save(); }
-        public static void DeleteAll() { Data.Clear(); Save(); }
         public static void Save()
         {
             Directory.CreateDirectory(Application.persistentDataPath);
@@ -161,7 +152,6 @@ namespace UnityEngine
             Environment.GetEnvironmentVariable("GAME_DATA_PATH") ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "monstergame");
         public static NetworkReachability internetReachability => NetworkReachability.ReachableViaLocalAreaNetwork;
         public static RuntimePlatform platform => RuntimePlatform.Android;
-        public static bool isMobilePlatform => true;
         public static int targetFrameRate = 60;
         public static bool QuitRequested { get; private set; }
         public static event Action<string> UrlOpened;
@@ -176,13 +166,8 @@ namespace UnityEngine
         public static void Log(object m) { if (!Quiet) Console.Error.WriteLine(m); }
         public static void LogWarning(object m) { if (!Quiet) Console.Error.WriteLine("Warning: " + m); }
         public static void LogError(object m) => Console.Error.WriteLine("Error: " + m);
-        public static void LogException(Exception e) => Console.Error.WriteLine("Exception: " + e);
         public static void DrawLine(Vector3 a, Vector3 b) { }
-        public static void DrawLine(Vector3 a, Vector3 b, Color c) { }
-        public static void DrawLine(Vector3 a, Vector3 b, Color c, float d) { }
-        public static void DrawRay(Vector3 a, Vector3 b) { }
         public static void DrawRay(Vector3 a, Vector3 b, Color c) { }
-        public static void DrawRay(Vector3 a, Vector3 b, Color c, float d) { }
         public static void DrawRay(Vector3 a, Vector3 b, Color c, float d, bool depthTest) { }
     }
 
@@ -210,11 +195,8 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field | AttributeTargets.Property)] public sealed class HideInInspector : Attribute { }
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)] public sealed class HeaderAttribute : Attribute { public HeaderAttribute(string h) { } }
     [AttributeUsage(AttributeTargets.Field)] public sealed class RangeAttribute : Attribute { public RangeAttribute(float a, float b) { } }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class TooltipAttribute : Attribute { public TooltipAttribute(string t) { } }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class TextAreaAttribute : Attribute { public TextAreaAttribute() { } public TextAreaAttribute(int a, int b) { } }
     [AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditMode : Attribute { }
-    [AttributeUsage(AttributeTargets.Class)] public sealed class DisallowMultipleComponent : Attribute { }
-    [AttributeUsage(AttributeTargets.Class)] public sealed class CreateAssetMenuAttribute : Attribute { public string fileName, menuName; public int order; }
+    [AttributeUsage(AttributeTargets.Class)] public sealed class CreateAssetMenuAttribute : Attribute { }
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class RequireComponent : Attribute
     {
@@ -238,8 +220,6 @@ namespace UnityEngine.SceneManagement
         internal int handle;
         internal Scene(int h) { handle = h; }
         public string name => SceneManager.NameOf(handle);
-        public bool isLoaded => SceneManager.IsLoaded(handle);
-        public bool IsValid() => handle != 0;
         public static bool operator ==(Scene a, Scene b) => a.handle == b.handle;
         public static bool operator !=(Scene a, Scene b) => a.handle != b.handle;
         public override bool Equals(object o) => o is Scene s && s.handle == handle;
@@ -256,19 +236,15 @@ namespace UnityEngine.SceneManagement
         static int next = 1, active, loading;
 
         public static event Action<Scene, Scene> activeSceneChanged;
-        public static event Action<Scene, LoadSceneMode> sceneLoaded;
-        public static event Action<Scene> sceneUnloaded;
 
         public static void RegisterBuilder(string name, Action build) => builders[name] = build;
         internal static int HandleForNewObjects => loading != 0 ? loading : active;
         internal static string NameOf(int h) => h == DontDestroyHandle ? "DontDestroyOnLoad" : loaded.TryGetValue(h, out string n) ? n : null;
-        internal static bool IsLoaded(int h) => loaded.ContainsKey(h);
-        public static int sceneCount => loaded.Count;
 
         internal static void Reset()
         {
             loaded.Clear(); pending.Clear(); active = 0; loading = 0; next = 1;
-            activeSceneChanged = null; sceneLoaded = null; sceneUnloaded = null;
+            activeSceneChanged = null;
         }
 
         /// Builds the named scene now (the host's first scene).
@@ -282,11 +258,9 @@ namespace UnityEngine.SceneManagement
             EngineRuntime.BeginLoad();
             try { builders[name](); }
             finally { loading = previous; EngineRuntime.EndLoad(); }
-            sceneLoaded?.Invoke(new Scene(h), LoadSceneMode.Additive);
             return new Scene(h);
         }
 
-        public static void LoadScene(string name) => LoadScene(name, LoadSceneMode.Single);
         public static void LoadScene(string name, LoadSceneMode mode)
         {
             if (!builders.ContainsKey(name)) { Debug.LogError("Scene '" + name + "' couldn't be loaded"); return; }
@@ -294,14 +268,12 @@ namespace UnityEngine.SceneManagement
                 foreach (int h in loaded.Keys.ToArray()) Unload(h);
             pending.Add(name);
         }
-        public static AsyncOperation LoadSceneAsync(string name, LoadSceneMode mode) { LoadScene(name, mode); return new AsyncOperation(); }
 
         internal static void ProcessPending()
         {
             foreach (string n in pending.ToArray()) { pending.Remove(n); LoadNow(n); }
         }
 
-        public static Scene GetActiveScene() => new Scene(active);
         public static Scene GetSceneByName(string name) => new Scene(loaded.FirstOrDefault(p => p.Value == name).Key);
         public static bool SetActiveScene(Scene s)
         {
@@ -312,10 +284,9 @@ namespace UnityEngine.SceneManagement
             return true;
         }
 
-        public static AsyncOperation UnloadSceneAsync(string name) => UnloadSceneAsync(GetSceneByName(name));
-        public static AsyncOperation UnloadSceneAsync(Scene s)
+        public static AsyncOperation UnloadSceneAsync(string name)
         {
-            Unload(s.handle);
+            Unload(GetSceneByName(name).handle);
             return new AsyncOperation();
         }
 
@@ -324,9 +295,7 @@ namespace UnityEngine.SceneManagement
             if (!loaded.ContainsKey(h)) return;
             foreach (GameObject g in EngineRuntime.Live())
                 if (g.transform.parent == null && g.sceneHandle == h) Object.DestroyImmediate(g);
-            string name = loaded[h];
             loaded.Remove(h);
-            sceneUnloaded?.Invoke(new Scene(h));
             if (active == h)
             {
                 Scene old = new Scene(h);

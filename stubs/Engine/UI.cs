@@ -17,8 +17,6 @@ namespace UnityEngine.Events
     {
         readonly List<UnityAction> listeners = new List<UnityAction>();
         public void AddListener(UnityAction a) => listeners.Add(a);
-        public void RemoveListener(UnityAction a) => listeners.Remove(a);
-        public void RemoveAllListeners() => listeners.Clear();
         public void Invoke() { foreach (UnityAction a in listeners.ToArray()) a(); }
 
         /// The call a scene file sets in the inspector: a method of a target, with the fixed
@@ -44,27 +42,12 @@ namespace UnityEngine.Events
     public class UnityEvent<T0> : UnityEventBase
     {
         readonly List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
-        public void AddListener(UnityAction<T0> a) => listeners.Add(a);
-        public void RemoveListener(UnityAction<T0> a) => listeners.Remove(a);
-        public void Invoke(T0 v) { foreach (var a in listeners.ToArray()) a(v); }
     }
 }
 
 namespace UnityEngine.EventSystems
 {
     public class UIBehaviour : MonoBehaviour { }
-    public class EventSystem : UIBehaviour
-    {
-        public static EventSystem current;
-        public bool IsPointerOverGameObject() => false;
-        public bool IsPointerOverGameObject(int id) => false;
-    }
-    public class BaseEventData { }
-    public class PointerEventData : BaseEventData { public Vector2 position; }
-    public interface IEventSystemHandler { }
-    public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData e); }
-    public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData e); }
-    public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData e); }
 }
 
 namespace UnityEngine.UI
@@ -76,18 +59,14 @@ namespace UnityEngine.UI
     {
         public Color color = Color.white;
         public Material material;
-        public bool raycastTarget = true;
         public RectTransform rectTransform => transform as RectTransform ?? gameObject.AddComponent<RectTransform>();
     }
     public class MaskableGraphic : Graphic { }
 
-    public enum FillMethod { Horizontal, Vertical, Radial90, Radial180, Radial360 }
     public class Image : MaskableGraphic
     {
         public Sprite sprite;
         public float fillAmount = 1f;
-        public FillMethod fillMethod;
-        public bool preserveAspect;
     }
     public class RawImage : MaskableGraphic { public Texture texture; }
     public class Text : MaskableGraphic
@@ -102,12 +81,7 @@ namespace UnityEngine.UI
         public class ButtonClickedEvent : UnityEvent { }
         public ButtonClickedEvent onClick = new ButtonClickedEvent();
     }
-    public class Toggle : Selectable
-    {
-        public bool isOn;
-        public class ToggleEvent : UnityEvent<bool> { }
-        public ToggleEvent onValueChanged = new ToggleEvent();
-    }
+    public class Toggle : Selectable { }
     public class InputField : Selectable
     {
         [NonSerialized] string value = "";
@@ -122,16 +96,7 @@ namespace UnityEngine.UI
                 if (textComponent != null) textComponent.text = this.value;
             }
         }
-        public int characterLimit;
-        public class OnChangeEvent : UnityEvent<string> { }
-        public OnChangeEvent onValueChanged = new OnChangeEvent();
-        public void ActivateInputField() { }
     }
-    public class Slider : Selectable { public float value, minValue, maxValue = 1; }
-    public class Canvas : Behaviour { public int sortingOrder; }
-    public class CanvasGroup : Behaviour { public float alpha = 1; public bool interactable = true, blocksRaycasts = true; }
-    public class ScrollRect : UIBehaviour { public RectTransform content; public Vector2 normalizedPosition; }
-    public class LayoutElement : UIBehaviour { }
 }
 
 namespace TMPro
@@ -143,26 +108,13 @@ namespace TMPro
         public float fontSize = 36;
     }
     public class TextMeshProUGUI : TMP_Text { }
-    public class TextMeshPro : TMP_Text { }
 }
 
 namespace UnityEngine.Advertisements
 {
+    /// The ad network is the plugin layer's (PluginInterface.UnityAdsInstance); the game names only
+    /// this namespace.
     public enum ShowResult { Failed, Skipped, Finished }
-    public class ShowOptions { public Action<ShowResult> resultCallback; }
-    /// The ad network is the plugin layer's (PluginInterface.UnityAdsInstance); this holds its names.
-    public static class Advertisement
-    {
-        public static bool isInitialized => true;
-        public static bool isSupported => true;
-        public static void Initialize(string gameId) { }
-        public static void Initialize(string gameId, bool testMode) { }
-        public static bool IsReady() => true;
-        public static bool IsReady(string placement) => true;
-        public static void Show() { }
-        public static void Show(string placement) { }
-        public static void Show(string placement, ShowOptions options) => options?.resultCallback?.Invoke(ShowResult.Finished);
-    }
 }
 
 namespace UnityEngine
@@ -170,7 +122,7 @@ namespace UnityEngine
     /// A real HTTP GET; with no network (the setting GAME_OFFLINE=1) it reports its error at once,
     /// as on a phone whose connection reaches nothing. The setting GAME_WEB_FOLDER answers from a
     /// local folder instead: the address's host and path as a file under it.
-    public class WWW : IDisposable
+    public class WWW
     {
         /// Every address asked for, in order.
         public static readonly List<string> Requested = new List<string>();
@@ -182,7 +134,6 @@ namespace UnityEngine
         readonly int askedAt = Time.frameCount;
         /// An answer arrives a frame after the question at the soonest, as over a network.
         public bool isDone => task.IsCompleted && Time.frameCount > askedAt;
-        public byte[] bytes => System.Text.Encoding.UTF8.GetBytes(text);
 
         public WWW(string url)
         {
@@ -218,6 +169,5 @@ namespace UnityEngine
 
         /// Waits for the answer (a frame loop that never waits on the wall clock calls this).
         public void Wait() { try { task.Wait(); } catch (AggregateException) { } }
-        public void Dispose() { }
     }
 }

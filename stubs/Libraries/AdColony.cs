@@ -31,7 +31,6 @@ namespace AdColony
         public static event Action<InterstitialAd> OnOpened;
         public static event Action<InterstitialAd> OnRequestInterstitial;
         public static event Action<InterstitialAd> OnExpiring;
-        public static event Action<InterstitialAd> OnClosed;
         public static event Action<string, bool, string, int> OnRewardGranted;
 
         public static void Configure(string appId, AppOptions options, params string[] zoneIds)
@@ -54,9 +53,8 @@ namespace AdColony
             Console.WriteLine("[adcolony] showing ad of zone " + ad.ZoneId);
             OnOpened?.Invoke(ad);
             if (rewarded.Contains(ad.ZoneId)) OnRewardGranted?.Invoke(ad.ZoneId, true, "coins", 1);
-            OnClosed?.Invoke(ad);
         }
 
-        internal static void ClearListeners() { OnOpened = null; OnRequestInterstitial = null; OnExpiring = null; OnClosed = null; OnRewardGranted = null; }
+        internal static void ClearListeners() { OnOpened = null; OnRequestInterstitial = null; OnExpiring = null; OnRewardGranted = null; }
     }
 }

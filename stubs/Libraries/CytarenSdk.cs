@@ -14,7 +14,6 @@ public class CytarenSdk
     public AdSdkType CurrentSdkType =>
         Enum.TryParse(Environment.GetEnvironmentVariable("GAME_AD_SDK"), true, out AdSdkType t) ? t : AdSdkType.VIVO;
 
-    public bool BannerShown { get; private set; }
 
     public static void PlayVideo(Action onRewarded)
     {
@@ -24,8 +23,8 @@ public class CytarenSdk
 
     public void ShowInterstitial() => Console.WriteLine("[ads] interstitial (" + CurrentSdkType + ")");
     public void ShowInterstitialTime() => Console.WriteLine("[ads] timed interstitial (" + CurrentSdkType + ")");
-    public void ShowBannerBottom() { BannerShown = true; Debug.Log("[ads] banner at the bottom"); }
-    public void CloseBanner() { BannerShown = false; Debug.Log("[ads] banner closed"); }
+    public void ShowBannerBottom() { Debug.Log("[ads] banner at the bottom"); }
+    public void CloseBanner() { Debug.Log("[ads] banner closed"); }
 }
 
 public class ADS_Center
