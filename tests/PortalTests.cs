@@ -70,7 +70,7 @@ namespace Tests
             Portal[] portals = Object.FindObjectsOfType<Portal>();
             Assert.Equal(4, portals.Length);
             Assert.All(portals, p => Assert.True(Field<Collider>(p, "portalCollider").enabled));
-            Assert.All(portals, p => Assert.Equal("Open", Field<Animator>(p, "portalPlaneAnim").CurrentState));
+            Assert.All(portals, p => Assert.True(Field<Animator>(p, "portalPlaneAnim").GetCurrentAnimatorStateInfo(0).IsName("Open")));
         }
 
         [Fact]

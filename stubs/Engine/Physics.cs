@@ -150,7 +150,6 @@ namespace UnityEngine
         public Transform transform => collider?.transform;
     }
 
-    public enum QueryTriggerInteraction { UseGlobal, Ignore, Collide }
 
     public static class Physics
     {
@@ -212,8 +211,6 @@ namespace UnityEngine
             }
             return found;
         }
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit, float maxDistance, int layerMask, QueryTriggerInteraction q) =>
-            Raycast(origin, direction, out hit, maxDistance, layerMask);
 
         static bool RayBox(Vector3 o, Vector3 d, Bounds b, out float t)
         {

@@ -160,7 +160,6 @@ namespace UnityEngine
     }
 
     public enum ParticleSystemStopAction { None, Disable, Destroy, Callback }
-    public enum ParticleSystemShapeType { Sphere, Box, Mesh, MeshRenderer }
 
     /// Plays when its object becomes active (playOnAwake), for main.duration seconds, then stops and
     /// carries out main.stopAction.
@@ -172,14 +171,11 @@ namespace UnityEngine
             public float duration = 1f;
             public ParticleSystemStopAction stopAction;
             public bool loop;
-            public Color startColor;
-            public float simulationSpeed = 1;
         }
         [Serializable]
         public class ShapeSettings
         {
             public MeshRenderer meshRenderer;
-            public ParticleSystemShapeType shapeType;
         }
         public struct MainModule
         {
@@ -187,14 +183,11 @@ namespace UnityEngine
             public float duration { get => s.duration; set => s.duration = value; }
             public ParticleSystemStopAction stopAction { get => s.stopAction; set => s.stopAction = value; }
             public bool loop { get => s.loop; set => s.loop = value; }
-            public Color startColor { get => s.startColor; set => s.startColor = value; }
-            public float simulationSpeed { get => s.simulationSpeed; set => s.simulationSpeed = value; }
         }
         public struct ShapeModule
         {
             internal ShapeSettings s;
             public MeshRenderer meshRenderer { get => s.meshRenderer; set => s.meshRenderer = value; }
-            public ParticleSystemShapeType shapeType { get => s.shapeType; set => s.shapeType = value; }
         }
 
         public MainSettings mainSettings = new MainSettings();
@@ -262,7 +255,6 @@ namespace UnityEngine
     public struct AnimatorClipInfo
     {
         public AnimationClip clip;
-        public float weight;
     }
 
     /// Plays the host's clips: time runs at speed, events are sent as the clip passes them.
@@ -279,7 +271,6 @@ namespace UnityEngine
         [NonSerialized] float stateTime;
         [NonSerialized] bool listed;
 
-        public string CurrentState => state;
         public void AddClip(AnimationClip c) { clips.Add(c); if (defaultState == null) defaultState = c.name; }
         public void AddTrigger(string trigger, string targetState) { triggers.Add(trigger); triggerTargets.Add(targetState); }
 
@@ -317,7 +308,7 @@ namespace UnityEngine
         public AnimatorClipInfo[] GetCurrentAnimatorClipInfo(int layer)
         {
             AnimationClip c = Clip(state);
-            return c == null ? new AnimatorClipInfo[0] : new[] { new AnimatorClipInfo { clip = c, weight = 1 } };
+            return c == null ? new AnimatorClipInfo[0] : new[] { new AnimatorClipInfo { clip = c } };
         }
 
         internal void Advance()

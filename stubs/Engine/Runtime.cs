@@ -59,7 +59,6 @@ namespace UnityEngine
     }
 
     public class YieldInstruction { }
-    public class CustomYieldInstruction : YieldInstruction { public virtual bool keepWaiting => false; }
     public sealed class WaitForSeconds : YieldInstruction { internal float seconds; public WaitForSeconds(float seconds) { this.seconds = seconds; } }
     public sealed class WaitForSecondsRealtime : YieldInstruction { internal float seconds; public WaitForSecondsRealtime(float time) { seconds = time; } }
     public sealed class WaitForEndOfFrame : YieldInstruction { }
@@ -289,7 +288,6 @@ namespace UnityEngine
                 case WaitForSecondsRealtime _: return Time.unscaledTime >= c.until;
                 case WaitForEndOfFrame _: return false;
                 case Coroutine inner: return inner.done;
-                case CustomYieldInstruction cy: return !cy.keepWaiting;
                 case AsyncOperation op: return op.isDone;
                 case WWW w: return w.isDone;
                 default: return true;

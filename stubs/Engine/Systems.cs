@@ -154,8 +154,7 @@ namespace UnityEngine
         public static RuntimePlatform platform => RuntimePlatform.Android;
         public static int targetFrameRate = 60;
         public static bool QuitRequested { get; private set; }
-        public static event Action<string> UrlOpened;
-        public static void OpenURL(string url) { Console.WriteLine("[open url] " + url); UrlOpened?.Invoke(url); }
+        public static void OpenURL(string url) { Console.WriteLine("[open url] " + url); }
         public static void Quit() { QuitRequested = true; Console.WriteLine("[application quit]"); }
         internal static void ResetQuit() => QuitRequested = false;
     }

@@ -72,7 +72,6 @@ namespace UnityEngine.UI
     public class Text : MaskableGraphic
     {
         public string text = "";
-        public int fontSize = 14;
     }
 
     public class Selectable : UIBehaviour { public bool interactable = true; }
@@ -105,7 +104,6 @@ namespace TMPro
     public class TMP_Text : MaskableGraphic
     {
         public string text = "";
-        public float fontSize = 36;
     }
     public class TextMeshProUGUI : TMP_Text { }
 }
