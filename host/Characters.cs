@@ -107,10 +107,10 @@ namespace Host
             pc.rarity = rarity;
             pc.CanSpawnCows = cows;
             pc.CanSpawnPumpkins = pumpkins;
-            pc.IAPDetails = IAPs.InAppPurchases.FirstOrDefault(p => p.name == id);
             pc.health = 10f;
             pc.rampageLimit = 2000;
             pc.rampageDuration = 5f;
+            pc.IAPDetails = IAPs.InAppPurchases.FirstOrDefault(p => p.name == id);
             pc.headlines = new[] { name + " smashes the town", "Monster on the loose" };
             pc.taglines = new[] { "Damage estimated at ${0}", "Insurers count {0} in losses" };
             pc.characterSelectLines = new[] { name, rarity.ToString().ToLower() + " monster" };

@@ -113,7 +113,7 @@ namespace Host
         {
             int dot = target.LastIndexOf('.');
             string typeName = target.Substring(0, dot), method = target.Substring(dot + 1);
-            foreach (GameObject g in EngineRuntime.AllObjects.Where(g => g.activeInHierarchy).ToArray())
+            foreach (GameObject g in EngineRuntime.AllObjects.Where(g => g.activeInHierarchy))
                 foreach (Button b in g.GetComponents<Button>())
                     if (b.enabled && b.interactable && b.onClick.Handlers().Any(h => h.target != null && h.target.GetType().Name == typeName
                         && h.method == method && Convert.ToString(h.argument, CultureInfo.InvariantCulture) == (arg ?? "")))

@@ -153,7 +153,7 @@ namespace UnityEngine
             if (typeof(Object).IsAssignableFrom(t)) return true;
             if (t.IsArray) return Serializable(t.GetElementType());
             if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return Serializable(t.GetGenericArguments()[0]);
-            if (typeof(Events.UnityEventBase).IsAssignableFrom(t)) return false;
+            if (typeof(Events.UnityEvent).IsAssignableFrom(t)) return false;
             return t.IsSerializable && !t.IsInterface && !t.IsAbstract && t.Namespace?.StartsWith("System") != true;
         }
 

@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net.Http;
 using System.Threading.Tasks;
 
@@ -11,37 +12,22 @@ namespace UnityEngine.Events
     public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 arg0);
 
-    public abstract class UnityEventBase { }
-
-    public class UnityEvent : UnityEventBase
+    public class UnityEvent
     {
-        readonly List<UnityAction> listeners = new List<UnityAction>();
-        public void AddListener(UnityAction a) => listeners.Add(a);
-        public void Invoke() { foreach (UnityAction a in listeners.ToArray()) a(); }
+        /// Each listener with the handler it calls: its target, method name and fixed argument.
+        readonly List<(UnityAction call, Object target, string method, object argument)> listeners = new List<(UnityAction, Object, string, object)>();
+        public void AddListener(UnityAction a) => listeners.Add((a, a.Target as Object, a.Method.Name, null));
+        public void Invoke() { foreach (var l in listeners.ToArray()) l.call(); }
 
         /// The call a scene file sets in the inspector: a method of a target, with the fixed
         /// argument the button passes.
         public void AddPersistentListener(Object target, string method, object argument = null)
         {
             var m = target.GetType().GetMethod(method, argument == null ? Type.EmptyTypes : new[] { argument.GetType() });
-            UnityAction call = () => m.Invoke(target, argument == null ? null : new[] { argument });
-            listeners.Add(call);
-            calls[call] = (target, method, argument);
+            listeners.Add((() => m.Invoke(target, argument == null ? null : new[] { argument }), target, method, argument));
         }
 
-        readonly Dictionary<UnityAction, (Object target, string method, object argument)> calls = new Dictionary<UnityAction, (Object, string, object)>();
-
-        /// Each listener as the handler it calls: its target, method name and fixed argument.
-        public IEnumerable<(Object target, string method, object argument)> Handlers()
-        {
-            foreach (UnityAction a in listeners)
-                yield return calls.TryGetValue(a, out var c) ? c : (a.Target as Object, a.Method.Name, null);
-        }
-    }
-
-    public class UnityEvent<T0> : UnityEventBase
-    {
-        readonly List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
+        public IEnumerable<(Object target, string method, object argument)> Handlers() => listeners.Select(l => (l.target, l.method, l.argument));
     }
 }
 
