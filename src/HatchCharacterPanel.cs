@@ -38,7 +38,8 @@ public class HatchCharacterPanel : MonoBehaviour
 
     /// <summary>
     /// The characters still locked that can be offered: as in BuyCharacterPanel, index 0 is
-    /// never offered, and the event's dragons come only from dragon eggs.
+    /// never offered, the event's dragons come only from dragon eggs, and a web build offers only
+    /// what its character select lists.
     /// </summary>
     public static List<PlayerController> LockedCharacters(GameController gameController)
     {
@@ -47,7 +48,8 @@ public class HatchCharacterPanel : MonoBehaviour
         List<string> dragons = new List<string>(MenuManager.Instance.monthlyEvent.dragonUnlockRefNames);
         for (int i = 1; i < prefabs.Length; i++)
         {
-            if (!SaveData.CharacterUnlocked(prefabs[i].unlockReferenceName) && !dragons.Contains(prefabs[i].unlockReferenceName))
+            if (!SaveData.CharacterUnlocked(prefabs[i].unlockReferenceName) && !dragons.Contains(prefabs[i].unlockReferenceName)
+                && !(GameData.IsWebDistro && !prefabs[i].inWebGLDISTRIBUTABLE))
             {
                 locked.Add(prefabs[i]);
             }

@@ -387,6 +387,11 @@ public abstract class Vehicle : MonoBehaviour
 
     public void BlowUpVehicle(Vector3 position)
     {
+        if (hasExploded)
+        {
+            return;
+        }
+        hasExploded = true;
         Explode(position);
     }
 }

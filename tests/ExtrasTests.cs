@@ -89,6 +89,22 @@ namespace Tests
         }
 
         [Fact]
+        public void ACarHitByTwoMeteorsScoresOnceAndStops()
+        {
+            PlayAs(Host.Characters.Griffin);
+            Rampage();
+            Run("wait 0.3");
+            Vehicle car = Find<FantasyWorldManager>().vehicleManager.activeNonHostileVehicles[0];
+            foreach (Meteor meteor in UnityEngine.Object.FindObjectsOfType<Meteor>().Take(2))
+            {
+                meteor.transform.position = car.transform.position;
+                Run("wait 0.02");
+            }
+            Assert.Equal(1, AVAchievementManager.Instance.AchievementList.First(a => a.Type == car.achievementType).Progress);
+            Assert.True(Field<bool>(car, "hasExploded"));
+        }
+
+        [Fact]
         public void ADragonRampageShowsItsDragonsFireRingAndLight()
         {
             // The launch gift: the game unlocks this dragon for everyone.

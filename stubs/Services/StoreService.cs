@@ -1,9 +1,10 @@
 // Stand-in for the app store's billing behind PluginInterface.BillingInstance. Every purchase
 // answers unpaid; only a test's own call to SetPaid marks a product as paid, and only then does a
 // purchase run its onPurchase and record that a purchase was made (GameData.MadeAnIAP). Restoring
-// finds nothing.
+// hands back the game's products the store holds as paid, through their onPurchase.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 public class StoreService : PluginInterface.AVBillingInterface
 {
@@ -23,7 +24,16 @@ public class StoreService : PluginInterface.AVBillingInterface
         iap.onPurchase?.Invoke();
     }
 
-    public void RestorePurchases() => Console.WriteLine("[billing] restore purchases: nothing to restore");
+    public void RestorePurchases()
+    {
+        List<PluginInterface.AVIAP> restored = PluginInterface.products.Where(p => paid.Contains(p.androidSKU)).ToList();
+        if (restored.Count == 0) Console.WriteLine("[billing] restore purchases: nothing to restore");
+        foreach (PluginInterface.AVIAP iap in restored)
+        {
+            Console.WriteLine("[billing] restored " + iap.displayName);
+            iap.onPurchase?.Invoke();
+        }
+    }
 
     /// For tests only: the store will answer paid for this product.
     public void SetPaid(PluginInterface.AVIAP iap) => paid.Add(iap.androidSKU);
