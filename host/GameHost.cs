@@ -8,6 +8,7 @@ using System.Reflection;
 using System.Text;
 using TMPro;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
@@ -82,8 +83,8 @@ namespace Host
                 case "press": Input.Press(Key(parts[1])); Frames(1); return "";
                 case "release": Input.Release(Key(parts[1])); Frames(1); return "";
                 case "tap": Tap(); return "";
-                case "hold": Input.SetMouse(true, new Vector3(Number(parts[1]), Number(parts[2]))); Frames(1); return "";
-                case "let-go": Input.SetMouse(false, Input.mousePosition); Frames(1); return "";
+                case "hold": Hold(new Vector3(Number(parts[1]), Number(parts[2]))); return "";
+                case "let-go": LetGo(); return "";
                 case "wait": Wait(Number(parts[1])); return "";
                 case "show": return Show();
                 case "click": return Click(parts[1], parts.Length > 2 ? parts[2] : null);
@@ -101,6 +102,45 @@ namespace Host
             foreach (GameObject g in EngineRuntime.AllObjects)
                 if (g.activeInHierarchy && g.name == "TapArea") g.GetComponent<Button>()?.onClick.Invoke();
             Frames(1);
+        }
+
+        /// The shown on-screen buttons the finger pressed; null while no finger is on the screen.
+        List<EventTrigger> pressed;
+
+        /// A finger held on the screen (pixels from the bottom left): the pointer the game reads; a
+        /// finger newly put down presses the shown on-screen buttons under it.
+        public void Hold(Vector3 at)
+        {
+            Input.SetMouse(true, at);
+            if (pressed == null)
+            {
+                pressed = EngineRuntime.AllObjects.Where(g => g.activeInHierarchy).SelectMany(g => g.GetComponents<EventTrigger>())
+                    .Where(t => t.enabled && Under((RectTransform)t.transform, at)).ToList();
+                Send(pressed, EventTriggerType.PointerDown);
+            }
+            Frames(1);
+        }
+
+        /// The finger lifted: the buttons it pressed get their pointer-up.
+        public void LetGo()
+        {
+            Input.SetMouse(false, Input.mousePosition);
+            Send(pressed ?? new List<EventTrigger>(), EventTriggerType.PointerUp);
+            pressed = null;
+            Frames(1);
+        }
+
+        static void Send(List<EventTrigger> triggers, EventTriggerType id)
+        {
+            foreach (EventTrigger.Entry e in triggers.SelectMany(t => t.triggers).Where(e => e.eventID == id).ToList()) e.callback.Invoke();
+        }
+
+        /// Whether a screen point lies on a rect anchored to a point of the screen.
+        static bool Under(RectTransform r, Vector3 p)
+        {
+            Rect area = r.rect;
+            float x = r.anchorMin.x * Screen.width + r.anchoredPosition.x + area.x, y = r.anchorMin.y * Screen.height + r.anchoredPosition.y + area.y;
+            return p.x >= x && p.x <= x + area.width && p.y >= y && p.y <= y + area.height;
         }
 
         static float Number(string s) => float.Parse(s, CultureInfo.InvariantCulture);
@@ -126,8 +166,8 @@ namespace Host
         }
 
         /// The screen: the active menu, then every active text with its object's name, the monster's
-        /// heading, and the active images by name (a numbered run counted: heart x10), arrows with
-        /// where they point.
+        /// heading, and the images seen, by name (a run of numbered ones as a range: heart0-9), a
+        /// partly filled one with its fill, arrows with where they point.
         public string Show()
         {
             var sb = new StringBuilder();
@@ -139,8 +179,10 @@ namespace Host
                 if (!g.activeInHierarchy) continue;
                 string text = g.GetComponent<Text>()?.text ?? g.GetComponent<TMP_Text>()?.text;
                 if (!string.IsNullOrEmpty(text)) sb.Append(g.name).Append(": ").Append(text.Replace("\n", " / ")).Append('\n');
-                if (g.GetComponent<Image>() is Image image && image.enabled)
-                    images.Add(g.name.StartsWith("PortalArrow") ? g.name + " at " + ((RectTransform)g.transform).anchoredPosition : g.name);
+                // An empty fill or a fully transparent image is not seen.
+                if (g.GetComponent<Image>() is Image image && image.enabled && image.fillAmount > 0 && image.color.a > 0)
+                    images.Add(g.name.StartsWith("PortalArrow") ? g.name + " at " + ((RectTransform)g.transform).anchoredPosition
+                        : image.fillAmount < 1 ? string.Format(CultureInfo.InvariantCulture, "{0} {1:0%} full", g.name, image.fillAmount) : g.name);
             }
             // The monster as the screen shows it: which way it walks, in screen directions.
             PlayerController monster = UnityEngine.Object.FindObjectOfType<PlayerController>();
@@ -152,8 +194,25 @@ namespace Host
                 sb.Append(string.Format(CultureInfo.InvariantCulture, "monster heading: ({0:F2}, {1:F2})\n", onScreen.x, onScreen.y));
             }
             if (images.Count > 0)
-                sb.Append("images: ").Append(string.Join(", ", images.GroupBy(n => n.TrimEnd("0123456789".ToCharArray())).Select(n => n.Count() > 1 ? n.Key + " x" + n.Count() : n.First()))).Append('\n');
+                sb.Append("images: ").Append(string.Join(", ", Runs(images))).Append('\n');
             return sb.ToString();
+        }
+
+        /// Names in order, each run of one name with consecutive numbers told as a range.
+        static IEnumerable<string> Runs(List<string> names)
+        {
+            for (int i = 0; i < names.Count;)
+            {
+                string stem = names[i].TrimEnd("0123456789".ToCharArray());
+                if (stem == names[i])
+                {
+                    yield return names[i++];
+                    continue;
+                }
+                int first = int.Parse(names[i].Substring(stem.Length)), last = first;
+                while (++i < names.Count && names[i] == stem + (last + 1)) last++;
+                yield return last > first ? stem + first + "-" + last : names[i - 1];
+            }
         }
     }
 }

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using TMPro;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using static Host.SceneKit;
 
@@ -101,7 +102,8 @@ namespace Host
             hud.gameRoot = gameRoot;
             hud.threatStars = Enumerable.Range(0, 5).Select(i => Make<Image>("threatStar" + i, hud.transform).gameObject).ToArray();
             hud.portalIcons = Many("portalIcon", 4, hud.transform);
-            hud.heartHolder = Make<HeartHolder>("heartHolder", hud.transform);
+            hud.scoreHolder = Make("scoreHolder", hud.transform);
+            hud.heartHolder = Make<HeartHolder>("heartHolder", hud.scoreHolder.transform);
             hud.heartHolder.hearts = Enumerable.Range(0, 20).Select(i => Make<Image>("heart" + i, hud.heartHolder.transform)).ToArray();
             hud.rageBar = Make<Image>("rageBar", hud.transform);
             hud.rageBar.sprite = new Sprite { name = "rage" };
@@ -117,6 +119,8 @@ namespace Host
             hud.rampageBtn2 = Button(Make<Image>("rampageBtn2", hud.transform, false).gameObject, hud, "RampageBtn_OnClick");
             hud.rampageBtn2Left = Button(Make<Image>("rampageBtn2Left", hud.transform, false).gameObject, hud, "RampageBtn_OnClick");
             hud.rampageJuiceHolder = Button(Make("rampageJuiceHolder", hud.transform), hud, "FillRampageClick");
+            hud.leftBtnSprite = HoldButton("leftBtnSprite", hud.transform, new Vector2(0, 0), new Vector2(150, 150), hud, "LeftBtn_OnDown", "LeftBtn_OnUp");
+            hud.rightBtnSprite = HoldButton("rightBtnSprite", hud.transform, new Vector2(1, 0), new Vector2(-150, 150), hud, "RightBtn_OnDown", "RightBtn_OnUp");
             foreach (GameObject tutorial in new[] { hud.damageBuildingsTutorial, hud.rampageTutorial, hud.rearDamageTutorial, hud.rampageJuiceTutorial })
                 TapArea(tutorial.transform, hud.EndTutorial);
             menu.hud = hud;
@@ -241,6 +245,8 @@ namespace Host
             msgBox.noBtn = Button(Make("noBtn", msgBox.PanelParent.transform), msgBox, "NoBtn_OnClick");
             AVTextInputBox input = Make<AVTextInputBox>("TextInputBox", ui.transform);
             input.PanelParent = Make("TextInputPanel", input.transform, false);
+            input.ScaleParent = Make("ScaleParent", input.PanelParent.transform);
+            input.MainTextLabel = Text("MainTextLabel", input.ScaleParent.transform);
             input.InputTextField = Make<InputField>("InputTextField", input.PanelParent.transform);
             input.InputTextLabel = Text("InputTextLabel", input.InputTextField.transform);
             input.InputTextField.textComponent = input.InputTextLabel;
@@ -251,6 +257,25 @@ namespace Host
             FillBlanks(managers, scene);
             FillBlanks(gameRoot, scene);
             FillBlanks(ui, scene);
+        }
+
+        /// An on-screen button held by a finger, 300 x 300 pixels about a point anchored to the screen,
+        /// with the pointer-down and pointer-up calls of the scene's EventTrigger.
+        static Image HoldButton(string name, Transform parent, Vector2 anchor, Vector2 position, Object target, string down, string up)
+        {
+            Image image = Make<Image>(name, parent);
+            var rect = (RectTransform)image.transform;
+            rect.anchorMin = rect.anchorMax = anchor;
+            rect.anchoredPosition = position;
+            rect.sizeDelta = new Vector2(300, 300);
+            EventTrigger trigger = image.gameObject.AddComponent<EventTrigger>();
+            foreach (var (id, method) in new[] { (EventTriggerType.PointerDown, down), (EventTriggerType.PointerUp, up) })
+            {
+                var entry = new EventTrigger.Entry { eventID = id };
+                entry.callback.AddPersistentListener(target, method);
+                trigger.triggers.Add(entry);
+            }
+            return image;
         }
 
         static PlayerController Find(PlayerController[] characters, string id) => characters.First(c => c.unlockReferenceName == id);
@@ -357,9 +382,10 @@ namespace Host
             Set(portal, "portalPlaneAnim", plane);
             Set(portal, "portalRenderTexture", Make<MeshRenderer>("PortalRenderTexture", portal.transform));
             PortalPointer pointer = Make<PortalPointer>("PortalPointer", portal.transform);
-            Set(portal, "portalPointer", pointer.gameObject);
             Set(pointer, "rectTransform", arrows);
             Set(pointer, "pointerTran", Make<RectTransform>("PortalPointerTran", pointer.transform));
+            // The arrow moves under the UI at its Start; the portal shows and hides it there.
+            Set(portal, "portalPointer", Get<Transform>(pointer, "pointerTran").gameObject);
             Set(pointer, "pointerImageTran", Make<Image>("PortalArrow" + name.Replace("Portal", ""), Get<Transform>(pointer, "pointerTran")).transform);
             Set(Make<PortalEnabler>("PortalEnabler", portal.transform), "portalCam", Get<Camera>(texture, "portalCamera"));
 
@@ -426,10 +452,14 @@ namespace Host
             GameObject eggWindow = Make("dragonEggWindow", e.Panel.transform, false);
             Set(e, "dragonEggWindow", eggWindow);
             Buttons(eggWindow.transform, e, "PurchaseDragonEgg_OnClick", "CloseDragonEggWindow_OnClick");
-            Buttons(e.Panel.transform, e, "Close_OnClick", "BrarerixsCheatButton_OnClick");
+            Buttons(e.Panel.transform, e, "Close_OnClick");
+            // The developer's cheat button is placed, but off a player's screen.
+            Button(Make("BrarerixsCheatButton_OnClick", e.Panel.transform, false), e, "BrarerixsCheatButton_OnClick");
+            GameObject dragonHolder = Make("bufferDragonUnlockHolder", e.Panel.transform);
+            Set(e, "bufferDragonUnlockHolder", dragonHolder);
             foreach (var (field, handler) in new[] { ("startEventButton", "StartEvent_OnClick"), ("collectRewardButton", "CollectReward_OnClick"),
                 ("unlockDragonButton", "OpenDragonEggWindow_OnClick"), ("collectUnclaimedRewardButton", "CollectUnclaimedRewards_OnClick") })
-                Set(e, field, Button(Make(field, e.Panel.transform), e, handler).GetComponent<Button>());
+                Set(e, field, Button(Make(field, field == "unlockDragonButton" ? dragonHolder.transform : e.Panel.transform), e, handler).GetComponent<Button>());
             e.dragonUnlockRefNames = Characters.Dragons;
             Set(e, "dragonControllers", characters.Where(c => Characters.Dragons.Contains(c.unlockReferenceName)).ToArray());
             e.rewardSprites = Enumerable.Range(0, 4).Select(i => new Sprite { name = ((MonthlyEvent.RewardTypes)i).ToString() }).ToArray();

@@ -68,7 +68,7 @@ namespace Host
             Make<BSCoins>("BSCoins", root.transform);
             Make<BSScore>("BSScore", root.transform);
             Make<BSDestructOMeter>("BSDestructOMeter", root.transform);
-            Set(controller, "gameOver", Make("gameOver", root.transform, false));
+            Set(controller, "gameOver", Make<Image>("gameOver", root.transform, false).gameObject);
             Set(controller, "whiteFlash", Make("whiteFlash", root.transform, false));
             TapArea(root.transform, smack.Tap);
             FillScene(root);
@@ -86,7 +86,7 @@ namespace Host
             Set(controller, "countdownTimer", timer.gameObject);
             Set(controller, "portalTran", transition);
             Set(controller, "whack", whack);
-            Set(controller, "gameOver", Make("gameOver", root.transform, false));
+            Set(controller, "gameOver", Make<Image>("gameOver", root.transform, false).gameObject);
             Set(controller, "whiteFlash", Make("whiteFlash", root.transform, false));
             Make<WAWScore>("WAWScore", root.transform);
             Make<WAWCoins>("WAWCoins", root.transform);
@@ -115,6 +115,7 @@ namespace Host
             Set(flap, "bodyToRotate", Get<Animator>(flap, "demonAnimator").transform);
             flap.DemonDead = new UnityEvent();
             flap.DemonDead.AddListener(controller.OnDeath);
+            flap.DemonDead.AddPersistentListener(Make<Image>("gameOver", root.transform, false).gameObject, "SetActive", true);
             flap.DemonHit = new UnityEvent();
             Set(controller, "demonFlap", flap);
             Make<DemonScore>("DemonScore", root.transform);
@@ -181,7 +182,7 @@ namespace Host
             Set(collisions, "playerShoot", shoot);
             Set(collisions, "shooter", shoot);
             Set(collisions, "deathEffect", Make<ParticleSystem>("DeathEffect", player.transform));
-            Set(collisions, "disableOnDeath", Make("Model", player.transform));
+            Set(collisions, "disableOnDeath", Make<Image>("Ship", player.transform).gameObject);
             Set(controller, "playerCollision", collisions);
             Set(shoot, "fireFrom", Make("FireFrom", player.transform).transform);
             Set(shoot, "roundsPerSecond", 4f);

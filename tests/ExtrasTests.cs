@@ -73,6 +73,7 @@ namespace Tests
             Assert.Equal(AVTextInputBoxResponse.OK, answer);
             Assert.Equal("Stomper", typed);
             Assert.False(AVTextInputBox.IsShowingDialog());
+            Assert.DoesNotContain("MainTextLabel", Show());
         }
 
         [Fact]

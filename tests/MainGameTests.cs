@@ -44,6 +44,21 @@ namespace Tests
         }
 
         [Fact]
+        public void HoldingAnOnScreenSteeringButtonStartsARunAndTurns()
+        {
+            Run("hold 150 150");
+            Assert.IsType<HUD>(CurrentMenu);
+            Transform holder = Player.GetControllerTransform();
+            Run("wait 0.5", "let-go");
+            float heading = holder.localEulerAngles.y;
+            Assert.InRange(heading, 320f, 335f);
+            Run("wait 0.5");
+            Assert.Equal(heading, holder.localEulerAngles.y, 3);
+            Run("hold 930 150", "wait 0.5", "let-go");
+            Assert.InRange((holder.localEulerAngles.y - heading + 360f) % 360f, 25f, 40f);
+        }
+
+        [Fact]
         public void WalkingIntoABuildingSmashesItForScoreAndThreat()
         {
             StartRun();

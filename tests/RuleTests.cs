@@ -142,7 +142,7 @@ namespace Tests
         [Fact]
         public void HeartsFillUpToTheHealthLeft()
         {
-            HeartHolder hearts = Find<HeartHolder>();
+            HeartHolder hearts = Find<HUD>().heartHolder;
             hearts.SetHearts(2.5f, 4f);
             Assert.Equal(4, hearts.hearts.Count(h => h.gameObject.activeSelf));
             Assert.Equal(new[] { 1f, 1f, 0.5f, 0f }, hearts.hearts.Take(4).Select(h => h.fillAmount));

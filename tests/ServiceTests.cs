@@ -34,8 +34,13 @@ namespace Tests
             Assert.Equal(score, SaveData.MonthlyEventScore);
             Assert.Equal(-1, Find<MonthlyEvent>().GetRewardAvailable());
 
+            // A run worth the first milestone.
+            Run("click GameOver.RetryBtn_OnClick", "wait 6.5");
+            StartRun();
+            GameData.score = 50000000;
+            Die();
             Run("click GameOver.EventRewardsClick");
-            for (int i = 0; i < 5; i++) Run("click MonthlyEvent.BrarerixsCheatButton_OnClick");
+            Assert.Equal("no button shown for MonthlyEvent.BrarerixsCheatButton_OnClick\n", game.Run("click MonthlyEvent.BrarerixsCheatButton_OnClick"));
             Assert.Equal(0, Find<MonthlyEvent>().GetRewardAvailable());
             int coins = SaveData.Coins;
             Run("click MonthlyEvent.CollectReward_OnClick", "wait 5");
@@ -46,16 +51,19 @@ namespace Tests
         [Fact]
         public void AMonsterEggRewardHatchesACharacterForFree()
         {
-            Run("click StartScreen.GoToEvents");
-            for (int i = 0; i < 50; i++) Run("click MonthlyEvent.BrarerixsCheatButton_OnClick");
-            int unlocked = SaveData.CharactersUnlocked;
-            Run("click MonthlyEvent.CollectUnclaimedRewards_OnClick");
-            Assert.Equal(100, SaveData.Coins);
+            Run("click StartScreen.GoToEvents", "click MonthlyEvent.Close_OnClick");
+            StartRun();
+            // A run worth the first three milestones.
+            GameData.score = 500000000;
+            Die();
+            int unlocked = SaveData.CharactersUnlocked, coins = SaveData.Coins;
+            Run("click GameOver.EventRewardsClick", "click MonthlyEvent.CollectUnclaimedRewards_OnClick");
+            Assert.Equal(coins + 100, SaveData.Coins);
             Assert.Equal(3, SaveData.RampageJuices);
             Assert.IsType<BoughtCharacterUnlockScreen>(CurrentMenu);
             Run("click BoughtCharacterUnlockScreen.TouchArea_OnClick");
             Assert.Equal(unlocked + 1, SaveData.CharactersUnlocked);
-            Assert.Equal(100, SaveData.Coins);
+            Assert.Equal(coins + 100, SaveData.Coins);
         }
 
         [Fact]

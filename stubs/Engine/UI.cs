@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine: UnityEvent, the UI text and image holders, TextMeshPro text, the
-// Unity Ads namespace, the event system namespace and WWW (a real HTTP GET).
+// Unity Ads namespace, the event system's EventTrigger and WWW (a real HTTP GET).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -33,7 +33,17 @@ namespace UnityEngine.Events
 
 namespace UnityEngine.EventSystems
 {
+    using UnityEngine.Events;
+
     public class UIBehaviour : MonoBehaviour { }
+
+    public enum EventTriggerType { PointerDown = 2, PointerUp = 3 }
+    /// The pointer calls a scene sets on a UI object: a finger pressed on it, and lifted.
+    public class EventTrigger : UIBehaviour
+    {
+        public class Entry { public EventTriggerType eventID; public UnityEvent callback = new UnityEvent(); }
+        public List<Entry> triggers = new List<Entry>();
+    }
 }
 
 namespace UnityEngine.UI
