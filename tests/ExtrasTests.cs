@@ -77,24 +77,13 @@ namespace Tests
         }
 
         [Fact]
-        public void AMeteorShowerRampageRainsMeteorsThatClearThemselves()
+        public void AMeteorShowerRampageRainsMeteorsThatBlowACarUpOnceAndClearThemselves()
         {
             PlayAs(Host.Characters.Griffin);
             Rampage();
             Run("wait 0.3");
             Assert.NotEmpty(UnityEngine.Object.FindObjectsOfType<Meteor>());
-            Run("wait 6");
-            Assert.False(GameData.inRampage);
-            Run("wait 1.5");
-            Assert.Empty(UnityEngine.Object.FindObjectsOfType<Meteor>());
-        }
-
-        [Fact]
-        public void ACarHitByTwoMeteorsScoresOnceAndStops()
-        {
-            PlayAs(Host.Characters.Griffin);
-            Rampage();
-            Run("wait 0.3");
+            // Two meteors land on one car: it scores once and stops.
             Vehicle car = Find<FantasyWorldManager>().vehicleManager.activeNonHostileVehicles[0];
             foreach (Meteor meteor in UnityEngine.Object.FindObjectsOfType<Meteor>().Take(2))
             {
@@ -103,6 +92,10 @@ namespace Tests
             }
             Assert.Equal(1, AVAchievementManager.Instance.AchievementList.First(a => a.Type == car.achievementType).Progress);
             Assert.True(Field<bool>(car, "hasExploded"));
+            Run("wait 6");
+            Assert.False(GameData.inRampage);
+            Run("wait 1.5");
+            Assert.Empty(UnityEngine.Object.FindObjectsOfType<Meteor>());
         }
 
         [Fact]
