@@ -106,6 +106,7 @@ public class AVTextInputBox : MonoBehaviour
 			m_CurrentMessage = message;
 			PanelParent.SetActive(value: true);
 			MainTextLabel.text = message.Title;
+			InputTextField.characterLimit = message.MaxLength;
 			InputTextField.text = message.DefaultText;
 			// Types other than OK and YES_NO leave the buttons as the previous message set them.
 			switch (message.MsgType)
@@ -129,7 +130,7 @@ public class AVTextInputBox : MonoBehaviour
 
 	private void SetMsgBoxAsTypeYesNo()
 	{
-		ButtonOk.gameObject.SetActive(value: false);
+		ButtonOk.gameObject.SetActive(value: true);
 		ButtonClose.gameObject.SetActive(value: true);
 	}
 

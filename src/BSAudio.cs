@@ -3,8 +3,8 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Sound player reached through static methods. One-shots and the siren use the main AudioSource,
-/// and alarm bells loop on a second source.
+/// Sound player reached through static methods. One-shots use the main AudioSource, alarm bells
+/// loop on a second source and the siren ramps up on a third.
 /// </summary>
 public class BSAudio : MonoBehaviour
 {
@@ -14,6 +14,8 @@ public class BSAudio : MonoBehaviour
 	AudioSource source;
 
 	AudioSource source2;
+
+	AudioSource sirenSource;
 
 	[SerializeField]
 	private AudioClip smallExplosion = default;
@@ -50,6 +52,7 @@ public class BSAudio : MonoBehaviour
 		// main source.
 		source2 = gameObject.AddComponent<AudioSource>();
 		source2.loop = true;
+		sirenSource = gameObject.AddComponent<AudioSource>();
 	}
 
 	void Start()
@@ -79,16 +82,16 @@ public class BSAudio : MonoBehaviour
 
 	public static void PlaySirens(float gameLength)
 	{
-		Manager.source.clip = Manager.siren;
+		Manager.sirenSource.clip = Manager.siren;
 		// The siren starts silent and ramps linearly to full volume over gameLength seconds. With
 		// 60 s, volume is 0.5 at 30 s.
-		Manager.source.volume = 0f;
+		Manager.sirenSource.volume = 0f;
 		Manager.StartSirens(gameLength);
 	}
 
 	void StartSirens(float gameLength)
 	{
-		source.Play();
+		sirenSource.Play();
 		StartCoroutine(PlaySirensInceasing(gameLength));
 	}
 
@@ -103,7 +106,7 @@ public class BSAudio : MonoBehaviour
 		{
 			t += Time.deltaTime;
 			volume = t / gamelength;
-			Manager.source.volume = volume;
+			Manager.sirenSource.volume = volume;
 			yield return null;
 		}
 	}

@@ -22,6 +22,7 @@ public class EyeverwingAttack : AVPoolable {
         foreach(Bullet bullet in projectiles)
         {
             bullet.Fire();
+            bullet.Disabled -= BulletDisabled;
             bullet.Disabled += BulletDisabled;
         }
 

@@ -158,10 +158,11 @@ public class GameOver : Menu {
     }
 
     public void CharacterBtn_OnClick() {
-        // With under 100 coins the character bar is pushed back off screen by its own width, and
-        // MyUpdate slides it in again once the coins reach 100.
+        // With under 100 coins left after the hatch the character bar is pushed back off screen by
+        // its own width and hidden, and MyUpdate slides it in again once the coins reach 100.
         if (SaveData.Coins < 200) {
             slideInBars[2].anchoredPosition = new Vector2(slideInBars[2].sizeDelta.x, slideInBars[2].anchoredPosition.y);
+            slideInBars[2].gameObject.SetActive(false);
         }
         RetentionSaveData.RecievedFreeCharacter = true;
         MenuManager.Instance.ShowHatchCharacterScreen(true);

@@ -356,7 +356,7 @@ public class HUD : Menu
     }
 
     public void FillRampageClick(){
-        if (SaveData.RampageJuices > 0 && !GameData.inRampage) {
+        if (SaveData.RampageJuices > 0 && !GameData.inRampage && GameData.playerHealth > 0) {
 
             // Using juice while its tutorial is open also closes that tutorial.
             if ( rampageJuiceTutorial.activeInHierarchy) 

@@ -666,7 +666,7 @@ public class MenuManager : MonoBehaviour
             currentMenu.gameObject.SetActive(false);
 
         currentMenu = pauseScreen;
-        hud.MyEnable();
+        pauseScreen.MyEnable();
 
         if (currentMenu.Panel == null)
             currentMenu.gameObject.SetActive(true);

@@ -422,7 +422,6 @@ public class MonthlyEvent : Menu
                         CheckDragonsUnlocked(ref rand, delegate
                         {
                             MenuManager.Instance.ShowBoughtCharacterScreen(dragonUnlockRefNames[rand], true);
-                            SaveData.DragonUnlockTokens--;
                             SaveData.DragonsUnlocked++;
                         }, delegate
                         {
@@ -690,14 +689,15 @@ public class MonthlyEvent : Menu
     {
         RunningRoutine(true);
 
-        // The award is split into 10 coin sprites, e.g. 500 coins gives 10 flights of 50 each.
+        // The award is split into 10 coin sprites, e.g. 500 coins gives 10 flights of 50 each; the
+        // flights share out any remainder, so 105 coins gives five of 10 and five of 11.
         float numToAward = coins / 10f;
         float iterations = coins / numToAward;
         for (int i = 0; i < iterations; i++)
         {
             Image clone = Instantiate(coinImage, coinImage.transform.parent);
             clone.transform.position = spawnPosition.position;
-            StartCoroutine(CoinLerp(clone, (int)numToAward));
+            StartCoroutine(CoinLerp(clone, coins * (i + 1) / 10 - coins * i / 10));
             AudioManager.Instance.PlaySound(AudioManager.Instance.coinSound, false, 1f);
             yield return new WaitForSeconds(0.05f);
         }

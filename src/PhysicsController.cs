@@ -3,9 +3,10 @@ using UnityEngine;
 public class PhysicsController : MonoBehaviour
 {
     /// <summary>
-    /// Advances physics one fixed step per rendered frame, so simulation speed follows frame rate.
+    /// Advances physics one fixed step per fixed update, so simulation speed does not follow frame
+    /// rate.
     /// </summary>
-    private void Update()
+    private void FixedUpdate()
     {
         Physics.Simulate(Time.fixedDeltaTime);
     }

@@ -15,14 +15,14 @@ public class PickupDropper : MonoBehaviour
     public void DropPickup()
     {
         // The roll is an integer from 0 to 99 checked against running totals. With chances 10 and
-        // 20, rolls 0–10 drop the first, 11–30 the second, and above 30 drop nothing.
+        // 20, rolls 0–9 drop the first, 10–29 the second, and 30 and above drop nothing.
         int randomDrop = Random.Range(0, 100);
         float dropChanceCounter = 0;
         for (int i = 0; i < droppablePickups.Length; i++)
         {
             dropChanceCounter += droppablePickups[i].dropChance;
 
-            if (randomDrop <= dropChanceCounter)
+            if (randomDrop < dropChanceCounter)
             {
                 Instantiate(droppablePickups[i].pickupObj, transform.position, 
                     Quaternion.Euler(0, 0, 90));

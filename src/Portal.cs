@@ -72,7 +72,7 @@ public class Portal : MonoBehaviour
         if (shouldDisablePortal)
         {
             shouldDisablePortal = false;
-            StartCoroutine(DisablePortal());
+            StartCoroutine("DisablePortal");
         }
     }
 
@@ -106,7 +106,7 @@ public class Portal : MonoBehaviour
     public void ResetPortal()
     {
         //Stop any portals from disabling if we were in the middle of loading a scene
-        StopCoroutine(DisablePortal());
+        StopCoroutine("DisablePortal");
 
 
         if (portalRenderTexture != null)

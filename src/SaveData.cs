@@ -64,6 +64,7 @@ public class SaveData : MonoBehaviour
         {
             // Memory only; call SaveCoins to persist.
             m_Coins = value;
+            m_LoadedCoins = true;
         }
     }
 
@@ -236,6 +237,7 @@ public class SaveData : MonoBehaviour
         set
         {
             m_GameTime = value;
+            loadedGameTime = true;
         }
     }
 
@@ -247,8 +249,8 @@ public class SaveData : MonoBehaviour
 
     public static float LastBuyTime
     {
-        get { return PlayerPrefs.GetFloat("LastTryTime", 0f); }
-        set { PlayerPrefs.SetFloat("LastTryTime", value); }
+        get { return PlayerPrefs.GetFloat("LastBuyTime", 0f); }
+        set { PlayerPrefs.SetFloat("LastBuyTime", value); }
     }
 
     /// <summary>

@@ -102,10 +102,10 @@ public class ScreenShotUtility : MonoBehaviour
         }
         if (Input.GetKeyDown(kc_AutoScreenshot))
         {
-            // Turning the flag off ends the running loop when it next wakes. Turning it on starts
-            // a new coroutine.
+            // Each press stops the running loop. Turning the flag on starts a new coroutine.
             autoScreenshotRunning = !autoScreenshotRunning;
-            StartCoroutine(AutoScreenshots());
+            StopCoroutine("AutoScreenshots");
+            StartCoroutine("AutoScreenshots");
         }
     }
 

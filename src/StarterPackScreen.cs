@@ -181,7 +181,7 @@ public class StarterPackScreen : MonoBehaviour
 		{
 			foreach (GameObject go in thingsToDisable)
 			{
-				if (go.transform.name != "character buttons" || go.transform.name != "special character buttons")
+				if (go.transform.name != "character buttons" && go.transform.name != "special character buttons")
 					go.SetActive(true);
 			}
 		}

@@ -74,6 +74,12 @@ namespace Tests
             Assert.Equal("Stomper", typed);
             Assert.False(AVTextInputBox.IsShowingDialog());
             Assert.DoesNotContain("MainTextLabel", Show());
+
+            // A yes/no box can be answered yes as well as cancelled.
+            answer = AVTextInputBoxResponse.CANCEL;
+            AVTextInputBox.Show("sure?", "", AVTextInputBoxType.YES_NO, (r, t) => answer = r);
+            Run("wait 0.1", "click AVTextInputBox.ButtonOk_OnClick");
+            Assert.Equal(AVTextInputBoxResponse.OK, answer);
         }
 
         [Fact]

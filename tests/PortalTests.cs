@@ -78,8 +78,11 @@ namespace Tests
         {
             EnterPortal<PortalBankSmash>("BankSmash");
             Run("wait 4.1");
+            AudioSource.Played.Clear();
             for (int i = 0; i < 20; i++) Run("tap");
             Assert.Equal(3, SaveData.Coins);
+            // The sirens rising from silence leave the taps' explosions at full volume.
+            Assert.Contains("smallExplosion", AudioSource.Played);
             Assert.Contains("scoreText: 分数: 20", Show());
             Assert.Contains(EngineRuntime.AllObjects, g => g.name.StartsWith("smoke") && g.name.EndsWith("(Clone)"));
             Run("wait 1");
@@ -155,6 +158,8 @@ namespace Tests
             EnterPortal<PortalEyeverwing>("Eyeverwing");
             Run("wait 4");
             Assert.True(Find<EyeverwingScore>().GetScore() > 0);
+            // A volley fired again from its pool still counts each of its bullets once.
+            Assert.All(EngineRuntime.AllObjects.SelectMany(g => g.GetComponents<Bullet>()), b => Assert.True(b.Disabled == null || b.Disabled.GetInvocationList().Length == 1));
             EyeverwingShoot shoot = Find<EyeverwingShoot>();
             float y = shoot.transform.position.y;
             Run("hold 540 1900", "wait 0.5");

@@ -69,7 +69,11 @@ namespace Tests
         [Fact]
         public void ThirtyDaysOnTheEventPausesForSeventyTwoHours()
         {
-            Run("click StartScreen.GoToEvents");
+            Run("click StartScreen.GoToEvents", "click MonthlyEvent.Close_OnClick");
+            StartRun();
+            // A run worth every milestone, the last a dragon egg, left uncollected.
+            GameData.score = 1000000000;
+            Die();
             SaveData.MonthlyEventStartDate = DateTime.Now.AddDays(-31);
             Relaunch();
             Run("wait 0.1");
@@ -78,6 +82,10 @@ namespace Tests
             Assert.Equal(1, SaveData.DragonUnlockTokens);
             Run("click StartScreen.GoToEvents", "wait 0.1");
             Assert.Contains("eventEndedText: ", Show());
+            // Collecting the dragon egg in the pause hatches a dragon and keeps the earned token.
+            Run("click MonthlyEvent.CollectUnclaimedRewards_OnClick");
+            Assert.IsType<BoughtCharacterUnlockScreen>(CurrentMenu);
+            Assert.Equal(1, SaveData.DragonUnlockTokens);
         }
 
         [Fact]

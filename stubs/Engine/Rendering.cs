@@ -139,7 +139,8 @@ namespace UnityEngine
         public float volume = 1f, pitch = 1f;
         [NonSerialized] float endTime;
         public bool isPlaying => Time.unscaledTime < endTime;
-        /// Every clip started through any AudioSource, for a reader to check what played.
+        /// Every clip started through any AudioSource, for a reader to check what played (with the
+        /// source's volume when it is below full).
         public static readonly List<string> Played = new List<string>();
         public void Play() { if (clip != null) Start(clip); }
         public void PlayOneShot(AudioClip c) { if (c != null) Start(c); }
@@ -149,7 +150,7 @@ namespace UnityEngine
         {
             if (mute || AudioListener.volume <= 0) return;
             endTime = loop ? float.MaxValue : Time.unscaledTime + c.length;
-            Played.Add(c.name);
+            Played.Add(volume < 1 ? c.name + " at volume " + volume : c.name);
         }
     }
 

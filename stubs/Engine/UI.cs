@@ -82,12 +82,15 @@ namespace UnityEngine.UI
         [NonSerialized] string value = "";
         /// The Text that shows what is typed, as Unity keeps it in step with the field.
         public Text textComponent;
+        /// The most characters the field holds; 0 or less for no limit.
+        public int characterLimit;
         public string text
         {
             get => value;
             set
             {
                 this.value = value ?? "";
+                if (characterLimit > 0 && this.value.Length > characterLimit) this.value = this.value.Substring(0, characterLimit);
                 if (textComponent != null) textComponent.text = this.value;
             }
         }
