@@ -48,8 +48,8 @@ public class BSAudio : MonoBehaviour
 		Manager = this;
 
 		source = GetComponent<AudioSource>();
-		// A separate looping source keeps the alarm bells from replacing the siren clip on the
-		// main source.
+		// Separate sources keep the looping alarm bells and the rising siren from replacing each
+		// other's clip or turning the one-shots down.
 		source2 = gameObject.AddComponent<AudioSource>();
 		source2.loop = true;
 		sirenSource = gameObject.AddComponent<AudioSource>();
