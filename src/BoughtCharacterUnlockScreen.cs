@@ -155,7 +155,7 @@ public class BoughtCharacterUnlockScreen : Menu
 			monster.transform.localRotation = Quaternion.Euler(0f, 180f, 0f);
 			// The character grows from zero to 0.2 scale over 0.5 s using the tween below.
 			monster.transform.localScale = Vector3.zero;
-			SetLayerRecursively(monster.gameObject, 19);
+			SetLayerRecursively(monster.gameObject, GameLayers.CHARACTER_SELECT_LAYER);
 
 			string unlockReferenceName = pc.unlockReferenceName;
 
@@ -193,7 +193,7 @@ public class BoughtCharacterUnlockScreen : Menu
 				previousMonster2.transform.localPosition = new Vector3(0, 0.67f, 0);
 				previousMonster2.transform.localRotation = Quaternion.Euler(0f, 180f, 0f);
 				previousMonster2.transform.localScale = Vector3.zero;
-				SetLayerRecursively(previousMonster2.gameObject, 19);
+				SetLayerRecursively(previousMonster2.gameObject, GameLayers.CHARACTER_SELECT_LAYER);
 
 
 				iTween.ScaleTo(previousMonster2, tween);

@@ -150,7 +150,7 @@ public class BuildingPiece : MonoBehaviour
             coin.transform.parent = null;
             iTween.MoveBy(coin.gameObject, ht);
         }
-        gameObject.layer = 10;
+        gameObject.layer = GameLayers.DESTROYED_LAYER;
 
         float time = 0.0f;
 
@@ -167,12 +167,12 @@ public class BuildingPiece : MonoBehaviour
 
 
     /// <summary>
-    /// Sets the piece back to its standing state; layer 8 undoes the layer 10 set while falling.
+    /// Sets the piece back to its standing state, off the destroyed layer set while falling.
     /// </summary>
     public void Reset()
     {
         boxColliderHolder.SetActive(true);
-        gameObject.layer = 8;
+        gameObject.layer = GameLayers.BUILDING_LAYER;
         gameObject.SetActive(true);
         falling = false;
         transform.localPosition = startPosition;

@@ -87,7 +87,7 @@ public class BuyCharacterPanel : MonoBehaviour
         obj.transform.Rotate(17, 180, 0);
 
         // Set the layer of the character so that only this camera renders it
-        SetLayerRecursively(obj.gameObject, 19);
+        SetLayerRecursively(obj.gameObject, GameLayers.CHARACTER_SELECT_LAYER);
 
         // Reset the timer
         time = 0;
@@ -109,7 +109,7 @@ public class BuyCharacterPanel : MonoBehaviour
             currentChar2.transform.Rotate(17, 180, 0);
 
             // Set the layer of the character so that only this camera renders it
-            SetLayerRecursively(currentChar2.gameObject, 19);
+            SetLayerRecursively(currentChar2.gameObject, GameLayers.CHARACTER_SELECT_LAYER);
         }
         // Reset the lines
         line1.text = string.Empty;

@@ -11,7 +11,7 @@ public class DemonCoin : MonoBehaviour
     /// <summary>
     /// This is compared with GameObject.layer, so it holds a layer index, not a bit mask.
     /// </summary>
-    private int coinLayerMask = 20;
+    private int coinLayer = 20;
 
     public Action CollectCoinAction;
 
@@ -21,7 +21,7 @@ public class DemonCoin : MonoBehaviour
 	
     void OnTriggerEnter(Collider other)
     {
-        if(other.gameObject.layer == coinLayerMask)
+        if(other.gameObject.layer == coinLayer)
         {
             CollectCoin();
             // Deactivated so the same coin cannot trigger again.

@@ -12,21 +12,21 @@ public class DemonCollision : MonoBehaviour
     /// <summary>
     /// These are layer indices compared with GameObject.layer.
     /// </summary>
-    private int deathLayerMask = 23;
-    private int scoreLayerMask = 24;
+    private int deathLayer = 23;
+    private int scoreLayer = 24;
 
     private bool canScorePoint = true;
 
     private void OnTriggerEnter(Collider other)
     {
-        if (other.gameObject.layer == deathLayerMask)
+        if (other.gameObject.layer == deathLayer)
         {
             if (HitDemon != null)
             {
                 HitDemon();
             }
         }
-        else if (other.gameObject.layer == scoreLayerMask && canScorePoint)
+        else if (other.gameObject.layer == scoreLayer && canScorePoint)
         {
             // Further score triggers are ignored for half a second, so one gate scores once. Death
             // hits are never gated.

@@ -9,7 +9,7 @@ public class EyeverwingPlayerCollisions : MonoBehaviour
     /// <summary>
     /// Bit mask of layers 27 and 29, tested against 1 &lt;&lt; layer below.
     /// </summary>
-    private int enemyLayer = 1 << 27 | 1 << 29;
+    private int enemyLayerMask = 1 << 27 | 1 << 29;
     /// <summary>
     /// A plain layer index, compared directly with the hit object's layer.
     /// </summary>
@@ -43,7 +43,7 @@ public class EyeverwingPlayerCollisions : MonoBehaviour
     private void CheckCollision(GameObject hitObj)
     {
         int objLayerMask = 1 << hitObj.layer;
-        if ((objLayerMask & enemyLayer) > 0)
+        if ((objLayerMask & enemyLayerMask) > 0)
         {
             HitEnemy(hitObj);
         }

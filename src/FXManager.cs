@@ -4,8 +4,8 @@ using UnityEngine;
 
 /// <summary>
 /// Pools the game's pickups and effects. Effects go back to their pool once their particles have
-/// finished; coins and juice are polled each frame once their building has fallen (layer 10) and
-/// go back to the pool when the player reaches them.
+/// finished; coins and juice are polled each frame once their building has fallen (onto the
+/// destroyed layer) and go back to the pool when the player reaches them.
 /// </summary>
 public class FXManager : MonoBehaviour
 {
@@ -195,7 +195,7 @@ public class FXManager : MonoBehaviour
     /// </summary>
     private bool Reachable(Transform pickup)
     {
-        return pickup.parent == transform || pickup.parent == null || pickup.parent.gameObject.layer == 10;
+        return pickup.parent == transform || pickup.parent == null || pickup.parent.gameObject.layer == GameLayers.DESTROYED_LAYER;
     }
 
     public void ClearAllFX()

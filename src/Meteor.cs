@@ -15,15 +15,15 @@ public class Meteor : MonoBehaviour
     {
         switch (other.gameObject.layer)
         {
-            case 8:
+            case GameLayers.BUILDING_LAYER:
                 BuildingPiece buildingPiece = AttackBuilding(other.gameObject);
                 break;
-            case 22:
-            case 15:
+            case GameLayers.COLLIDABLE_PROP_LAYER:
+            case GameLayers.PROPS_LAYER:
                 other.GetComponent<PropPiece>().Attack(true, null);
                 break;
-            case 13:
-            case 12:
+            case GameLayers.HOSTILE_VEHICLE_LAYER:
+            case GameLayers.NON_HOSTILE_VEHICLE_LAYER:
                 other.GetComponent<Vehicle>().BlowUpVehicle(transform.position);
                 break;
         }

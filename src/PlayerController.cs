@@ -551,8 +551,8 @@ public class PlayerController : MonoBehaviour
 		}
 
 		// Three feeler rays, each attackRange long, point forward and ±5 units to the sides. Only
-		// layer 8 is tested. Because of the ||, the first ray that hits wins and `collider` holds
-		// that hit.
+		// the building layer is tested. Because of the ||, the first ray that hits wins and
+		// `collider` holds that hit.
 		Vector3 detectionForce = Quaternion.Euler(new Vector3(0f, rotation, 0f)) * Vector3.forward * attackRange;
 		Vector3 leftCorner = Quaternion.Euler(new Vector3(0f, rotation, 0f)) * new Vector3(-5f, 0, attackRange);
 		Vector3 rightCorner = Quaternion.Euler(new Vector3(0f, rotation, 0f)) * new Vector3(+5f, 0, attackRange);
@@ -564,9 +564,9 @@ public class PlayerController : MonoBehaviour
 		if (state != State.DEAD)
 		{
 			RaycastHit collider;
-			if (Physics.Raycast(this.transform.position + new Vector3(0f, 0.1f, 0f), detectionForce, out collider, attackRange, 1 << 8) ||
-			Physics.Raycast(this.transform.position + new Vector3(0f, 0.1f, 0f), leftCorner, out collider, attackRange, 1 << 8) ||
-			Physics.Raycast(this.transform.position + new Vector3(0f, 0.1f, 0f), rightCorner, out collider, attackRange, 1 << 8))
+			if (Physics.Raycast(this.transform.position + new Vector3(0f, 0.1f, 0f), detectionForce, out collider, attackRange, GameLayers.BuildingCollisionMask) ||
+			Physics.Raycast(this.transform.position + new Vector3(0f, 0.1f, 0f), leftCorner, out collider, attackRange, GameLayers.BuildingCollisionMask) ||
+			Physics.Raycast(this.transform.position + new Vector3(0f, 0.1f, 0f), rightCorner, out collider, attackRange, GameLayers.BuildingCollisionMask))
 			{
 				BuildingPiece building = AttackBuilding(collider.collider.gameObject);
 				if (building != null)
@@ -597,8 +597,8 @@ public class PlayerController : MonoBehaviour
 						state = State.ATTACKING;
 					}
 				}
-				// This is set on any hit on layer 8, even without a BuildingPiece, so such hits
-				// still count as blocking.
+				// This is set on any hit on the building layer, even without a BuildingPiece, so such
+				// hits still count as blocking.
 				hitBuilding = true;
 			}
 		}
@@ -652,9 +652,9 @@ public class PlayerController : MonoBehaviour
 				// deltaTime is not applied here.
 				characterController.SimpleMove(playerMove);
 
-				// Props on layers 15 and 22 within radius 5 are attacked each frame while walking.
+				// Props on the prop layers within radius 5 are attacked each frame while walking.
 				// Every hit collider must have a PropPiece.
-				Collider[] pieces = Physics.OverlapSphere(this.transform.position, 5f, (1 << 15 | 1 << 22));
+				Collider[] pieces = Physics.OverlapSphere(this.transform.position, 5f, GameLayers.PropCollisionMask);
 
 				for (int i = 0; i < pieces.Length; i++)
 				{

@@ -9,9 +9,9 @@ public class Portal : MonoBehaviour
 {
     private PortalManager portalManager;
     /// <summary>
-    /// Only collisions from objects on layer 14 count as entering the portal.
+    /// Only collisions from objects on the player layer count as entering the portal.
     /// </summary>
-    private int collisionLayer = 14;
+    private int collisionLayer = GameLayers.PLAYER_LAYER;
     private bool beenHit;
 
     [SerializeField]

@@ -69,9 +69,9 @@ public class PropPiece : MonoBehaviour
     {
         if (boxCollider != null)
             boxCollider.enabled = false;
-        // Layer 16 takes the falling prop out of the layers Reset uses and the masks
+        // The destroyed props layer takes the falling prop out of the layers Reset uses and the masks
         // DestroyNearbyItems queries, so chain reactions cannot find it again.
-        gameObject.layer = 16;
+        gameObject.layer = GameLayers.DESTROYED_PROPS_LAYER;
 
 		if (fromPlayer)
         {
@@ -211,7 +211,7 @@ public class PropPiece : MonoBehaviour
     void DestroyNearbyItems()
     {
         //rekt all vehicles nearby
-        Collider[] hit = Physics.OverlapSphere(transform.position, 60, 12288);
+        Collider[] hit = Physics.OverlapSphere(transform.position, 60, GameLayers.VehicleCollisionMask);
         for (int i = 0; i < hit.Length; i++)
         {
             Vehicle v = hit[i].gameObject.GetComponent<Vehicle>();
@@ -219,7 +219,7 @@ public class PropPiece : MonoBehaviour
         }
 
         //rekt all buildings nearby
-        hit = Physics.OverlapSphere(transform.position, 60, 256);
+        hit = Physics.OverlapSphere(transform.position, 60, GameLayers.BuildingCollisionMask);
         for (int i = 0; i < hit.Length; i++)
         {
             BuildingPiece v = hit[i].transform.parent.GetComponent<BuildingPiece>();
@@ -227,7 +227,7 @@ public class PropPiece : MonoBehaviour
         }
 
         //rekt all the props nearby
-        hit = Physics.OverlapSphere(transform.position, 60, 4227072);
+        hit = Physics.OverlapSphere(transform.position, 60, GameLayers.PropCollisionMask);
         for (int i = 0; i < hit.Length; i++)
         {
             PropPiece v = hit[i].GetComponent<PropPiece>();
@@ -249,11 +249,11 @@ public class PropPiece : MonoBehaviour
         falling = false;
         transform.localPosition = startPosition;
         transform.localScale = startScale;
-        // The layer has to match the masks above: collidable props go on 22, destructible ones on
-        // 15, and the rest on 17 so explosions skip them.
-        if (collidable) gameObject.layer = 22;
-        else if (destructable) gameObject.layer = 15;
-        else gameObject.layer = 17;
+        // The layer has to match the masks above: collidable and destructible props go on the
+        // prop layers, and the rest on the non-destructable layer so explosions skip them.
+        if (collidable) gameObject.layer = GameLayers.COLLIDABLE_PROP_LAYER;
+        else if (destructable) gameObject.layer = GameLayers.PROPS_LAYER;
+        else gameObject.layer = GameLayers.NON_DESTRUCTABLE_PROPS_LAYER;
     }
 
     /// <summary>

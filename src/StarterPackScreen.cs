@@ -157,8 +157,7 @@ public class StarterPackScreen : MonoBehaviour
 			temp.transform.Translate(0, -1, 0);
 			temp.transform.localRotation = Quaternion.Euler(0, 180, 0);
 			temp.transform.localScale = new Vector3(.1f, .1f, .1f);
-			// Layer 19 is presumably the one the preview camera renders.
-			SetLayerRecursively(temp.gameObject, 19);
+			SetLayerRecursively(temp.gameObject, GameLayers.CHARACTER_SELECT_LAYER);
 		}
 		// Indexes 0 to 2 are used directly, so at least three monster prefabs are required.
 		characters[0].transform.localScale = new Vector3(.075f, .075f, .075f);

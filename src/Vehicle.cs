@@ -187,7 +187,7 @@ public abstract class Vehicle : MonoBehaviour
 
         Debug.DrawRay(pos, direction, Color.green, 0.02f, false);
 
-        return Physics.Raycast(pos, direction, distance, 4206848);
+        return Physics.Raycast(pos, direction, distance, GameLayers.VehicleAndBuildingCollisionMask);
     }
 
     protected bool IsSomethingInFrontRight()
@@ -199,7 +199,7 @@ public abstract class Vehicle : MonoBehaviour
 
         Debug.DrawRay(pos, direction, Color.green, 0.02f, false);
 
-        return Physics.Raycast(pos, direction, distance, 4206848);
+        return Physics.Raycast(pos, direction, distance, GameLayers.VehicleAndBuildingCollisionMask);
     }
 
     protected bool IsSomethingToLeft()
@@ -213,7 +213,7 @@ public abstract class Vehicle : MonoBehaviour
 
         Debug.DrawRay(pos, direction, Color.green, 0.02f, false);
 
-        return Physics.Raycast(pos, direction, distance, 4206848);
+        return Physics.Raycast(pos, direction, distance, GameLayers.VehicleAndBuildingCollisionMask);
     }
 
     protected bool IsSomethingInFront(bool checkSides = false, float range = 4f)
@@ -225,7 +225,7 @@ public abstract class Vehicle : MonoBehaviour
 
         Debug.DrawRay(pos, direction, Color.green, 0.02f, false);
 
-        if (Physics.Raycast(pos, direction, distance, 4206848))
+        if (Physics.Raycast(pos, direction, distance, GameLayers.VehicleAndBuildingCollisionMask))
         {
             return true;
         }
@@ -241,7 +241,7 @@ public abstract class Vehicle : MonoBehaviour
 
             Debug.DrawRay(lStartPoint, direction, Color.green, 0.02f, false);
 
-            if (Physics.Raycast(lStartPoint, direction, distance, 4206848))
+            if (Physics.Raycast(lStartPoint, direction, distance, GameLayers.VehicleAndBuildingCollisionMask))
             {
                 return true;
             }
@@ -254,7 +254,7 @@ public abstract class Vehicle : MonoBehaviour
 
             Debug.DrawRay(rStartPoint, direction, Color.green, 0.02f, false);
 
-            return Physics.Raycast(rStartPoint, direction, distance, 4206848);
+            return Physics.Raycast(rStartPoint, direction, distance, GameLayers.VehicleAndBuildingCollisionMask);
         }
         else
         {
@@ -263,11 +263,11 @@ public abstract class Vehicle : MonoBehaviour
     }
 
     /// <summary>
-    /// A car explodes when anything on layer 14 comes within 6 units of its centre.
+    /// A car explodes when anything on the player layer comes within 6 units of its centre.
     /// </summary>
     protected bool ShouldExplode()
     {
-        return Physics.CheckSphere(transform.position, 6f, 1 << 14);
+        return Physics.CheckSphere(transform.position, 6f, GameLayers.PlayerCollisionMask);
     }
 
     protected void Explode(Vector3 playerLocation)
@@ -319,15 +319,14 @@ public abstract class Vehicle : MonoBehaviour
 
         Debug.DrawRay(pos, direction, Color.green, 0.02f, false);
 
-        // Only layers 12 and 13 count as vehicles here, unlike the wider mask used by the obstacle
-        // checks.
-        return Physics.Raycast(pos, direction, distance, 1 << 12 | 1 << 13);
+        // Only the vehicle layers count here, unlike the wider mask used by the obstacle checks.
+        return Physics.Raycast(pos, direction, distance, GameLayers.VehicleCollisionMask);
     }
 
     protected bool IsSomethingInIntersection(RoadInfo junction)
     {
         Debug.DrawLine(transform.position, junction.location);
-        return Physics.CheckSphere(junction.location, 2f, 1 << 12 | 1 << 13);
+        return Physics.CheckSphere(junction.location, 2f, GameLayers.VehicleCollisionMask);
     }
 
     /// <summary>
@@ -341,7 +340,7 @@ public abstract class Vehicle : MonoBehaviour
 
     protected bool HostileVehicleNear()
     {
-        return Physics.CheckSphere(transform.position, 20f, 1 << 13);
+        return Physics.CheckSphere(transform.position, 20f, GameLayers.HostileVehicleCollisionMask);
     }
 
     protected bool OnJunction()
@@ -358,9 +357,9 @@ public abstract class Vehicle : MonoBehaviour
 
         Debug.DrawRay(start, direc, Color.green, 0.02f, false);
 
-        // The player is visible when nothing on layer 8 lies between the car's front and the
-        // player position.
-        return !Physics.Raycast(start, direc, distance, 1 << 8);
+        // The player is visible when no building lies between the car's front and the player
+        // position.
+        return !Physics.Raycast(start, direc, distance, GameLayers.BuildingCollisionMask);
     }
 
     public void BlowUp(Vector3 position)
