@@ -95,7 +95,7 @@ public class GameController : MonoBehaviour
     public void StarterPackShowCountdown ()
     {
         // if this is the first play OR the time to show StarterPack has commenced and not completed
-        if (SaveData.TotalPlays <= 0 || (SaveData.SecondsToShowStarterPack > 0 && SaveData.SecondsToShowStarterPack < 270)) 
+        if (SaveData.TotalPlays <= 0 || (SaveData.SecondsToShowStarterPack > 0 && SaveData.SecondsToShowStarterPack < SaveData.StarterPackDelaySeconds)) 
         {
             Debug.Log ("Starting StarterPackShow countdown");
             StartCoroutine (CountToShowStarterPack ());
@@ -108,7 +108,7 @@ public class GameController : MonoBehaviour
     /// </summary>
     IEnumerator CountToShowStarterPack ()
     {
-        while (SaveData.SecondsToShowStarterPack < 270)
+        while (SaveData.SecondsToShowStarterPack < SaveData.StarterPackDelaySeconds)
         {
             yield return new WaitForSeconds(5f);
             SaveData.SecondsToShowStarterPack += 5;

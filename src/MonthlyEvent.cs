@@ -147,10 +147,10 @@ public class MonthlyEvent : Menu
 
         startDate = SaveData.MonthlyEventStartDate;
         // 720 hours is 30 days after the saved start.
-        endDate = startDate.AddHours(720);
+        endDate = startDate.AddHours(SaveData.MonthlyEventLength);
         bufferStartDate = SaveData.MonthlyEventBufferStartDate;
         // 72 hours is the three-day pause after the event.
-        bufferEndDate = bufferStartDate.AddHours(72);
+        bufferEndDate = bufferStartDate.AddHours(SaveData.MonthlyEventBufferLength);
 
         if (SaveData.AllDragonsUnlocked)
             SaveData.DragonUnlockTokens = 0;
@@ -257,7 +257,7 @@ public class MonthlyEvent : Menu
                 // only the rest of the 72 hours.
                 SaveData.MonthlyEventBufferStartDate = endDate;
                 bufferStartDate = SaveData.MonthlyEventBufferStartDate;
-                bufferEndDate = bufferStartDate.AddHours(72);
+                bufferEndDate = bufferStartDate.AddHours(SaveData.MonthlyEventBufferLength);
                 SaveData.MonthlyEventInBuffer = true;
             }
 
@@ -382,7 +382,7 @@ public class MonthlyEvent : Menu
         SaveData.MonthlyEventNumber++;
         SaveData.MonthlyEventStartDate = DateTime.Now;
         startDate = SaveData.MonthlyEventStartDate;
-        endDate = startDate.AddHours(720);
+        endDate = startDate.AddHours(SaveData.MonthlyEventLength);
 
         SaveData.MonthlyEventActive = true;
         StartCoroutine(Countdown());
@@ -471,7 +471,7 @@ public class MonthlyEvent : Menu
             SaveData.MonthlyEventActive = false;
             SaveData.MonthlyEventBufferStartDate = DateTime.Now;
             bufferStartDate = SaveData.MonthlyEventBufferStartDate;
-            bufferEndDate = bufferStartDate.AddHours(72);
+            bufferEndDate = bufferStartDate.AddHours(SaveData.MonthlyEventBufferLength);
             SaveData.MonthlyEventInBuffer = true;
 
             StartCoroutine(startBuffer);

@@ -416,7 +416,7 @@ public class SaveData : MonoBehaviour
         return true;
     }
 
-    public const int STSSP = 270;
+    public const int StarterPackDelaySeconds = 270;
 
     public static void UnlockCharacter(string purchaseId)
     {

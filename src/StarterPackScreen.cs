@@ -54,7 +54,7 @@ public class StarterPackScreen : MonoBehaviour
 	/// </summary>
 	public bool StarterDealActive()
 	{
-		return ((!SaveData.CharacterUnlocked(char1UnlockReferenceName) || !SaveData.CharacterUnlocked(char2UnlockReferenceName) || !SaveData.CharacterUnlocked(char3UnlockReferenceName)) && SaveData.StarterPackTimer.TotalHours <= 24d && SetUpStartPackIAP && SaveData.SecondsToShowStarterPack >= 270);
+		return ((!SaveData.CharacterUnlocked(char1UnlockReferenceName) || !SaveData.CharacterUnlocked(char2UnlockReferenceName) || !SaveData.CharacterUnlocked(char3UnlockReferenceName)) && SaveData.StarterPackTimer.TotalHours <= 24d && SetUpStartPackIAP && SaveData.SecondsToShowStarterPack >= SaveData.StarterPackDelaySeconds);
 	}
 	public void SetUpIAP()
 	{

@@ -209,7 +209,7 @@ public class VehicleManager : MonoBehaviour
         // civilians; e.g. threat 3.7 gives 15 hostiles and 35 civilians, and threat 10 or more
         // leaves no civilians.
         float threatNumber = (((int)threatLevel) * 5);
-        float maxNonHostile = 50 - threatNumber;
+        float maxNonHostile = MAX_NON_HOSTILE_VEHICLES - threatNumber;
         //Check For Spawning 
         if (CanSpawnNonHostile && activeNonHostileCount < MAX_NON_HOSTILE_VEHICLES && activeNonHostileCount < maxNonHostile)
         {
