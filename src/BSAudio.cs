@@ -13,7 +13,7 @@ public class BSAudio : MonoBehaviour
 
 	AudioSource source;
 
-	AudioSource source2;
+	AudioSource alarmSource;
 
 	AudioSource sirenSource;
 
@@ -50,8 +50,8 @@ public class BSAudio : MonoBehaviour
 		source = GetComponent<AudioSource>();
 		// Separate sources keep the looping alarm bells and the rising siren from replacing each
 		// other's clip or turning the one-shots down.
-		source2 = gameObject.AddComponent<AudioSource>();
-		source2.loop = true;
+		alarmSource = gameObject.AddComponent<AudioSource>();
+		alarmSource.loop = true;
 		sirenSource = gameObject.AddComponent<AudioSource>();
 	}
 
@@ -118,8 +118,8 @@ public class BSAudio : MonoBehaviour
 
 	public static void PlayAlarmBells()
 	{
-		Manager.source2.clip = Manager.alarmBells;
-		Manager.source2.Play();
+		Manager.alarmSource.clip = Manager.alarmBells;
+		Manager.alarmSource.Play();
 	}
 
 	public static void PlayScream()

@@ -57,20 +57,20 @@ public class BuyCharacterPanel : MonoBehaviour
         var c = gameRoot.GetCharacterPrefabForId(GameData.TrialCharacter);
         if (!GameData.InTrial)
         {
-            var dragons = new System.Collections.Generic.List<PlayerController>();
+            var locked = new System.Collections.Generic.List<PlayerController>();
             var prefabs = gameRoot.GetCharacterPrefabs();
             // Starts at 1, so the prefab at index 0 is never offered.
             for (int i = 1; i < prefabs.Length; i++)
             {
                 if (!SaveData.CharacterUnlocked(prefabs[i].unlockReferenceName) && this.CanShowDragon(prefabs[i]))
                 {
-                    dragons.Add(prefabs[i]);
+                    locked.Add(prefabs[i]);
                 }
             }
             // Picks uniformly among locked characters that are not event-only; an empty list makes
             // Random.Range(0, 0) return 0 and the indexer throws, so at least one eligible locked
             // character must exist.
-            c = dragons[Random.Range(0, dragons.Count)];
+            c = locked[Random.Range(0, locked.Count)];
         }
 
         currentCharacter = c.unlockReferenceName;

@@ -66,16 +66,16 @@ public class EnemySpawner : MonoBehaviour
         // Weighted pick. With chances 1 and 3 and a roll of 2.5, the first entry fails, the roll
         // drops to 1.5 and the second is chosen. Entries still locked by timePlaying use up their
         // share anyway.
-        float num = UnityEngine.Random.Range(0, totalSpawnChance);
+        float roll = UnityEngine.Random.Range(0, totalSpawnChance);
 
         for (int i = 0; i < spawnPositions.Length; i++)
         {
-            if (spawnPositions[i].chance >= num && timePlaying >= spawnPositions[i].timeBeforeCanSpawn)
+            if (spawnPositions[i].chance >= roll && timePlaying >= spawnPositions[i].timeBeforeCanSpawn)
             {
                 return spawnPositions[i];
             }
 
-            num -= spawnPositions[i].chance;
+            roll -= spawnPositions[i].chance;
         }
 
         // Fallback when nothing is chosen, and it ignores timeBeforeCanSpawn. spawnPositions must

@@ -298,13 +298,13 @@ public class GameOver : Menu {
         AudioManager.Instance.PlaySound(AudioManager.Instance.newspaperSpinSound, true, 1f);
         StartCoroutine(RotateNewsPaper());
 
-        Hashtable ht2 = new Hashtable();
-        ht2.Add("time", 0.5f);
-        ht2.Add("isLocal", true);
-        ht2.Add("x", 1f);
-        ht2.Add("y", 1f);
-        ht2.Add("z", 1f);
-        iTween.ScaleTo(newspaper, ht2);
+        Hashtable tween = new Hashtable();
+        tween.Add("time", 0.5f);
+        tween.Add("isLocal", true);
+        tween.Add("x", 1f);
+        tween.Add("y", 1f);
+        tween.Add("z", 1f);
+        iTween.ScaleTo(newspaper, tween);
 
         bool tryFreeCharacter = false;
         // The free-trial offer needs at least 3 characters unlocked, more than 5 plays and 300

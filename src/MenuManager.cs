@@ -287,20 +287,20 @@ public class MenuManager : MonoBehaviour
             
             if(SaveData.MonthlyEventActive)
             {
-                DateTime mAdd30 = SaveData.MonthlyEventStartDate;
+                DateTime eventStart = SaveData.MonthlyEventStartDate;
 
                 // 716 hours is 29 days 20 hours after the event start.
-                DateTime mAdd29_11 = mAdd30.AddHours(716);
+                DateTime endingSoonTime = eventStart.AddHours(716);
 
-                PluginInterface.NativeInstance.SetNotification(3, mAdd29_11, "Smashy City",
+                PluginInterface.NativeInstance.SetNotification(3, endingSoonTime, "Smashy City",
                                                                 "Monthly Event ending soon!");
 
                 Debug.Log("Notification:: EventEndingSoon");
 
                 // 792 hours is 33 days after the event start.
-                DateTime mAdd1 = mAdd30.AddHours(792);
+                DateTime nextEventTime = eventStart.AddHours(792);
 
-                PluginInterface.NativeInstance.SetNotification(4, mAdd1, "Smashy City",
+                PluginInterface.NativeInstance.SetNotification(4, nextEventTime, "Smashy City",
                                                                 "Monthly Event ready to start!");
 
                 Debug.Log("Notification:: NewEventRead");

@@ -240,8 +240,8 @@ public class MonthlyEvent : Menu
         {
             SaveData.MonthlyEventActive = false;
             SaveData.MonthlyEventInBuffer = false;
-            int num = -1;
-            CheckDragonsUnlocked(ref num, delegate
+            int rand = -1;
+            CheckDragonsUnlocked(ref rand, delegate
             {
                 SaveData.DragonUnlockTokens++;
             });

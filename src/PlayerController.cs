@@ -298,10 +298,10 @@ public class PlayerController : MonoBehaviour
 		else if (GameData.rampageValue >= GameData.rampageLimit || GameData.inRampage)
 		{
 			isRed = true;
-			float rampageDuration = 1f;
+			float pulseLength = 1f;
 			// PingPong over 1 second, divided by 1, gives t moving between 0 and 1 and back. The
 			// colour therefore cycles red to white and back every 2 seconds.
-			float t = Mathf.PingPong(Time.time, rampageDuration) / rampageDuration;
+			float t = Mathf.PingPong(Time.time, pulseLength) / pulseLength;
 			if (rampageColorChange)
 			{
 				material.color = Color.Lerp(Color.red, Color.white, t);
@@ -311,8 +311,8 @@ public class PlayerController : MonoBehaviour
 		}
 		else if (isRed)
 		{
-			float rampageDuration = 1f;
-			float t = Mathf.PingPong(Time.time, rampageDuration) / rampageDuration;
+			float pulseLength = 1f;
+			float t = Mathf.PingPong(Time.time, pulseLength) / pulseLength;
 			// The colour is restored only when the pulse is near white (t ≥ 0.9), so leaving
 			// rampage doesn't jump straight from red. Scale snaps back at the same moment.
 			if (t >= 0.9f)
@@ -452,35 +452,35 @@ public class PlayerController : MonoBehaviour
 			{
 				//accelerate player forced rate, currently half seconds
 				leftTurnTime += Time.deltaTime;
-				float trunningSpeed = 1f;
+				float turningSpeed = 1f;
 				// The speed factor is 1 from the start, and leftTurnTime*2 passes 1 once it
 				// exceeds 0.5. The clamp then always keeps it at 1, so turning is never actually
 				// slowed.
 				if (leftTurnTime > 0.5)
 				{
-					trunningSpeed = leftTurnTime * 2;
+					turningSpeed = leftTurnTime * 2;
 				}
-				if (trunningSpeed > 1)
-					trunningSpeed = 1f;
+				if (turningSpeed > 1)
+					turningSpeed = 1f;
 
 				// rotation is not wrapped and keeps growing past ±360. It is used only through
 				// Quaternion.Euler, which handles any angle.
-				rotation -= Time.deltaTime * turnSpeed * trunningSpeed;
+				rotation -= Time.deltaTime * turnSpeed * turningSpeed;
 				animationHolder.transform.localRotation = Quaternion.Euler(new Vector3(0, rotation, 0));
 			}
 			else if (hud.IsRightDown() && MenuManager.Instance.PlayingGame())
 			{
 				//accelerate player forced rate, currently half seconds
 				rightTurnTime += Time.deltaTime;
-				float trunningSpeed = 1f;
+				float turningSpeed = 1f;
 				if (rightTurnTime > 0.5)
 				{
-					trunningSpeed = rightTurnTime * 2;
+					turningSpeed = rightTurnTime * 2;
 				}
-				if (trunningSpeed > 1)
-					trunningSpeed = 1f;
+				if (turningSpeed > 1)
+					turningSpeed = 1f;
 
-				rotation += Time.deltaTime * turnSpeed * trunningSpeed;
+				rotation += Time.deltaTime * turnSpeed * turningSpeed;
 				animationHolder.transform.localRotation = Quaternion.Euler(new Vector3(0, rotation, 0));
 			}
 			else
@@ -551,8 +551,8 @@ public class PlayerController : MonoBehaviour
 		}
 
 		// Three feeler rays, each attackRange long, point forward and ±5 units to the sides. Only
-		// the building layer is tested. Because of the ||, the first ray that hits wins and
-		// `collider` holds that hit.
+		// the building layer is tested. Because of the ||, the first ray that hits wins and `hit`
+		// holds that hit.
 		Vector3 detectionForce = Quaternion.Euler(new Vector3(0f, rotation, 0f)) * Vector3.forward * attackRange;
 		Vector3 leftCorner = Quaternion.Euler(new Vector3(0f, rotation, 0f)) * new Vector3(-5f, 0, attackRange);
 		Vector3 rightCorner = Quaternion.Euler(new Vector3(0f, rotation, 0f)) * new Vector3(+5f, 0, attackRange);
@@ -563,12 +563,12 @@ public class PlayerController : MonoBehaviour
 		bool hitBuilding = false;
 		if (state != State.DEAD)
 		{
-			RaycastHit collider;
-			if (Physics.Raycast(this.transform.position + new Vector3(0f, 0.1f, 0f), detectionForce, out collider, attackRange, GameLayers.BuildingCollisionMask) ||
-			Physics.Raycast(this.transform.position + new Vector3(0f, 0.1f, 0f), leftCorner, out collider, attackRange, GameLayers.BuildingCollisionMask) ||
-			Physics.Raycast(this.transform.position + new Vector3(0f, 0.1f, 0f), rightCorner, out collider, attackRange, GameLayers.BuildingCollisionMask))
+			RaycastHit hit;
+			if (Physics.Raycast(this.transform.position + new Vector3(0f, 0.1f, 0f), detectionForce, out hit, attackRange, GameLayers.BuildingCollisionMask) ||
+			Physics.Raycast(this.transform.position + new Vector3(0f, 0.1f, 0f), leftCorner, out hit, attackRange, GameLayers.BuildingCollisionMask) ||
+			Physics.Raycast(this.transform.position + new Vector3(0f, 0.1f, 0f), rightCorner, out hit, attackRange, GameLayers.BuildingCollisionMask))
 			{
-				BuildingPiece building = AttackBuilding(collider.collider.gameObject);
+				BuildingPiece building = AttackBuilding(hit.collider.gameObject);
 				if (building != null)
 				{
 					//fist one is always destroyed to break glass if you are walking
@@ -586,12 +586,12 @@ public class PlayerController : MonoBehaviour
 							else if (random == 1)
 							{
 								playerAnimator.CrossFade("Attack2", 0.3f);
-								FrostAttack(collider.collider.gameObject);
+								FrostAttack(hit.collider.gameObject);
 							}
 							else
 							{
 								playerAnimator.CrossFade("Attack3", 0.3f);
-								FrostAttack(collider.collider.gameObject);
+								FrostAttack(hit.collider.gameObject);
 							}
 						}
 						state = State.ATTACKING;

@@ -108,8 +108,8 @@ public class PropPiece : MonoBehaviour
         else if (destroyType == DestroyType.EXPLODES)
         {
             //kaboom!
-            GameObject tmp = FXManager.Instance.GetBigExplosion();
-            tmp.transform.position = transform.position;
+            GameObject explosion = FXManager.Instance.GetBigExplosion();
+            explosion.transform.position = transform.position;
             gameObject.SetActive(false);
 
             //rekt all the props nearby

@@ -546,28 +546,28 @@ public class SaveData : MonoBehaviour
         set { SetBool("MonthlyEventActive", value); }
     }
 
-    private static bool gotMES = false;
+    private static bool m_LoadedMonthlyEventScore = false;
     /// <summary>
     /// Kept as a string because PlayerPrefs has no long type. Int64.Parse throws if the stored text
     /// is not a number.
     /// </summary>
-    private static long MES;
+    private static long m_MonthlyEventScore;
     public static long MonthlyEventScore
     {
         get {
-            if (gotMES == false)
+            if (m_LoadedMonthlyEventScore == false)
             {
-                MES = Int64.Parse(PlayerPrefs.GetString("MonthlyEventScore", "0"));
-                gotMES = true;
+                m_MonthlyEventScore = Int64.Parse(PlayerPrefs.GetString("MonthlyEventScore", "0"));
+                m_LoadedMonthlyEventScore = true;
             }
-            return MES;
+            return m_MonthlyEventScore;
         }
         set
         {
             PlayerPrefs.SetString("MonthlyEventScore", value.ToString());
             PlayerPrefs.Save();
             // Clearing the flag makes the next read re-parse the saved string.
-            gotMES = false;
+            m_LoadedMonthlyEventScore = false;
         }
     }
 
@@ -578,30 +578,28 @@ public class SaveData : MonoBehaviour
 
     }
 
-    private static bool gotMERRTC = false;
-    private static string MERRTCString = string.Empty;
+    private static bool m_LoadedRewardsReadyToCollect = false;
+    private static string m_RewardsReadyToCollect = string.Empty;
     public static bool[] MonthlyEventRewardsReadyToCollect
     {
         get
         {
-            if (gotMERRTC == false)
+            if (m_LoadedRewardsReadyToCollect == false)
             {
                 // Comma-separated bools, four entries by default. bool.Parse ignores case, so
                 // "false" and the "False" written by the setter both parse.
-                MERRTCString = PlayerPrefs.GetString("MonthlyEventRewardsReadyToCollect", "false,false,false,false");
-                gotMERRTC = true;
+                m_RewardsReadyToCollect = PlayerPrefs.GetString("MonthlyEventRewardsReadyToCollect", "false,false,false,false");
+                m_LoadedRewardsReadyToCollect = true;
             }
-            var fff = MERRTCString.Split(',');
+            var values = m_RewardsReadyToCollect.Split(',');
             // A new array on every read, so editing the result does not persist. Use the _SET
             // method or assign it back.
-            return Array.ConvertAll(fff, bool.Parse);
+            return Array.ConvertAll(values, bool.Parse);
         }
         set
         {
-            gotMERRTC = false;
-            string MERRTCsetString = String.Join(",", value.Select(x => x.ToString()).ToArray());
-                
-            PlayerPrefs.SetString("MonthlyEventRewardsReadyToCollect", MERRTCsetString);
+            m_LoadedRewardsReadyToCollect = false;
+            PlayerPrefs.SetString("MonthlyEventRewardsReadyToCollect", String.Join(",", value.Select(x => x.ToString()).ToArray()));
             PlayerPrefs.Save();
         }
     }
@@ -612,32 +610,30 @@ public class SaveData : MonoBehaviour
     /// </summary>
     public static void MonthlyEventRewardsReadyToCollect_SET(int i, bool value)
     {
-        bool[] erw = MonthlyEventRewardsReadyToCollect;
-        erw[i] = value;
-        MonthlyEventRewardsReadyToCollect = erw;
+        bool[] rewards = MonthlyEventRewardsReadyToCollect;
+        rewards[i] = value;
+        MonthlyEventRewardsReadyToCollect = rewards;
     }
 
-    private static bool gotMERC = false;
-    private static string MERCString = string.Empty;
+    private static bool m_LoadedRewardsCollected = false;
+    private static string m_RewardsCollected = string.Empty;
     public static bool[] MonthlyEventRewardsCollected
     {
         get
         {
-            if (gotMERC == false)
+            if (m_LoadedRewardsCollected == false)
             {
                 // Same format and rules as MonthlyEventRewardsReadyToCollect.
-                MERCString = PlayerPrefs.GetString("MonthlyEventRewardsCollected", "false,false,false,false");
-                gotMERC = true;
+                m_RewardsCollected = PlayerPrefs.GetString("MonthlyEventRewardsCollected", "false,false,false,false");
+                m_LoadedRewardsCollected = true;
             }
-            var fff = MERCString.Split(',');
-            return Array.ConvertAll(fff, bool.Parse);
+            var values = m_RewardsCollected.Split(',');
+            return Array.ConvertAll(values, bool.Parse);
         }
         set
         {
-            gotMERC = false;
-            string MERCsetString = String.Join(",", value.Select(x => x.ToString()).ToArray());
-
-            PlayerPrefs.SetString("MonthlyEventRewardsCollected", MERCsetString);
+            m_LoadedRewardsCollected = false;
+            PlayerPrefs.SetString("MonthlyEventRewardsCollected", String.Join(",", value.Select(x => x.ToString()).ToArray()));
             PlayerPrefs.Save();
         }
     }
@@ -647,9 +643,9 @@ public class SaveData : MonoBehaviour
     /// </summary>
     public static void MonthlyEventRewardsCollected_SET(int i, bool value)
     {
-        bool[] erw = MonthlyEventRewardsCollected;
-        erw[i] = value;
-        MonthlyEventRewardsCollected = erw;
+        bool[] rewards = MonthlyEventRewardsCollected;
+        rewards[i] = value;
+        MonthlyEventRewardsCollected = rewards;
     }
 
     public static bool MonthlyEventInBuffer

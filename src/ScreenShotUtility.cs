@@ -95,9 +95,9 @@ public class ScreenShotUtility : MonoBehaviour
         if (Input.GetKeyDown(kc_TakeScreenshot)) { TakeScreenshot(); }
         if (Input.GetKeyDown(kc_Active_InactiveMenus))
         {
-            foreach (GameObject gg in menus)
+            foreach (GameObject menu in menus)
             {
-                gg.SetActive(!gg.activeInHierarchy);
+                menu.SetActive(!menu.activeInHierarchy);
             }
         }
         if (Input.GetKeyDown(kc_AutoScreenshot))

@@ -151,13 +151,13 @@ public class StarterPackScreen : MonoBehaviour
 		{
 			characters.Add(Instantiate(monsters[i]));
 		}
-		foreach (GameObject temp in characters)
+		foreach (GameObject character in characters)
 		{
-			temp.transform.parent = characterHolder.transform;
-			temp.transform.Translate(0, -1, 0);
-			temp.transform.localRotation = Quaternion.Euler(0, 180, 0);
-			temp.transform.localScale = new Vector3(.1f, .1f, .1f);
-			SetLayerRecursively(temp.gameObject, GameLayers.CHARACTER_SELECT_LAYER);
+			character.transform.parent = characterHolder.transform;
+			character.transform.Translate(0, -1, 0);
+			character.transform.localRotation = Quaternion.Euler(0, 180, 0);
+			character.transform.localScale = new Vector3(.1f, .1f, .1f);
+			SetLayerRecursively(character.gameObject, GameLayers.CHARACTER_SELECT_LAYER);
 		}
 		// Indexes 0 to 2 are used directly, so at least three monster prefabs are required.
 		characters[0].transform.localScale = new Vector3(.075f, .075f, .075f);

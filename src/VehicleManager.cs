@@ -49,30 +49,30 @@ public class VehicleManager : MonoBehaviour
             // A random x from 0 to 1000 spreads parked instances apart below the map; z differs
             // per kind (0, 3, 6).
             GameObject v = Instantiate(nonHostilePrefabs[i], new Vector3(UnityEngine.Random.Range(0, 1000), -10000, 0), modelRotation);
-            Vehicle vehicleBounds = v.GetComponent<Vehicle>();
-            inactiveNonHostileVehicles.Add(vehicleBounds);
-            vehicleBounds.transform.parent = transform;
+            Vehicle vehicle = v.GetComponent<Vehicle>();
+            inactiveNonHostileVehicles.Add(vehicle);
+            vehicle.transform.parent = transform;
         }
         for (int i = 0; i < hostilePrefabs.Length; i++)
         {
             GameObject v = Instantiate(hostilePrefabs[i].gameObject, new Vector3(UnityEngine.Random.Range(0, 1000), -10000, 3), modelRotation);
-            MilitaryVehicle vehicleBounds = v.GetComponent<MilitaryVehicle>();
-            inactiveHostileVehicles.Add(vehicleBounds);
-            vehicleBounds.transform.parent = transform;
+            MilitaryVehicle vehicle = v.GetComponent<MilitaryVehicle>();
+            inactiveHostileVehicles.Add(vehicle);
+            vehicle.transform.parent = transform;
         }
         for (int i = 0; i < ghostPrefabs.Length; i++)
         {
             GameObject v = Instantiate(ghostPrefabs[i].gameObject, new Vector3(UnityEngine.Random.Range(0, 1000), -10000, 3), modelRotation);
-            MilitaryVehicle vehicleBounds = v.GetComponent<MilitaryVehicle>();
-            inactiveGhostVehicles.Add(vehicleBounds);
-            vehicleBounds.transform.parent = transform;
+            MilitaryVehicle vehicle = v.GetComponent<MilitaryVehicle>();
+            inactiveGhostVehicles.Add(vehicle);
+            vehicle.transform.parent = transform;
         }
         for (int i = 0; i < helicopterPrefabs.Length; i++)
         {
             GameObject v = Instantiate(helicopterPrefabs[i].gameObject, new Vector3(UnityEngine.Random.Range(0, 1000), -10000, 6), modelRotation);
-            Helicopter vehicleBounds = v.GetComponent<Helicopter>();
-            inactiveHelicopters.Add(vehicleBounds);
-            vehicleBounds.transform.parent = transform;
+            Helicopter vehicle = v.GetComponent<Helicopter>();
+            inactiveHelicopters.Add(vehicle);
+            vehicle.transform.parent = transform;
         }
     }
 
