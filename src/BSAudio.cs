@@ -98,15 +98,12 @@ public class BSAudio : MonoBehaviour
 	IEnumerator PlaySirensInceasing(float gamelength)
 	{
 		float t = 0;
-		float sirenLength = Manager.siren.length;
-		float volume = 0;
 
 		// When gamelength is 0 or less the loop never runs and the volume stays 0.
 		while (t < gamelength)
 		{
 			t += Time.deltaTime;
-			volume = t / gamelength;
-			Manager.sirenSource.volume = volume;
+			Manager.sirenSource.volume = t / gamelength;
 			yield return null;
 		}
 	}

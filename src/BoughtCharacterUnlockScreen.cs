@@ -136,10 +136,7 @@ public class BoughtCharacterUnlockScreen : Menu
 			}
 
 
-			string id = currentCharacter;
-
-
-			PlayerController pc = Instantiate(gameRoot.GetCharacterPrefabForId(id));
+			PlayerController pc = Instantiate(gameRoot.GetCharacterPrefabForId(currentCharacter));
 			GameObject monster = pc.gameObject;
 
 			if (pc.rampageColorChange)
@@ -157,8 +154,6 @@ public class BoughtCharacterUnlockScreen : Menu
 			monster.transform.localScale = Vector3.zero;
 			SetLayerRecursively(monster.gameObject, GameLayers.CHARACTER_SELECT_LAYER);
 
-			string unlockReferenceName = pc.unlockReferenceName;
-
 			tween = new Hashtable();
 			tween.Add("time", 0.5f);
 			tween.Add("isLocal", true);
@@ -169,10 +164,10 @@ public class BoughtCharacterUnlockScreen : Menu
 			iTween.ScaleTo(monster, tween);
 			// Unlock and current character are saved at hatch time, before the play button
 			// appears.
-			SaveData.UnlockCharacter(unlockReferenceName);
+			SaveData.UnlockCharacter(pc.unlockReferenceName);
 			tapToHatchText.text = pc.characterName;
 
-			SaveData.CurrentCharacter = id;
+			SaveData.CurrentCharacter = currentCharacter;
 
 
 			// Only the first alsoUnlocks entry is spawned and unlocked.

@@ -21,7 +21,7 @@ public class DemonFire : MonoBehaviour {
         // 0.75.
         for(int i = 0; i < smallCubes.Length; i ++)
         {
-            float part = ((float)(i) / (float)(smallCubes.Length));
+            float part = (float)i / smallCubes.Length;
             smallCubes[i].transform.localPosition = new Vector3(0, maxHeight * (1 - part), 0);
             smallCubes[i].transform.localScale = new Vector3(part, part, part);
         }

@@ -47,7 +47,7 @@ public class EyeverwingShoot : MonoBehaviour
         {
             // Past the last pool the rate climbs instead: with 3 pools, level 5 gives 1 + 3/7.5 =
             // 1.4.
-            rpsMultiplier = 1f + ((float)(level - (attackPools.Length - 1)) / 7.5f);
+            rpsMultiplier = 1f + ((level - (attackPools.Length - 1)) / 7.5f);
         }
         // The level is clamped to the last pool, so higher levels reuse the strongest pool.
         return attackPools[Mathf.Min(attackPools.Length - 1, level)];

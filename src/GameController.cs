@@ -358,8 +358,6 @@ public class GameController : MonoBehaviour
 		{
 			GameData.threatLevel = 80;
 		}
-		TileLocation currentLoc = GetUserTileLocation ();
-
 		worldManager.MyUpdate (inGame, this, playerController);
 		FXManager.Instance.MyUpdate (playerController.transform.position);
 		playerController.MyUpdate (this.hud, this.gameLight);

@@ -303,7 +303,7 @@ public class HUD : Menu
             if (diff < 50)
                 displayScore += diff;
             else
-                displayScore += (int)((float)diff * Time.deltaTime * 10f);
+                displayScore += (int)(diff * Time.deltaTime * 10f);
 
             scoreTxt.text = "$" + displayScore.ToString("N0");
         }
@@ -321,7 +321,7 @@ public class HUD : Menu
         else {
             // Outside a rampage the fill is rampageValue / rampageLimit, clamped to 0..1, so a
             // juice boost that sets rampageValue to rampageLimit + 1 still shows a full bar.
-            float ratio = (float)GameData.rampageValue / (float) GameData.rampageLimit;
+            float ratio = (float)GameData.rampageValue / GameData.rampageLimit;
             ratio = Mathf.Clamp(ratio,0f,1f);
             float sizeDelta = rageRect.sizeDelta.y;
             // The height eases toward its target by deltaTime * 3 each frame instead of snapping,

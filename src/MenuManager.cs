@@ -699,8 +699,7 @@ public class MenuManager : MonoBehaviour
 
         for (int i = 0; i < animators.Length; i++)
         {
-            var anim = animators[i];
-            anim.enabled = true;
+            animators[i].enabled = true;
         }
     }
 
@@ -710,8 +709,7 @@ public class MenuManager : MonoBehaviour
 
         for (int i = 0; i < animators.Length; i++)
         {
-            var anim = animators[i];
-            anim.enabled = false;
+            animators[i].enabled = false;
         }
     }
  }

@@ -16,7 +16,7 @@ public class Meteor : MonoBehaviour
         switch (other.gameObject.layer)
         {
             case GameLayers.BUILDING_LAYER:
-                BuildingPiece buildingPiece = AttackBuilding(other.gameObject);
+                AttackBuilding(other.gameObject);
                 break;
             case GameLayers.COLLIDABLE_PROP_LAYER:
             case GameLayers.PROPS_LAYER:

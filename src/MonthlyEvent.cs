@@ -583,7 +583,7 @@ public class MonthlyEvent : Menu
 
         // Progress against the final milestone, e.g. 250,000,000 of 1,000,000,000 fills a quarter
         // of the bar.
-        double scoreProgress = (double)SaveData.MonthlyEventScore / (double)EventScoreMilestones[EventScoreMilestones.Length - 1];
+        double scoreProgress = (double)SaveData.MonthlyEventScore / EventScoreMilestones[EventScoreMilestones.Length - 1];
         ScoreBarFill.fillAmount = (float)scoreProgress;
 
         #region MILESTONE SPRITES

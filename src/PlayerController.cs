@@ -537,14 +537,12 @@ public class PlayerController : MonoBehaviour
 					}
 				}
 
-				Vector3 upwards = this.transform.TransformVector(new Vector3(0, 0, 4));
 				float range = 30000;
 				float upwardRange = 300;
 				// Pushes the body away from the last recorded collision point, using a radius of
 				// 21.
 				forceBody.AddExplosionForce(range, GameData.lastCollisionPosition, 21f);
-				float upwardForce = upwardRange;
-				forceBody.AddTorque(new Vector3(upwardForce, upwardForce, upwardForce));
+				forceBody.AddTorque(new Vector3(upwardRange, upwardRange, upwardRange));
 
 				playerAnimator.enabled = false;
 			}

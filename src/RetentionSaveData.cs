@@ -59,7 +59,7 @@ public class RetentionSaveData : MonoBehaviour
             giftsCollected = giftTimes.Length - 1;
         }
        
-        double t = LastGiftTime + giftTimes[(int)giftsCollected];
+        double t = LastGiftTime + giftTimes[giftsCollected];
         System.DateTime d = new System.DateTime(1970, 1, 1, 0, 0, 0, System.DateTimeKind.Utc);
         d = d.AddSeconds(t).ToLocalTime();
         return d;

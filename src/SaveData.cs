@@ -457,10 +457,7 @@ public class SaveData : MonoBehaviour
     {
         get {
             // Local time minus the stored start. With no stored date this is a very long span.
-            DateTime t = DateTime.Now;
-            DateTime p = StarterPackStartDate;
-            TimeSpan d = t - p;
-            return d; }
+            return DateTime.Now - StarterPackStartDate; }
     }
 
     public static DateTime StarterPackStartDate

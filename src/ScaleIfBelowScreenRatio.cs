@@ -15,7 +15,7 @@ public class ScaleIfBelowScreenRatio : MonoBehaviour
 	/// </summary>
 	public bool CheckScale()
 	{
-		float screenRatio = (float)Screen.height / (float)Screen.width;
+		float screenRatio = (float)Screen.height / Screen.width;
 
 		if(screenRatio < minRatio)
 		{

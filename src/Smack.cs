@@ -197,12 +197,10 @@ public class Smack : MonoBehaviour
     IEnumerator ChangeColor()
     {
         bool blue = true;
-        Color col = Color.blue;
 
         while (true)
         {
-            col = blue ? Color.blue : Color.red;
-            timerText.color = col;
+            timerText.color = blue ? Color.blue : Color.red;
             blue = !blue;
 
             yield return new WaitForSeconds(0.5f);
