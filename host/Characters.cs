@@ -99,7 +99,7 @@ namespace Host
         {
             PlayerController pc = Prefab<PlayerController>(name);
             GameObject go = pc.gameObject;
-            go.layer = 14;
+            go.layer = GameLayers.PLAYER_LAYER;
             pc.unlockReferenceName = id;
             pc.purchaseReferenceName = id;
             pc.characterName = name;

@@ -14,8 +14,8 @@ namespace Host
     {
         public const string Name = "GameScene";
 
-        // Layers the game's code tests.
-        const int BuildingLayer = 8, CarLayer = 12, HostileLayer = 13, PlayerLayer = 14, PropLayer = 15, PortalLayer = 25;
+        // The layer PlayerController enters portals on; GameLayers names the others.
+        const int PortalLayer = 25;
 
         public static void Build()
         {
@@ -325,11 +325,11 @@ namespace Host
             loader.pumpkinPrefab = Prefab<Pumpkin>("Pumpkin");
             VehicleManager vehicles = Make<VehicleManager>("VehicleManager", world.transform);
             world.vehicleManager = vehicles;
-            vehicles.nonHostilePrefabs = new[] { Vehicles.Make<Car>(fantasy ? "Cart" : "Car", CarLayer, 10f).gameObject, Vehicles.Make<Car>(fantasy ? "Wagon" : "Taxi", CarLayer, 12f).gameObject };
-            vehicles.hostilePrefabs = new[] { Vehicles.Make<MilitaryVehicle>(fantasy ? "Knight" : "PoliceCar", HostileLayer, 14f, 1, 100, AVAchievementID.AchievementType.DestroyPoliceCars),
-                Vehicles.Make<MilitaryVehicle>(fantasy ? "Catapult" : "Tank", HostileLayer, 8f, 4, 100, AVAchievementID.AchievementType.DestroyTanks) };
-            vehicles.ghostPrefabs = new[] { Vehicles.Make<MilitaryVehicle>("Ghost", HostileLayer, 12f, 0, 100, AVAchievementID.AchievementType.DestroyCars) };
-            vehicles.helicopterPrefabs = new[] { Vehicles.Make<Helicopter>(fantasy ? "Dragon" : "Helicopter", HostileLayer, 20f, 5, 100, AVAchievementID.AchievementType.DestroyHelicopters) };
+            vehicles.nonHostilePrefabs = new[] { Vehicles.Make<Car>(fantasy ? "Cart" : "Car", GameLayers.NON_HOSTILE_VEHICLE_LAYER, 10f).gameObject, Vehicles.Make<Car>(fantasy ? "Wagon" : "Taxi", GameLayers.NON_HOSTILE_VEHICLE_LAYER, 12f).gameObject };
+            vehicles.hostilePrefabs = new[] { Vehicles.Make<MilitaryVehicle>(fantasy ? "Knight" : "PoliceCar", GameLayers.HOSTILE_VEHICLE_LAYER, 14f, 1, 100, AVAchievementID.AchievementType.DestroyPoliceCars),
+                Vehicles.Make<MilitaryVehicle>(fantasy ? "Catapult" : "Tank", GameLayers.HOSTILE_VEHICLE_LAYER, 8f, 4, 100, AVAchievementID.AchievementType.DestroyTanks) };
+            vehicles.ghostPrefabs = new[] { Vehicles.Make<MilitaryVehicle>("Ghost", GameLayers.HOSTILE_VEHICLE_LAYER, 12f, 0, 100, AVAchievementID.AchievementType.DestroyCars) };
+            vehicles.helicopterPrefabs = new[] { Vehicles.Make<Helicopter>(fantasy ? "Dragon" : "Helicopter", GameLayers.HOSTILE_VEHICLE_LAYER, 20f, 5, 100, AVAchievementID.AchievementType.DestroyHelicopters) };
             if (fantasy)
             {
                 ((FantasyWorldManager)(WorldManager)world).red = new Material(Shader.Find("Standard")) { name = "Red" };
@@ -342,9 +342,9 @@ namespace Host
         {
             BuildingPiece b = Prefab<BuildingPiece>(name);
             b.name = name;
-            b.gameObject.layer = BuildingLayer;
+            b.gameObject.layer = GameLayers.BUILDING_LAYER;
             b.boxColliderHolder = Make("Collider", b.transform);
-            b.boxColliderHolder.layer = BuildingLayer;
+            b.boxColliderHolder.layer = GameLayers.BUILDING_LAYER;
             b.boxCollider = Box(b.boxColliderHolder, new Vector3(w, h, d), new Vector3(0, h / 2, 0));
             b.fallDuration = 2f;
             b.health = 20f;
@@ -359,7 +359,7 @@ namespace Host
             p.destroyType = type;
             p.IsCow = cow;
             p.score = cow ? 0 : 50;
-            p.gameObject.layer = PropLayer;
+            p.gameObject.layer = GameLayers.PROPS_LAYER;
             p.boxCollider = Box(p.gameObject, new Vector3(3, 4, 3), new Vector3(0, 2, 0));
             p.destroySound = new AudioClip { name = name + "Destroyed" };
             return p;
