@@ -43,8 +43,6 @@ public class MeteorController : MonoBehaviour
 
             for (int i = 0; i < clusterAmount; i++)
             {
-                Vector3 plyPos = player.transform.position;
-
                 // The int overloads exclude the max: x is -30 to 29 and z is 5 to 29.
                 float randx = Random.Range(-30, 30);
                 float randz = Random.Range(5, 30);

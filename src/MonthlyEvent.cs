@@ -551,10 +551,10 @@ public class MonthlyEvent : Menu
 
     /// <summary>
     /// Tries up to 20 random picks among indices 0..3 for a locked dragon; rng holds the pick when
-    /// isUnlockedAction runs. If all 20 picks land on unlocked dragons, allUnlockedAction runs even
-    /// if one is still locked.
+    /// lockedDragonAction runs. If all 20 picks land on unlocked dragons, allUnlockedAction runs
+    /// even if one is still locked.
     /// </summary>
-    void CheckDragonsUnlocked(ref int rng, Action isUnlockedAction, Action allUnlockedAction = null)
+    void CheckDragonsUnlocked(ref int rng, Action lockedDragonAction, Action allUnlockedAction = null)
     {
         rng = -1;
         int attempts = 20;
@@ -563,7 +563,7 @@ public class MonthlyEvent : Menu
             rng = UnityEngine.Random.Range(0, 4);
             if (!SaveData.CharacterUnlocked(dragonUnlockRefNames[rng]))
             {
-                if (isUnlockedAction != null) { isUnlockedAction(); }
+                if (lockedDragonAction != null) { lockedDragonAction(); }
                 return;
             }
         }

@@ -42,11 +42,11 @@ public class PortalManager : MonoBehaviour
         SceneManager.activeSceneChanged += SceneChanged;
     }
 
-    private void SceneChanged(Scene scene1, Scene scene2)
+    private void SceneChanged(Scene oldScene, Scene newScene)
     {
         // Reacts only when GameScene becomes the active scene; changes to any other scene are
         // ignored.
-        if(scene2.name == gameSceneName)
+        if(newScene.name == gameSceneName)
         {
             Debug.Log("BACK ONT GAME BAYBEEE!");
             PortalExit();
