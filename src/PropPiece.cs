@@ -69,8 +69,8 @@ public class PropPiece : MonoBehaviour
     {
         if (boxCollider != null)
             boxCollider.enabled = false;
-        // The destroyed props layer takes the falling prop out of the layers Reset uses and the masks
-        // DestroyNearbyItems queries, so chain reactions cannot find it again.
+        // The destroyed props layer takes the falling prop out of the layers Reset uses and the
+        // masks DestroyNearbyItems queries, so chain reactions cannot find it again.
         gameObject.layer = GameLayers.DESTROYED_PROPS_LAYER;
 
 		if (fromPlayer)
